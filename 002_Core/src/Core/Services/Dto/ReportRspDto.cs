@@ -1,0 +1,12 @@
+using CORE.Services.Dto.RALRAREX;
+
+namespace CORE.Services.Dto
+{
+    /// <summary>
+    /// Envelope item holding a single report.
+    /// </summary>
+    public class ReportRspDto
+    {
+        public ReportDto report { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace CORE
+{
+	public static class UserState
+	{
+		public static UserStateMode UserStateMode { get; set; }
+	}
+}
