@@ -1,4 +1,3 @@
-using Ralrarex.Core.Exceptions;
 using Ralrarex.Core.Extensions;
 using Core.Dto;
 using Core.Extensions;
@@ -6,7 +5,6 @@ using Core.Model;
 using Core.Services;
 using Core.Storage;
 using Core.ViewModels;
-using Rx.Droid;
 using Splat;
 using System;
 using System.Collections.Generic;
@@ -19,7 +17,7 @@ namespace Core
     public static class ActionsManager
     {
         private static readonly object _lock = new object();
-        private static readonly IAppService _service = Locator.CurrentMutable.GetService<IAppService>();
+        private static readonly IAppService _service = Locator.Current.GetService<IAppService>();
         private static Data _data;
 
         private static Data LocalData

@@ -1,5 +1,7 @@
 using Ralrarex.Core.Utils;
+using Ralrarex.Core.Extensions;
 using Core.Dto;
+using Core.Extensions;
 using Core.Model;
 using Core.Services;
 using Microsoft.AppCenter.Analytics;
@@ -276,10 +278,9 @@ namespace Core
                 string[] latLong = location.Split(';');
                 if (latLong.Count() != 2)
                     return null;
-                // Double.Parse uses the current culture, so a device whose decimal separator is a
-                // comma may reject "45.1".
-                double latitude = Double.Parse(latLong[0]);
-                double longitude = Double.Parse(latLong[1]);
+                // The server writes a dot as decimal separator whatever the device's language.
+                double latitude = Double.Parse(latLong[0], System.Globalization.CultureInfo.InvariantCulture);
+                double longitude = Double.Parse(latLong[1], System.Globalization.CultureInfo.InvariantCulture);
                 return new Position { Latitude = latitude, Longitude = longitude };
             }
             catch

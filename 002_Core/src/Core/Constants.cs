@@ -77,7 +77,20 @@ namespace Core
         /// to it: without the slash, the last segment of the base could be replaced instead of
         /// extended.
         /// </summary>
-        public const string Api = "http://api.service.example/";
+        public static readonly string Api = OnServer("http://api.service.example/");
+
+        /// <summary>
+        /// Where the environment variable APP_SERVER_URL is set, it replaces the scheme and host
+        /// of the address, so every web call reaches that server instead.
+        /// </summary>
+        public static string OnServer(string address)
+        {
+            var server = Environment.GetEnvironmentVariable("APP_SERVER_URL");
+            if (string.IsNullOrEmpty(server))
+                return address;
+
+            return server.TrimEnd('/') + new Uri(address).PathAndQuery;
+        }
 
         /// <summary>
         /// Address opened when the user asks for the manual. Nothing is appended to it here.

@@ -80,7 +80,7 @@ namespace CORE
 			{
 				Model = EModelExtensions.GetModelFromString(rsp.model),
 				Language = LanguageManager.GetLangFromString(rsp.lan),
-				Link = "http://pumps.example/" + rsp.link
+				Link = Core.Constants.OnServer("http://pumps.example/") + rsp.link
 			};
 		}
 	}

@@ -15,8 +15,8 @@ namespace CORE
     /// </summary>
     public class Service : IService
     {
-        private readonly IService _api = RestService.For<IService>("https://reports.example");
-        private readonly RestClient _restClient = new RestClient("https://reports.example");
+        private readonly IService _api = RestService.For<IService>(Core.Constants.OnServer("https://reports.example"), new RefitSettings(new NewtonsoftJsonContentSerializer()));
+        private readonly RestClient _restClient = new RestClient(Core.Constants.OnServer("https://reports.example"));
 
         /// <summary>
         /// Shared by every instance; an empty or null token counts as offline.

@@ -1,4 +1,4 @@
-using BSmart2;
+using CORE;
 using CORE.Storage;
 using CORE.ViewModels;
 using I18NPortable;
@@ -7,7 +7,7 @@ using System.Globalization;
 using System.Reactive;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
-using static BSmart2.THome;
+using static CORE.THome;
 
 namespace CORE.Language
 {
@@ -64,7 +64,7 @@ namespace CORE.Language
                 .SetNotFoundSymbol("$")
                 .SetFallbackLocale("en")
                 .SetThrowWhenKeyNotFound(false)
-                .Init(typeof(BaseViewModel).Assembly);
+                .Init(typeof(Core.ViewModels.BaseViewModel).Assembly);
             Strings.Locale = SelectedLocaleString;
         }
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using Core.Dto;
-using Core.Storages;
 using ReactiveUI;
 
 namespace Core.Model

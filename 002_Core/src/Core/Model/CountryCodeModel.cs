@@ -1,7 +1,6 @@
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using Core.Dto;
-using Core.Storages;
 using ReactiveUI;
 
 namespace Core.Model

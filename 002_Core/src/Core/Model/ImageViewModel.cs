@@ -1,4 +1,4 @@
-using FFImageLoading.Work;
+using CORE.ViewModels;
 using ReactiveUI;
 using System;
 

@@ -2,7 +2,6 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using Core.Dto;
 using Core.Screens;
-using Core.Storages;
 using ReactiveUI;
 
 namespace Core.Model

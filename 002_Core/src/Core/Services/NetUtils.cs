@@ -21,7 +21,7 @@ namespace CORE.Services
 			{
 				if (_service == null)
 				{
-					_service = Locator.CurrentMutable.GetService<IService>();
+					_service = Locator.Current.GetService<IService>();
 				}
 
 				return _service;
@@ -35,7 +35,8 @@ namespace CORE.Services
 			if (!connectivity.IsConnected)
 				return false;
 
-			var isReachable = await connectivity.IsRemoteReachable("http://pumps.example", 80, 5000);
+			var pumps = new Uri(Core.Constants.OnServer("http://pumps.example/"));
+			var isReachable = await connectivity.IsRemoteReachable(pumps.Host, pumps.Port, 5000);
 			return isReachable;
 		}
 

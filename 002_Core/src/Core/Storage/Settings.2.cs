@@ -9,7 +9,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using TUnit;
-using static BSmart2.THome;
+using static CORE.THome;
 
 
 namespace CORE.Storage
@@ -18,7 +18,7 @@ namespace CORE.Storage
     /// Static facade over Plugin.Settings; every property reads or writes the platform store
     /// directly on each access, so nothing is cached between calls.
     /// </summary>
-    public static class Settings
+    public static partial class Settings
     {
         static ISettings AppSettings => CrossSettings.Current;
 
@@ -53,7 +53,7 @@ namespace CORE.Storage
             {
                 // Enums are stored as their int value, so renumbering LoginType members would
                 // change what previously saved values map to.
-                return (LoginType)AppSettings.GetValueOrDefault(LoginTypeKey, (int)LoginType.NoLoginType);
+                return (LoginType)AppSettings.GetValueOrDefault(LoginTypeKey, (int)LoginType.None);
             }
             set
             {

@@ -11,10 +11,8 @@ using Plugin.Settings.Abstractions;
 
 namespace CORE.Storage
 {
-	public static class Settings
+	public static partial class Settings
 	{
-		private static ISettings AppSettings => CrossSettings.Current;
-
 		#region Setting Constants
 
 		private const string SettingsDefault = "";
@@ -22,16 +20,6 @@ namespace CORE.Storage
 		#endregion
 
 
-		public static string PinAdmin
-		{
-			get => AppSettings.GetValueOrDefault(nameof(PinAdmin), "111119");
-			set => AppSettings.AddOrUpdateValue(nameof(PinAdmin), value);
-		}
-		public static string Pin
-		{
-			get => AppSettings.GetValueOrDefault(nameof(Pin), "11119");
-			set => AppSettings.AddOrUpdateValue(nameof(Pin), value);
-		}
 		public static string Token
 		{
 			get => AppSettings.GetValueOrDefault(nameof(Token), SettingsDefault);
@@ -42,23 +30,10 @@ namespace CORE.Storage
 			get => AppSettings.GetValueOrDefault(nameof(EnabledSave), false);
 			set => AppSettings.AddOrUpdateValue(nameof(EnabledSave), value);
 		}
-		public static LoginType LoginType
-		{
-			get => AppSettings.GetValueOrDefault(nameof(LoginType), LoginType.None);
-			set
-			{
-				if (value == LoginType.Admin)
-				{
-					Reports = null;
-				}
-
-				AppSettings.AddOrUpdateValue(nameof(LoginType), value);
-			}
-		}
 
 		public static string Language
 		{
-			get => AppSettings.GetValueOrDefault(nameof(Language), L.GetOsLanguage());
+			get => AppSettings.GetValueOrDefault(nameof(Language), System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName);
 			set
 			{
 				AppSettings.AddOrUpdateValue(nameof(Language), value);
@@ -70,24 +45,9 @@ namespace CORE.Storage
 			set => AppSettings.AddOrUpdateValue(nameof(HidePassword), value);
 		}
 
-		public static LoginInfo LoginInfo
+		public static List<AlarmViewModel> Alarms
 		{
-			get => AppSettings.GetValueOrDefault(nameof(LoginInfo), new LoginInfo());
-			set => AppSettings.AddOrUpdateValue(nameof(LoginInfo), value);
-		}
-		public static List<ReportDto> Reports
-		{
-			get => AppSettings.GetValueOrDefault(nameof(Reports), new List<ReportDto>());
-			set => AppSettings.AddOrUpdateValue(nameof(Reports), value);
-		}
-		public static UserModel User
-		{
-			get => AppSettings.GetValueOrDefault(nameof(User), null);
-			set => AppSettings.AddOrUpdateValue(nameof(User), value);
-		}
-		public static List<AlarmDto> Alarms
-		{
-			get => AppSettings.GetValueOrDefault(nameof(Alarms), new List<AlarmDto>());
+			get => AppSettings.GetValueOrDefault(nameof(Alarms), new List<AlarmViewModel>());
 			set => AppSettings.AddOrUpdateValue(nameof(Alarms), value);
 		}
 	}

@@ -15,7 +15,7 @@ namespace Core.ViewModels
 {
     public class ActionsViewModel : BaseViewModel
     {
-        private readonly Services.IAppService _service = Locator.CurrentMutable.GetService<Services.IAppService>();
+        private readonly Services.IAppService _service = Locator.Current.GetService<Services.IAppService>();
         private readonly Subject<ActionsType> _subjectChanged = new Subject<ActionsType>();
         private ActionsType _type;
 

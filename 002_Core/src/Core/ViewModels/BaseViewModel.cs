@@ -59,7 +59,7 @@ namespace Core.ViewModels
 			RxApp.MainThreadScheduler.Schedule(() => { _listeners?.Update(state); });
 		}
 
-		protected IDisposable WireCommand(ReactiveUI.ReactiveCommand cmd)
+		protected IDisposable WireCommand(ReactiveUI.IReactiveCommand cmd)
 		{
 			var disposables = new CompositeDisposable();
 

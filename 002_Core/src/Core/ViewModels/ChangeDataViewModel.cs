@@ -6,7 +6,6 @@ using Core.Extensions;
 using Core.Screens;
 using Core.Services;
 using Core.Storage;
-using Core.Util;
 using Splat;
 
 namespace Core.ViewModels

@@ -4,7 +4,6 @@ using System.Reactive.Linq;
 using Core.Dto;
 using Core.Extensions;
 using Core.Services;
-using Core.Util;
 using Splat;
 
 namespace Core.ViewModels

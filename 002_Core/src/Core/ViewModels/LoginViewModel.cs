@@ -1,4 +1,5 @@
 using System;
+using Splat;
 using System.Reactive;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
@@ -18,7 +19,7 @@ namespace Core.ViewModels
 {
 	public class LoginViewModel : BaseViewModel
 	{
-		private readonly IAppService _service = Splat.Locator.CurrentMutable.GetService<IAppService>();
+		private readonly IAppService _service = Splat.Locator.Current.GetService<IAppService>();
 		public static LoginModel User { get; private set; }
 		public static bool IsLoggedIn => User != null;
 

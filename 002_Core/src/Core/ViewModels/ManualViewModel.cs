@@ -16,7 +16,7 @@ namespace Core.ViewModels
 {
     public class ManualViewModel : BaseViewModel
     {
-        private readonly IAppService _service = Locator.CurrentMutable.GetService<IAppService>();
+        private readonly IAppService _service = Locator.Current.GetService<IAppService>();
 
         public override void Update()
         {

@@ -1,8 +1,7 @@
 using System;
 using Core.Dto;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Core.Extensions;
-using Core.Messages;
 using Core.Screens;
 using Core.Services;
 using Core.Storage;
@@ -15,7 +14,7 @@ namespace Core.ViewModels
     /// View model for one news post; DateString recomputes only when Date is assigned, so callers
     /// refresh the age label through RefreshDate.
     /// </summary>
-    public class NewsViewModel : BaseViewModel
+    public partial class NewsViewModel : BaseViewModel
     {
         public NewsViewModel(NewsDto news)
         {
@@ -60,29 +59,29 @@ namespace Core.ViewModels
                     
                 if (years == 1) return TTime.Year;
                 return string.Format(TTime.Years, years);
-            }).ToPropertyEx(this, vm => vm.DateString, "");
+            }).ToProperty(this, vm => vm.DateString, out _dateStringHelper, "");
         }
 
         public int Id { get; }
         public bool Downloaded { get; } = true;
 
         [Reactive]
-        public string Title { get; private set; } = "";
+        public partial string Title { get; private set; } = "";
 
         [Reactive]
-        public string Type { get; private set; } = "";
+        public partial string Type { get; private set; } = "";
         
         [Reactive]
-        public string Content { get; private set; } = "";
+        public partial string Content { get; private set; } = "";
 
         [Reactive]
-        public string ImageUrl { get; private set; } = "";
+        public partial string ImageUrl { get; private set; } = "";
 
         [Reactive]
-        public DateTime Date { get; private set; }
+        public partial DateTime Date { get; private set; }
 
-        [ObservableAsProperty]
-        public string DateString { get; }
+        private readonly ObservableAsPropertyHelper<string> _dateStringHelper;
+        public string DateString => _dateStringHelper.Value;
 
         /// <summary>
         /// Reassigning Date re-runs the relative-age selector even though the parsed value may be

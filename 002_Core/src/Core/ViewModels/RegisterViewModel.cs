@@ -1,4 +1,5 @@
 using System;
+using Splat;
 using System.Linq;
 using System.Reactive;
 using System.Reactive.Disposables;
@@ -16,7 +17,7 @@ namespace Core.ViewModels
 {
 	public class RegisterViewModel : BaseViewModel
 	{
-		private readonly IAppService _service = Splat.Locator.CurrentMutable.GetService<IAppService>();
+		private readonly IAppService _service = Splat.Locator.Current.GetService<IAppService>();
 		private const string ModelKey = "ModelKey";
 
 		public RegisterViewModel()

@@ -22,7 +22,7 @@ namespace Core.ViewModels
 {
     public class UpdateViewModel : BaseViewModel
     {
-        private readonly Services.IAppService _service = Locator.CurrentMutable.GetService<Services.IAppService>();
+        private readonly Services.IAppService _service = Locator.Current.GetService<Services.IAppService>();
         public static VersionModel _Model = new VersionModel();
         private readonly Subject<bool> _subject_update_done = new Subject<bool>();
         private readonly Subject<int> _subject_update_progress = new Subject<int>();
@@ -211,7 +211,7 @@ namespace Core.ViewModels
                     Console.WriteLine("##### Already downloaded");
                     return _bins[url];
                 }
-                var fullUrl = "http://firmware.example/" + url;
+                var fullUrl = Constants.OnServer("http://firmware.example/") + url;
                 using (var webClient = new System.Net.WebClient())
                 {
                     byte[] data = webClient.DownloadData(fullUrl);

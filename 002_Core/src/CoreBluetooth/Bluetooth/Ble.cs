@@ -349,7 +349,7 @@ namespace CoreBluetooth.Bluetooth
 
       switch (this.Manager.CurrentType)
       {
-        case CoreBluetooth.Device.BluetoothType.Normal:
+        case CoreBluetooth.Type.Normal:
 
           // AppMode goes only to devices in the Normal type that expose the app service. A device
           // that offers only the OTA service stays as it is.

@@ -86,7 +86,7 @@ namespace CoreBluetooth.Bluetooth
             // packets go out.
             _file_count = _file.Count;
 
-            Manager.Init(this, BleListener.Type.Normal);
+            Manager.Init(this, Type.Normal);
             InProgress = true;
             Manager.LastCmd.ReadData = false;
             OnState(State.Init);
@@ -149,7 +149,7 @@ namespace CoreBluetooth.Bluetooth
 
                     // Connecting does not advance the state; the next step comes from the
                     // Connected callback while the state is still Connect.
-                    var ok = await BleManager.Resume(this, Manager.Device, BleListener.Type.Normal, true);
+                    var ok = await BleManager.Resume(this, Manager.Device, Type.Normal, true);
                     if (!ok)
                     {
                         Listener?.Debug($"{TAG} Error, Not Connected");

@@ -1,9 +1,7 @@
 using CORE;
 using CORE.Extensions;
 using CORE.Helpers;
-using CORE.Helpers.Extensions;
 using CORE.Language.Screens;
-using CORE.Models.Pump;
 using CORE.ViewModels;
 using CoreBluetooth.Helpers;
 using Plugin.BLE;

@@ -69,12 +69,12 @@ namespace CoreBluetooth.Handlers
         /// <summary>
         /// Little-endian: ToNumber(0x34, 0x12) is 0x1234, which is 4660.
         /// </summary>
-        public static int ToNumber(byte b1, byte b2)
+        public static int ToNumber(this byte b1, byte b2)
         {
             return b1 + (256 * (b2));
         }
 
-        public static int ToNumber(byte b1, byte b2, byte b3, byte b4)
+        public static int ToNumber(this byte b1, byte b2, byte b3, byte b4)
         {
             return b1 + (256 * (b2)) + (256 * 256 * (b3)) + (256 * 256 * 256 * (b4));
         }
@@ -144,7 +144,7 @@ namespace CoreBluetooth.Handlers
         /// Defaults match the framing layout built below, with the CRC at offsets 4 and 5. The
         /// higher index is removed first so the lower one is still valid.
         /// </summary>
-        public static bool CheckCRC16(byte[] bytes, int crc1 = 4, int crc2 = 5)
+        public static bool CheckCRC16(this byte[] bytes, int crc1 = 4, int crc2 = 5)
         {
             var checkCrcNumber = ToNumber(bytes[crc1], bytes[crc2]);
 

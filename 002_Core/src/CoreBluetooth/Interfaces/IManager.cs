@@ -47,7 +47,7 @@ namespace CoreBluetooth.Interfaces
         /// <summary>
         /// The current bluetooth device.
         /// </summary>
-        Device Device { get; }
+        CoreBluetooth.Bluetooth.Device Device { get; }
 
         /// <summary>
         /// Initialize the connexion with the app.

@@ -1,4 +1,4 @@
-using BSmart2;
+using CORE;
 
 namespace CORE.Language.Screens
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using CORE.Model;
 using CORE.Services;
-using CORE.Services.Dto.RALRAREX;
 
 namespace CORE.Services.Dto
 {

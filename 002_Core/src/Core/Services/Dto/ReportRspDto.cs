@@ -1,4 +1,3 @@
-using CORE.Services.Dto.RALRAREX;
 
 namespace CORE.Services.Dto
 {

@@ -1,3 +1,4 @@
+using System.Reactive;
 using System.Linq;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
@@ -19,7 +20,7 @@ namespace Core.ViewModels.Assistant
             var validate = this.WhenAnyValue(vm => vm.Phone, phone => !string.IsNullOrEmpty(phone));
             // The button shows only when a number is present and the device reports it can dial;
             // it starts hidden until the first value arrives.
-            _buttonVisible = validate.Select(visible => visible && CanMakePhoneCall).ToProperty(this, vm => vm.ButtonVisible, false);
+            _buttonVisible = validate.Select(visible => visible && CanMakePhoneCall).ToProperty(this, vm => vm.ButtonVisible, initialValue: false);
             // The command stays disabled while Phone is empty, so CallInternal never runs with a
             // blank number.
             Call = ReactiveCommand.Create(CallInternal, validate);
@@ -40,7 +41,7 @@ namespace Core.ViewModels.Assistant
         private ObservableAsPropertyHelper<bool> _buttonVisible;
         public bool ButtonVisible => _buttonVisible.Value;
 
-        public ReactiveCommand Call { get; }
+        public ReactiveCommand<Unit, Unit> Call { get; }
 
         /// <summary>
         /// Tries the service first, falling back to the saved number on any failure; an error is
@@ -62,8 +63,8 @@ namespace Core.ViewModels.Assistant
                 // a good cached number.
                 if (!string.IsNullOrEmpty(Phone))
                 {
-                    Data.HelplinePhone = Phone;
-                    Data.Save();
+                    Core.Storage.Settings.Data.HelplinePhone = Phone;
+                    Core.Storage.Settings.Data.Save();
                 }
                 
             }
@@ -71,13 +72,13 @@ namespace Core.ViewModels.Assistant
             {
                 // Nothing saved to fall back on, so the failure is surfaced and Phone keeps
                 // whatever value it had.
-                if (string.IsNullOrEmpty(Data.HelplinePhone))
+                if (string.IsNullOrEmpty(Core.Storage.Settings.Data.HelplinePhone))
                 {
                     OnError(ex);
                     return;
                 }
 
-                Phone = Data.HelplinePhone;
+                Phone = Core.Storage.Settings.Data.HelplinePhone;
                 
             }
             finally

@@ -1,4 +1,5 @@
 using System;
+using System.Reactive;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
 using System.Threading.Tasks;
@@ -23,7 +24,7 @@ namespace Core.ViewModels.Assistant
             WireCommand(Send);
         }
 
-        public ReactiveCommand Send { get; }
+        public ReactiveCommand<Unit, Unit> Send { get; }
 
         private async Task CreateOrderAsync()
         {

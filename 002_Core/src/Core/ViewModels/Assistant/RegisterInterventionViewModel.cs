@@ -34,7 +34,7 @@ namespace Core.ViewModels.Assistant
         }
         private string _service_name = "";
         
-        public ReactiveCommand Save { get; }
+        public ReactiveCommand<Unit, Unit> Save { get; }
 
         public Action<bool> OnSave { get; set; }
 

@@ -18,7 +18,7 @@ namespace Core.ViewModels.Assistant
     /// </summary>
     public class ViewInterventionsViewModel : BaseViewModel
     {
-        private readonly IAppService _service = Locator.CurrentMutable.GetService<IAppService>();
+        private readonly IAppService _service = Locator.Current.GetService<IAppService>();
 
         public InterventionModel Model { get; private set; }
 
@@ -108,8 +108,8 @@ namespace Core.ViewModels.Assistant
                         }
                         Model = rsp.Map<InterventionModel>();
                         // Overwrites the saved list so GetOfflineData later returns this result.
-                        Data.InterventionList = Model;
-                        Data.Save();
+                        Core.Storage.Settings.Data.InterventionList = Model;
+                        Core.Storage.Settings.Data.Save();
                         tc.TrySetResult(true);
                     });
             });
@@ -121,9 +121,9 @@ namespace Core.ViewModels.Assistant
         /// </summary>
         private bool GetOfflineData()
         {
-            if (Data.InterventionList == null) return false;
+            if (Core.Storage.Settings.Data.InterventionList == null) return false;
             
-            Model = Data.InterventionList;
+            Model = Core.Storage.Settings.Data.InterventionList;
             return true;
         }
 
@@ -134,7 +134,7 @@ namespace Core.ViewModels.Assistant
         public System.Collections.Generic.IList<Intervention> GetInterventionListForTruck(string code, string name)
         {
             // Lets this work before any fetch by reading the saved copy.
-            if (Model == null) Model = Data.InterventionList;
+            if (Model == null) Model = Core.Storage.Settings.Data.InterventionList;
             
             if (Model?.Interventions != null)
                 foreach (var item in Model.Interventions)

@@ -6,11 +6,10 @@ using System.Reactive.Threading.Tasks;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Core.Dto;
-using Core.Messages;
 using Core.Services;
 using Core.Storage;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 
 namespace Core.ViewModels.News
 {
@@ -18,7 +17,7 @@ namespace Core.ViewModels.News
     /// Paged news feed; CurrentPage holds the last page loaded, so the next request is CurrentPage
     /// + 1.
     /// </summary>
-    public class NewsListViewModel : BaseViewModel
+    public partial class NewsListViewModel : BaseViewModel
     {
         private readonly ReactiveList<NewsViewModel> _items;
         
@@ -38,18 +37,18 @@ namespace Core.ViewModels.News
 
         public IReadOnlyReactiveList<NewsViewModel> Items => _items;
 
-        public ReactiveCommand OnLoadMore { get; }
+        public ReactiveCommand<Unit, Unit> OnLoadMore { get; }
 
         public bool CanLoadMore => CurrentPage <= TotalPages;
 
         [Reactive]
-        public int CurrentPage { get; private set; }
+        public partial int CurrentPage { get; private set; }
 
         [Reactive]
-        public int TotalPages { get; private set; }
+        public partial int TotalPages { get; private set; }
 
         [Reactive]
-        public bool IsLoadingMore { get; private set; }
+        public partial bool IsLoadingMore { get; private set; }
 
         public void LoadMoreItems()
         {

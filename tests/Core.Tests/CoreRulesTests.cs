@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Core.Dto;
+using Core.Extensions;
+using Core.Model;
+using CORE.Helpers;
+using CORE.Storage;
+using CORE.ViewModels;
+using CoreBluetooth;
+using CoreBluetooth.Device;
+using CoreBluetooth.Handlers;
+using Ralrarex.Core.Extensions;
+using Xunit;
+
+namespace Core.Tests
+{
+    public class CoreRulesTests
+    {
+        static CoreRulesTests()
+        {
+            CORE.AppBootstrapper.Initialize();
+            Core.AppBootstrapper.Initialize();
+        }
+
+        [Fact]
+        public void MapsRegisteredAtStartMapDtosToModels()
+        {
+            Assert.True(new LoginRequestDto { token = "t", user = new UserDto { sound = 1 } }.Map<LoginModel>().Sound);
+
+            var trucks = new List<TruckDto> { new TruckDto { code = "CR-12345", name_number = "One", guid = "bad" } }.Map<List<TruckModel>>();
+            Assert.Equal(Guid.Empty, Assert.Single(trucks).Device);
+            Assert.Equal("One", trucks[0].Name);
+            Assert.Equal("Empty", trucks[0].Map<TruckDto>().cover_name);
+        }
+
+        [Fact]
+        public void ActionsAreCountedPerMonthFromTheFirstActionToNow()
+        {
+            var now = DateTime.Now;
+            var list = new List<ActionsDto>
+            {
+                new ActionsDto { code = "c", action = (int)ActionType.Uncover, date = now.FromDateTime() },
+                new ActionsDto { code = "c", action = (int)ActionType.Uncover, date = now.FromDateTime() },
+                new ActionsDto { code = "c", action = (int)ActionType.Cover, date = now.AddYears(-1).FromDateTime() },
+            };
+
+            var model = list.MapToActionsModel();
+
+            Assert.Equal(new[] { now.Year - 1, now.Year }, model.Years.Keys.OrderBy(y => y));
+            Assert.Equal(2, model.Years[now.Year].TotalOpen);
+            Assert.Equal(1, model.Years[now.Year - 1].Months[now.Month].TotalClose);
+            Assert.DoesNotContain(now.Month - 1, model.Years[now.Year - 1].Months.Keys);
+        }
+
+        [Fact]
+        public void AssistanceCentresAreGroupedByCityWithTheirPositionInAnyLanguage()
+        {
+            var before = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("it-IT");
+            try
+            {
+                var model = new List<AssistanceCentersDto>
+                {
+                    new AssistanceCentersDto { title = "A", city = "Roma", position = "41.9;12.5" },
+                    new AssistanceCentersDto { title = "B", city = "Milano", position = "45.46;9.19" },
+                    new AssistanceCentersDto { title = "C", city = "Milano", position = "bad" },
+                }.MapToAssistanceModel();
+
+                Assert.Equal(new[] { "Milano", "Roma" }, model.AssistanceCitys.Skip(1).Select(c => c.City));
+                var milano = model.AssistanceCitys[1].AssistanceCenters;
+                Assert.Equal(45.46, milano[0].Position.Latitude);
+                Assert.Null(milano[1].Position);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = before;
+            }
+        }
+
+        [Fact]
+        public async Task PinOfSixDigitsIsTheLocalAdminAndOtherLengthsAreRefused()
+        {
+            var manager = new UserManager();
+
+            Assert.False(await manager.TryLogin("admin@b.it", "12345", false));
+            Assert.Equal(LoginType.WrongPin, Settings.LoginType);
+
+            Assert.False(await manager.TryLogin("admin@b.it", "999999", false));
+            Assert.True(await manager.TryLogin("admin@b.it", Settings.PinAdmin, false));
+            Assert.Equal(LoginType.Admin, Settings.LoginType);
+        }
+
+        [Fact]
+        public async Task AdminPinChangesOnlyFromTheRightSixDigitPin()
+        {
+            var service = new CORE.Service();
+            var pin = Settings.PinAdmin;
+
+            Assert.False(await service.ChangePinAdmin("999999", "123456"));
+            Assert.True(await service.ChangePinAdmin(pin, "654321"));
+            Assert.True(await service.LoginAdmin("654321"));
+            Assert.True(await service.ChangePinAdmin("654321", pin));
+        }
+
+        [Fact]
+        public void BootloaderFramesCarryACrcThatDetectsACorruptByte()
+        {
+            var frame = Packet.Reset();
+            Assert.Equal(Packet.StartByte, frame[0]);
+            Assert.Equal(Packet.FramingPacketType.Command, frame[1]);
+            Assert.Equal(frame.Length - 6, frame[2].ToNumber(frame[3]));
+            Assert.True(frame.CheckCRC16());
+
+            frame[6] ^= 0xFF;
+            Assert.False(frame.CheckCRC16());
+        }
+
+        [Fact]
+        public void PumpCommandsAreFormattedWithPaddedValues()
+        {
+            Assert.Equal("!WI040#00016\r", Encoding.ASCII.GetString(Command.WI("040", 16)));
+            Assert.Equal("!RI040\r", Encoding.ASCII.GetString(Command.RI("040")));
+        }
+
+        [Fact]
+        public void CharacteristicValuesAreDecodedLittleEndian()
+        {
+            Assert.Equal(388f, new CharacteristicListener.Args(new byte[] { 0x84, 0x01 }).SFloatValue);
+            Assert.Equal(12.3f, new CharacteristicListener.Args(new byte[] { 0x7B, 0xF0 }).SFloatValue, 3);
+            var pair = new CharacteristicListener.Args(new byte[] { 0x02, 0x00, 0xFF, 0xFF });
+            Assert.Equal(2, pair.Int16LeftValue);
+            Assert.Equal(-1, pair.Int16RightValue);
+            Assert.Equal(70000, new CharacteristicListener.Args(BitConverter.GetBytes(70000)).Int32Value);
+        }
+    }
+}
