@@ -74,7 +74,6 @@ namespace Android.App
         public FragmentManager FragmentManager { get; } = new FragmentManager();
         public bool IsFinishing { get; internal set; }
         public bool IsDestroyed { get; internal set; }
-        public string Title => ((ActivityAttribute)Attribute.GetCustomAttribute(GetType(), typeof(ActivityAttribute)))?.Label ?? GetType().Name;
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
@@ -103,13 +102,13 @@ namespace Android.App
         /// <summary>Moves the fragments the activity hosts along with it (0 gone, 2 view, 3 started, 4 resumed).</summary>
         internal virtual void StateChanged(int state) { }
 
-        public void SetContentView(int layoutResID)
+        public virtual void SetContentView(int layoutResID)
         {
             Content.RemoveAllViews();
             LayoutInflater.Inflate(layoutResID, Content, true);
         }
 
-        public void SetContentView(View view)
+        public virtual void SetContentView(View view)
         {
             Content.RemoveAllViews();
             Content.AddView(view);
@@ -191,7 +190,7 @@ namespace Android.App
         /// <summary>What the back key does while the dialog is on top.</summary>
         public virtual void OnBackPressed()
         {
-            if (Cancelable) Cancel();
+            if (Fragment?.Cancelable ?? Cancelable) Cancel();
         }
 
         /// <summary>The user's answer through the host's `dialog` command.</summary>

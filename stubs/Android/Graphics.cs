@@ -60,4 +60,9 @@ namespace Android.Graphics.Drawables
         internal string Source { get; }
         public override string ToString() => Source;
     }
+
+    public class ColorDrawable : Drawable
+    {
+        public ColorDrawable(Color color) : base(color.ToString()) { }
+    }
 }

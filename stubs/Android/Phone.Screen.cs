@@ -52,6 +52,7 @@ namespace Android
         {
             string Need(int count) => args.Length < count ? throw new ArgumentException($"{command}: missing argument ({Commands})") : null;
             int Number(int index) => int.Parse(args[index], CultureInfo.InvariantCulture);
+            if (!Regex.IsMatch(Commands, $@"(^|\| ){Regex.Escape(command)}\b")) return $"unknown command {command} ({Commands})";
             switch (command)
             {
                 case "screen": return null;
@@ -151,7 +152,7 @@ namespace Android
                     seekBar.Seek(number(1));
                     return null;
             }
-            return $"unknown command {command} ({Commands})";
+            return null;
         }
 
         static string Done(bool handled) => null;

@@ -84,6 +84,12 @@ namespace Android
 
         void Boot(Assembly app)
         {
+            foreach (var activity in Enumerable.Reverse(stack).ToList()) Remove(activity, false, true);
+            dialogs.Clear();
+            photos.Clear();
+            pick = null;
+            Hud = null;
+            Focused = null;
             resources = new AppResources(app);
             Android.App.Application.SynchronizationContext = SynchronizationContext;
             RxApp.MainThreadScheduler = new System.Reactive.Concurrency.SynchronizationContextScheduler(SynchronizationContext);
@@ -255,7 +261,7 @@ namespace Android
             Post(() => Remove(activity, true));
         }
 
-        void Remove(Activity activity, bool resumeBelow)
+        void Remove(Activity activity, bool resumeBelow, bool quiet = false)
         {
             int index = stack.IndexOf(activity);
             if (index < 0) return;
@@ -274,7 +280,7 @@ namespace Android
             }
             activity.PerformStop();
             activity.PerformDestroy();
-            if (stack.Count == 0) Print("(the app has closed its last screen)");
+            if (stack.Count == 0 && !quiet) Print("(the app has closed its last screen)");
         }
 
         /// <summary>An intent for another app: printed; a picture request waits for the user's `photo PATH`.</summary>

@@ -20,6 +20,7 @@ namespace Android.Support.V4.App
     public class Fragment : Java.Lang.Object
     {
         internal int State;
+        internal bool Detached;
         internal FragmentManager Manager;
         internal ViewGroup Container;
         internal FragmentManager Children;
@@ -153,12 +154,15 @@ namespace Android.Support.V4.App
             fragment.Container = container;
             if (tag != null) fragment.Tag = tag;
             if (!Added.Contains(fragment)) Added.Add(fragment);
+            fragment.Detached = false;
             fragment.MoveTo(Math.Min(upTo, HostState));
         }
 
+        /// <summary>Takes the fragment off the screen: kept (detached, as in the back stack) or destroyed.</summary>
         internal void Detach(Fragment fragment, bool destroy)
         {
             fragment.MoveTo(destroy ? 0 : 1);
+            fragment.Detached = !destroy;
             if (destroy) Added.Remove(fragment);
         }
 
@@ -169,7 +173,7 @@ namespace Android.Support.V4.App
         {
             state = hostState;
             foreach (var fragment in Added.ToList())
-                if (fragment.State != 1 || hostState < 1) fragment.MoveTo(hostState);
+                if (!fragment.Detached || hostState < 1) fragment.MoveTo(hostState);
         }
     }
 

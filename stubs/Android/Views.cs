@@ -24,6 +24,8 @@ namespace Android.Views
     [Flags]
     public enum WindowManagerFlags { KeepScreenOn = 128, Fullscreen = 1024 }
 
+    public enum WindowFeatures { NoTitle = 1 }
+
     public interface IViewParent
     {
     }
@@ -299,6 +301,8 @@ namespace Android.Views
         public void AddFlags(WindowManagerFlags flags) => Flags |= flags;
         public void ClearFlags(WindowManagerFlags flags) => Flags &= ~flags;
         public void SetBackgroundDrawableResource(int resid) { }
+        public void SetBackgroundDrawable(Drawable drawable) { }
+        public bool RequestFeature(WindowFeatures featureId) => true;
     }
 
     /// <summary>A view animation: it changes nothing on screen and ends after its duration.</summary>
