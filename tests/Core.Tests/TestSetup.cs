@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
+using Xunit;
+
+// The app keeps its language, settings and services in static state, as on a phone: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Core.Tests
 {
