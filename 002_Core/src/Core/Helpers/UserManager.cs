@@ -69,7 +69,7 @@ namespace CORE.Helpers
 			Settings.LoginType = LoginType.None;
 			var token = Service.Token;
 			Service.Token = null;
-			return _service.LogoutAsync(new { param = token });
+			return _service.LogoutAsync(new { param = token }, token);
 		}
 
 		public async Task<bool> TryLogin(string email, string password, bool rememberMe)

@@ -201,7 +201,7 @@ namespace CORE.ViewModels
             ResponseDto<LoginRspDto> request = await AppViewModel.Wrap(Service.ChangeUserData(new ChangeDataDto
             {
                 company_name = userData.company_name,
-                nation = userData.name,
+                nation = userData.nation,
                 email = userData.email,
                 name = userData.name
             }, ""));
