@@ -13,7 +13,7 @@ namespace Droid
 		/// entries in this class share the 0x7F0A prefix. Any other prefix would make the lookup
 		/// resolve to a different resource type.
 		/// </summary>
-		public class Id
+		public partial class Id
 		{
 			
 			/// <summary>
@@ -975,7 +975,7 @@ namespace Droid
 		/// 0x7F040000, which is entry 0. Layouts named activity_* set up screens, item_* set up
 		/// list rows, and view_* set up reusable views.
 		/// </summary>
-		public class Layout
+		public partial class Layout
 		{
 			
 			public const int abc_action_bar_title_item = 2130968576;
@@ -1200,7 +1200,7 @@ namespace Droid
 		/// 0x7F030000. When the icon is picked, Android chooses the density variant that suits the
 		/// device.
 		/// </summary>
-		public class Mipmap
+		public partial class Mipmap
 		{
 			
 			public const int ic_launcher = 2130903040;

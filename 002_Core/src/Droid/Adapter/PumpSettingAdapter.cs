@@ -113,7 +113,7 @@ namespace Droid.Adapter
                     .Where(vm => vm != null)
                     .Subscribe(vm =>
                     {
-                        (vm as ISupportsActivation)?.Activator.Activate();
+                        (vm as IActivatableViewModel)?.Activator.Activate();
                     });
 
                 this.OneWayBind(ViewModel, vm => vm.Icon, v => v.Icon, icon => (int)icon);

@@ -5,6 +5,7 @@ using Android.Widget;
 using Splat;
 using CORE;
 using CORE.Storage;
+using Ralrarex.Droid.Utils;
 
 namespace Droid.Dialogs
 {

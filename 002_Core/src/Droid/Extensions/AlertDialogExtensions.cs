@@ -15,7 +15,7 @@ namespace Droid.Extensions
         /// Shows the dialog before touching its window and buttons, since GetButton returns null
         /// until the dialog has been shown.
         /// </summary>
-        public static void ShowWithTheme(this AlertDialog This, int[] buttons)
+        public static void ShowWithTheme(this AlertDialog This, params int[] buttons)
         {
             This.Show();
             This.Window.SetBackgroundDrawableResource(Resource.Drawable.login_bg);

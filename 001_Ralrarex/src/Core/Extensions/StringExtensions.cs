@@ -1,0 +1,7 @@
+namespace Ralrarex.Core.Extensions
+{
+    public static class StringExtensions
+    {
+        public static bool IsNullOrEmpty(this string value) => string.IsNullOrEmpty(value);
+    }
+}

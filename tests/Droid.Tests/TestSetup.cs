@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using Android;
+using Android.App;
+using Android.OS;
+using Android.Support.V7.App;
+using Android.Views;
+using Xunit;
+
+// The phone and the app keep static state: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Droid.Tests
+{
+    static class TestSetup
+    {
+        public static readonly string DataDir = Path.Combine(Path.GetTempPath(), "droid-tests-" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>
+        /// Settings and Core's cache go to a fresh folder for this test run.
+        /// </summary>
+        [ModuleInitializer]
+        internal static void Init()
+        {
+            Directory.CreateDirectory(DataDir);
+            System.Environment.SetEnvironmentVariable("APP_DATA_DIR", DataDir);
+            System.Environment.SetEnvironmentVariable("HOME", DataDir);
+        }
+    }
+
+    /// <summary>
+    /// The phone with the app (Droid.dll) on it; a test shows its views in a screen of its own.
+    /// </summary>
+    static class App
+    {
+        static Phone _phone;
+
+        public static Phone Phone
+        {
+            get
+            {
+                if (_phone == null)
+                {
+                    // Without a MainLauncher activity the start stops after the app's resources are read.
+                    try { Phone.Start(typeof(Resource).Assembly, TextWriter.Null); }
+                    catch (InvalidOperationException e) when (e.Message.Contains("MainLauncher")) { }
+                    _phone = Phone.Current;
+                }
+                return _phone;
+            }
+        }
+
+        public static HostActivity Show(Func<Activity, View> content)
+        {
+            HostActivity.Content = content;
+            HostActivity.Shown = null;
+            Phone.Send(() => Application.Context.StartActivity(typeof(HostActivity)));
+            Assert.True(Phone.WaitFor(() => HostActivity.Shown != null));
+            return HostActivity.Shown;
+        }
+    }
+
+    public class HostActivity : AppCompatActivity
+    {
+        internal static Func<Activity, View> Content;
+        internal static HostActivity Shown;
+
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            SetContentView(Content(this));
+            Shown = this;
+        }
+    }
+}
