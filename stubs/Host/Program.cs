@@ -19,6 +19,8 @@ namespace Host
                 Console.Error.WriteLine($"No app at {appPath}. Usage: Host [path/to/Droid.dll] [commands-file]");
                 return 2;
             }
+            // The pump and the truck cover the user has nearby, advertising on the phone's Bluetooth.
+            Devices.SimulatedDevices.Register();
             var app = Assembly.LoadFrom(Path.GetFullPath(appPath));
             var phone = Phone.Start(app);
             Console.WriteLine(phone.Screen());

@@ -373,15 +373,16 @@ namespace CoreBluetooth.Device
             }
 
             // Register "040" value 2 is sent when the padlock is on and 1 when it is off.
-            // Info.IsPadlockOn is flipped locally only after a successful write, and C_AppStatus
-            // notifications can overwrite it later.
+            // Info.IsPadlockOn is set locally to the written state only after a successful write,
+            // and C_AppStatus notifications (which can come before the write returns) report the
+            // pump's own state.
             var operation = Info.IsPadlockOn ? 2 : 1;
 
             var success = await Send(Command.WI("040", operation), 3);
 
             if (success)
             {
-                Info.IsPadlockOn = !Info.IsPadlockOn;
+                Info.IsPadlockOn = operation == 1;
             }
 
             return true;

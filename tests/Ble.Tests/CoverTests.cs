@@ -1,0 +1,229 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reactive.Linq;
+using System.Reactive.Threading.Tasks;
+using System.Threading.Tasks;
+using Core.Screens;
+using CoreBluetooth;
+using CoreBluetooth.Bluetooth;
+using CoreBluetooth.Interfaces;
+using Devices;
+using Xunit;
+using static Ble.Tests.TestSetup;
+
+namespace Ble.Tests
+{
+    public class CoverTests
+    {
+        static SimulatedCover Cover => SimulatedDevices.Cover;
+
+        static BleNormal Ble => BleManager.Instance.BleNormal;
+
+        /// <summary>
+        /// Connects (or keeps the link to) the cover as the cover's screens do, with a listener
+        /// that records what the app is told.
+        /// </summary>
+        static async Task<Recorder> Connected(CoreBluetooth.Type type = CoreBluetooth.Type.Normal)
+        {
+            var recorder = new Recorder();
+            Assert.True(await BleManager.Resume(recorder, new Device(Cover.Name), type));
+            return recorder;
+        }
+
+        [Fact]
+        public async Task ResumeConnectsAndThePollingReportsTheCover()
+        {
+            await BleManager.Stop();
+            var recorder = await Connected();
+            Assert.True(recorder.Has("connected"));
+
+            // As the cover's home screen does once connected.
+            BleManager.Instance.LastCmd.ReadData = true;
+            try
+            {
+                await Until(() => recorder.Has($"percent {Cover.CoverPercent}"), "the cover position");
+                Cover.RemoteButtons = 0x10;
+                await Until(() => recorder.Has("Open True") && recorder.Has("type RF"), "the remote's open button");
+                recorder.Clear();
+                Cover.RemoteButtons = 0;
+                await Until(() => recorder.Has("Open False") && recorder.Has("type None"), "the remote released");
+            }
+            finally
+            {
+                BleManager.Instance.LastCmd.ReadData = false;
+            }
+        }
+
+        [Fact]
+        public async Task OpenAndCloseRunUntilTheCoverEndsTheMove()
+        {
+            var recorder = await Connected();
+            var (opens, closes) = (Cover.OpenCount, Cover.CloseCount);
+
+            Ble.Open();
+            await Until(() => recorder.Has("end") && recorder.Has("percent 0"), "the cover open");
+            recorder.Clear();
+            Ble.Close();
+            await Until(() => recorder.Has("end") && recorder.Has("percent 100"), "the cover closed");
+
+            Assert.Equal((opens + 1, closes + 1), (Cover.OpenCount, Cover.CloseCount));
+        }
+
+        [Fact]
+        public async Task VibrateRunsUntilStopAllCmds()
+        {
+            await Connected();
+
+            Ble.Vibrate();
+            await Until(() => Cover.Moving == SimulatedCover.Motion.Vibrate, "vibrating");
+            Ble.StopAllCmds();
+            await Until(() => Cover.Moving == SimulatedCover.Motion.None, "stopped");
+        }
+
+        [Fact]
+        public async Task EmergencyStopRefusesMovesUntilStopAllCmds()
+        {
+            var recorder = await Connected();
+
+            Ble.EmergencyStop();
+            await Until(() => Cover.EmergencyStopped, "the emergency stop");
+            Ble.Close();
+            await Until(() => recorder.Has("error " + TBluetooth.Error), "the ERROR answer reported");
+            Ble.StopAllCmds();
+            await Until(() => !Cover.EmergencyStopped, "the emergency stop released");
+        }
+
+        [Fact]
+        public async Task AFaultAnswerReportsTroubleAndEndsTheCommand()
+        {
+            var recorder = await Connected();
+            Cover.Faulty = true;
+            try
+            {
+                Ble.Close();
+                await Until(() => recorder.Has("trouble") && recorder.Has("end"), "the FAULT answer reported");
+            }
+            finally
+            {
+                Cover.Faulty = false;
+            }
+        }
+
+        [Fact]
+        public async Task GetActionsReadsTheCounters()
+        {
+            await Connected();
+
+            Assert.Equal((Cover.OpenCount, Cover.CloseCount), await Ble.GetActions());
+        }
+
+        [Fact]
+        public async Task VersionsAreReadFromTheCover()
+        {
+            await Connected();
+
+            Assert.Equal("1.2.3", await Ble.GetTelranexVersion());
+            Assert.Equal("1.4.2", Ble.GetBleVersion());
+        }
+
+        [Fact]
+        public async Task FlashTelranexWritesTheImage()
+        {
+            var recorder = await Connected(CoreBluetooth.Type.Bootloader);
+            var image = Enumerable.Range(0, 600).Select(i => (byte)(i * 7)).ToArray();
+            var bootloader = BleManager.Instance.BleBootloader;
+            var done = bootloader.WhenBootloaderDone.FirstAsync().ToTask();
+
+            bootloader.FlashTelranex(image, recorder);
+
+            Assert.True(await done.WaitAsync(TimeSpan.FromSeconds(20)));
+            Assert.Equal(image, Cover.FirmwareImage);
+            await Until(() => recorder.Has("notify done"), "the progress done");
+        }
+
+        [Fact]
+        public async Task OtaStartUploadsTheImage()
+        {
+            var recorder = await Connected();
+            var image = Enumerable.Range(0, 300).Select(i => (byte)(i * 3)).ToArray();
+            var done = BleManager.Instance.BleOTA.WhenUpdateDone.FirstAsync().ToTask();
+
+            BleManager.Instance.BleOTA.Start(image.ToList(), recorder);
+
+            Assert.True(await done.WaitAsync(TimeSpan.FromSeconds(30)));
+            Assert.Equal(image, Cover.BleImage);
+        }
+
+        [Fact]
+        public async Task RenameWritesTheNameAndTheCode()
+        {
+            var serial = Cover.Name == "CR-5M3X8" ? "7K2Q9" : "5M3X8";
+            var code = "HW12345678LT87654321" + serial;
+            await Connected(CoreBluetooth.Type.Rename);
+
+            Assert.True(await BleManager.Instance.BleRename.Rename(code, (progress, text) => { }));
+
+            Assert.Equal(("CR-" + serial, code), (Cover.Name, Cover.Code));
+        }
+
+        [Fact]
+        public async Task GuidFinderFindsTheCoverByName()
+        {
+            Assert.Equal(Cover.Id, await GuidFinder.Find(Cover.Name));
+        }
+
+        [Fact]
+        public async Task ALostConnectionIsReportedAndResumeConnectsAgain()
+        {
+            var recorder = await Connected();
+
+            Cover.LoseConnection("Out of range");
+
+            await Until(() => recorder.Has("disconnected") && !BleManager.Instance.IsConnected, "the link lost");
+            Assert.True(await BleManager.Resume(recorder, new Device(Cover.Name), CoreBluetooth.Type.Normal));
+        }
+
+        /// <summary>
+        /// The app's side of the link: records each callback as a line.
+        /// </summary>
+        sealed class Recorder : IConnexion, INotify
+        {
+            readonly List<string> _lines = new List<string>();
+
+            public bool Has(string line)
+            {
+                lock (_lines) return _lines.Contains(line);
+            }
+
+            public void Clear()
+            {
+                lock (_lines) _lines.Clear();
+            }
+
+            void Add(string line)
+            {
+                lock (_lines) _lines.Add(line);
+            }
+
+            public void ShowToast(string msg) => Add("toast " + msg);
+            public void Error(string err) => Add("error " + err);
+            public void ShowLoading() { }
+            public void HideLoading() { }
+            public void Connected(string fw) => Add("connected");
+            public void Disconnected() => Add("disconnected");
+            public void MechanicalKey(bool off) { }
+            public void ReqUpdate() => Add("update requested");
+            public void Trouble() => Add("trouble");
+            public void EndCmd() => Add("end");
+            public void StatusTypeUpdate(StatusType type) => Add("type " + type);
+            public void StatusUpdate(Status status, bool value) => Add($"{status} {value}");
+            public void CoverPercent(int percent) => Add("percent " + percent);
+            public void Debug(string msg) { }
+            void INotify.Start() { }
+            void INotify.Error() => Add("notify error");
+            void INotify.Update(int progress) { }
+            void INotify.Done() => Add("notify done");
+        }
+    }
+}
