@@ -76,10 +76,10 @@ namespace Android
             }
             return Send(() => pick != null && command != "back" && command != "screen"
                 ? "the gallery is open: `photo PATH` picks a picture, `back` cancels"
-                : Act(command, args, Rest(line, 2), Need, Number));
+                : Act(command, args, Rest(line, 2), Need, Number, Rest(line, 1)));
         }
 
-        string Act(string command, string[] args, string text, Func<int, string> need, Func<int, int> number)
+        string Act(string command, string[] args, string text, Func<int, string> need, Func<int, int> number, string target)
         {
             switch (command)
             {
@@ -94,7 +94,8 @@ namespace Android
                     return (Dialogs.LastOrDefault() ?? throw new InvalidOperationException("no dialog is shown")).Answer(args[0].ToLowerInvariant());
             }
             need(1);
-            var view = Find(args[0]);
+            // A tap names a view by its id or by the text it shows, spaces included.
+            var view = Find(command is "click" or "check" or "longclick" or "press" or "release" ? target : args[0]);
             switch (command)
             {
                 case "click":

@@ -42,10 +42,7 @@ namespace Droid.Tests
             {
                 if (_phone == null)
                 {
-                    // Without a MainLauncher activity the start stops after the app's resources are read.
-                    try { Phone.Start(typeof(Resource).Assembly, TextWriter.Null); }
-                    catch (InvalidOperationException e) when (e.Message.Contains("MainLauncher")) { }
-                    _phone = Phone.Current;
+                    _phone = Phone.Start(typeof(Resource).Assembly, TextWriter.Null);
                 }
                 return _phone;
             }

@@ -1,4 +1,4 @@
-namespace Core
+namespace Core.ViewModels
 {
     public enum ActionsType
     {
@@ -6,7 +6,10 @@ namespace Core
         Year,
         AllActions
     }
+}
 
+namespace Core
+{
     /// <summary>
     /// An action as the server counts it: Uncover opens the cover, Cover closes it.
     /// </summary>

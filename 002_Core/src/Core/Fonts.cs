@@ -7,6 +7,7 @@ namespace Core
     public enum Fonts
     {
         Regular = 10,
-        Bold = 11
+        Bold = 11,
+        GOTHAM_MEDIUM = 12
     }
 }

@@ -24,6 +24,8 @@ namespace CORE
 
         public static string Graphics => "home_graphics".Translate();
         public static string Diagnosis => "home_diagnosis".Translate();
+        public static string Reporting => "home_reporting".Translate();
+        public static string UnitOfMeasure => "home_unit_of_measure".Translate();
         public static string RealtimeData => "home_realtime_data".Translate();
         public static string WorkTimer => "home_work_timer".Translate();
         public static string Shutdowns => "home_shutdowns".Translate();

@@ -7,6 +7,7 @@ using Microsoft.AppCenter.Crashes;
 using Ralrarex.Droid.Utils;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
+using CORE;
 
 namespace Droid
 {

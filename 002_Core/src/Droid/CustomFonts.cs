@@ -18,3 +18,16 @@ namespace Droid
         TstarProHeadline = CORE.FontType.TSTARPROHeadline
     }
 }
+
+namespace Droid
+{
+    /// <summary>
+    /// The pump screens' typefaces, read by FontManager.Get(Enum) from "Fonts/Jost-Medium.ttf" and so on.
+    /// </summary>
+    public enum TFont
+    {
+        GalanoGrotesqueBold,
+        JostMedium,
+        JostRegular
+    }
+}

@@ -1223,7 +1223,7 @@ namespace Droid
 		/// type byte 0x08: close = 2131230720 = 0x7F080000 and open = 0x7F080001. To read their
 		/// bytes, call Resources.OpenRawResource with the id.
 		/// </summary>
-		public class Raw
+		public partial class Raw
 		{
 			
 			public const int close = 2131230720;

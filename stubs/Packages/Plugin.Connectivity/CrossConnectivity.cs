@@ -62,7 +62,7 @@ namespace Plugin.Connectivity
             {
                 try
                 {
-                    await client.ConnectAsync(host, port, timeout.Token);
+                    await client.ConnectAsync(host, port, timeout.Token).ConfigureAwait(false);
                     return true;
                 }
                 catch (SocketException)

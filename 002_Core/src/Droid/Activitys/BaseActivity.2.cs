@@ -11,6 +11,7 @@ using Droid;
 using ReactiveUI.AndroidSupport;
 using CORE.Services.Dto;
 using CORE.ViewModels;
+using Core.ViewModels;
 using Plugin.BLE.Abstractions.Contracts;
 using CORE.Helpers;
 using Android.Views;
@@ -23,6 +24,7 @@ using Droid.Extensions;
 using System.Threading;
 using System.Threading.Tasks;
 using CoreBluetooth.Device;
+using ReactiveUI;
 using AlertDialog = Android.Support.V7.App.AlertDialog;
 
 namespace Droid.Activitys
@@ -209,7 +211,7 @@ namespace Droid.Activitys
             return _checkPremissionTaskCompletionSource.Task;
         }
 
-        public async void ConnectToDeviceAndGoToHomePage(IDevice device)
+        public async void ConnectToDeviceAndGoToHomePage(IDevice device = null)
         {
             // A null device means no real pump was picked, so a demo pump is connected instead of
             // a Bluetooth one.
@@ -354,5 +356,64 @@ namespace Droid.Activitys
             return true;
         }
 
+    }
+
+    public abstract class BaseActivity<T> : BaseActivity, IViewFor<T>
+        where T : ReactiveObject
+    {
+        bool _isActive;
+        IDisposable _activatedDisp;
+
+        public T ViewModel
+        {
+            get => _viewModel;
+            set
+            {
+                // The old activation is disposed before the model is swapped, so the previous
+                // model never stays active.
+                _activatedDisp?.Dispose();
+                this.RaiseAndSetIfChanged(ref _viewModel, value);
+                ActivateViewModel();
+            }
+        }
+        T _viewModel;
+
+        object IViewFor.ViewModel
+        {
+            get { return _viewModel; }
+            set { ViewModel = (T)value; }
+        }
+
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+        }
+
+        protected override void OnResume()
+        {
+            base.OnResume();
+            // The flag is set before ActivateViewModel, which activates only while the activity is
+            // active; the same call in OnPause disposes the activation without starting a new one.
+            _isActive = true;
+
+            ActivateViewModel();
+        }
+
+        protected override void OnPause()
+        {
+            base.OnPause();
+            _isActive = false;
+
+            ActivateViewModel();
+        }
+
+        void ActivateViewModel()
+        {
+            _activatedDisp?.Dispose();
+
+            if (ViewModel is IActivatableViewModel vmSupportingActivation
+                && _isActive)
+                _activatedDisp = vmSupportingActivation.Activator.Activate();
+        }
     }
 }

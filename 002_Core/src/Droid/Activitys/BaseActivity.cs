@@ -21,67 +21,6 @@ using CoreBluetooth.Device;
 
 namespace Droid.Activitys
 {
-    public abstract class BaseActivity<T> : BaseActivity, IViewFor<T>
-        where T : ReactiveObject
-    {
-        bool _isActive;
-        IDisposable _activatedDisp;
-
-        public T ViewModel
-        {
-            get => _viewModel;
-            set
-            {
-                // The old activation is disposed before the model is swapped, so the previous
-                // model never stays active.
-                _activatedDisp?.Dispose();
-                this.RaiseAndSetIfChanged(ref _viewModel, value);
-                ActivateViewModel();
-            }
-        }
-        T _viewModel;
-
-        object IViewFor.ViewModel
-        {
-            get { return _viewModel; }
-            set { ViewModel = (T)value; }
-        }
-
-        protected override void OnCreate(Bundle savedInstanceState)
-        {
-            base.OnCreate(savedInstanceState);
-        }
-
-        protected override void OnResume()
-        {
-            base.OnResume();
-            // The flag is set before ActivateViewModel, which activates only while the activity is
-            // active; the same call in OnPause disposes the activation without starting a new one.
-            _isActive = true;
-
-            ActivateViewModel();
-        }
-
-        protected override void OnPause()
-        {
-            base.OnPause();
-            _isActive = false;
-
-            ActivateViewModel();
-        }
-
-        void ActivateViewModel()
-        {
-            _activatedDisp?.Dispose();
-
-            if (ViewModel is ISupportsActivation vmSupportingActivation
-                && _isActive)
-                _activatedDisp = vmSupportingActivation.Activator.Activate();
-        }
-    }
-
-
-
     public abstract class BaseActivity : BleActivity
     {
         PumpPairingDialog _dialogPairing;

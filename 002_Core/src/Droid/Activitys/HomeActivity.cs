@@ -16,13 +16,11 @@ using Droid.Fragments;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using CORE.ViewModels;
-using CoreBluetooth.Device.ConnexionState;
+using static CoreBluetooth.Device.ConnexionState;
 using Droid.Dialogs;
 using FFImageLoading;
 using FFImageLoading.Transformations;
-using Device = CoreBluetooth.Device.ConnexionState.Device;
 using Android.Support.V4.App;
-using Ralrarex.Droid.Bindings;
 using Android.Support.V4.View;
 using Ralrarex.Droid.Utils;
 using Ralrarex.Common;
@@ -33,7 +31,7 @@ using Support = Android.Support.V4.App.Fragment;
 namespace Droid.Activitys
 {
     [Activity(Label = "HomeActivity", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
-    public class HomeActivity : BaseActivity, Fragments.INavigator
+    public class HomeActivity : Base.BaseMenuActivity, Fragments.INavigator
     {
         PumpGraphicsFragment _graphFragment;
         PumpSettingsFragment _settingsFragment;
@@ -115,7 +113,7 @@ namespace Droid.Activitys
         {
             try
             {
-                await Device.ConnexionState.Device.TooglePadlock();
+                await Device.TooglePadlock();
             }
             catch (Exception ex)
             {
@@ -127,9 +125,9 @@ namespace Droid.Activitys
         {
             // Remote control takes priority over the padlock; the plain icon shows only when
             // neither flag is set.
-            if(Device.ConnexionState.Device.Info.IsRemoteControlled)
+            if(Device.Info.IsRemoteControlled)
                 imgPadlock.SetImageResource(Resource.Drawable.notification_remote);
-            else if(Device.ConnexionState.Device.Info.IsPadlockOn)
+            else if(Device.Info.IsPadlockOn)
                 imgPadlock.SetImageResource(Resource.Drawable.notification_parental);
             else
                 imgPadlock.SetImageResource(Resource.Drawable.notification_no_message);
@@ -140,7 +138,7 @@ namespace Droid.Activitys
             base.OnResume();
             // Each resume starts a reconnection, so coming back from the background reconnects the
             // pump.
-            Device.ConnexionState.ConnectToDeviceIfNotConnected();
+            ConnectToDeviceIfNotConnected();
         }
 
 

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Reactive.Linq;
 using System.Reactive.Disposables;
 using Android.App;
@@ -11,7 +12,6 @@ using Android.Content.PM;
 using Android.Content;
 using Android.Text;
 using Ralrarex;
-using Ralrarex.Droid.Bindings;
 using Ralrarex.Droid.Utils;
 using Droid.Helpers;
 using FFImageLoading;
@@ -19,14 +19,14 @@ using FFImageLoading.Transformations;
 using Droid.Extensions;
 using CORE.Model;
 using CORE.Storage;
+using Storage = CORE.Storage;
 using CORE;
 using CORE.ViewModels;
-using Ralrarex.Core.Helpers;
 using static Ralrarex.Common.Messages;
 
 namespace Droid.Activitys
 {
-    [Activity(Label = "LoginActivity", Theme = "@style/Theme.Base",
+    [Activity(Label = "LoginActivity", Theme = "@style/Theme.Base", MainLauncher = true,
         ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public class LoginActivity : BaseActivity
     {
@@ -205,6 +205,21 @@ namespace Droid.Activitys
             {
                 DeviceLog.Log(ex);
             }
+        }
+
+        TaskCompletionSource<Result> _activityResult;
+
+        Task<Result> StartActivityForResultAsync(Type activity, int requestCode)
+        {
+            _activityResult = new TaskCompletionSource<Result>();
+            StartActivityForResult(activity, requestCode);
+            return _activityResult.Task;
+        }
+
+        protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
+        {
+            base.OnActivityResult(requestCode, resultCode, data);
+            _activityResult?.TrySetResult(resultCode);
         }
 
         void InjectViews()

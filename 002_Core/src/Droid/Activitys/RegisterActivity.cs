@@ -48,6 +48,26 @@ namespace Droid.Activitys
             check.TextFormatted = Extensions.StringExtensions.Formatted(str);
         }
 
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            SetContentView(Resource.Layout.activity_register);
+            InjectViews();
+            btnSave.Click += OnSave;
+            imgBack.Click += (s, e) => Finish();
+            llNation.Click += OnNationLLClick;
+            country_view.ItemPicked += () => { SetSelectedNation(); OnNationLLClose(); };
+            SetPrivacyData(CheckTerms1, TRegister.Privacy1);
+            SetPrivacyData(CheckTerms2, TRegister.Privacy2);
+            SetPrivacyData(CheckTerms3, TRegister.Privacy3);
+            SetPrivacyData(CheckTerms4, TRegister.Privacy4);
+            if (!FromHome) return;
+            lyPin.Visibility = ViewStates.Gone;
+            editCompany.Text = UserViewModel.User.Company;
+            editInstaller.Text = UserViewModel.User.Installer;
+            editEmail.Text = UserViewModel.User.Email;
+        }
+
         protected override void OnResume()
         {
             base.OnResume();
@@ -126,7 +146,7 @@ namespace Droid.Activitys
                                                             data,
                                                             FromHome ? null : editConfirmPin.Text,
                                                             CheckTerms1.Checked,
-                                                            anonymous: !FromHome));
+                                                            register: !FromHome));
 
             if (isOk)
             {

@@ -15,7 +15,7 @@ using CORE.Extensions;
 using CORE.Services;
 using CORE.Services.Dto;
 using CORE.ViewModels;
-using Droid.Services.Impl;
+using Android.Runtime;
 using System.Threading;
 using Android.Support.V7.Widget;
 using Android.Support.V7.App;
@@ -701,9 +701,9 @@ namespace Droid.Activitys
 
             valuesSettings.Text = TReport.ValuesSettings;
             worktime.Hint = THome.WorkTimer;
-            volume.Hint = TUnit.Volume;
+            volume.Hint = CORE.TReport.Volume;
             shutdowns.Hint = THome.Shutdowns;
-            pressure.Hint = TUnit.Pressure;
+            pressure.Hint = CORE.TReport.Pressure;
             totalEnergy.Hint = THome.Energy;
             rotation.Hint = TReport.Rotation;
             operatingMode.Hint = TReport.OperatingMode;

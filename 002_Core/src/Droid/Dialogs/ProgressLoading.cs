@@ -48,3 +48,16 @@ namespace Droid.Dialogs
         }
     }
 }
+
+namespace Droid
+{
+    /// <summary>
+    /// The screens' loader: a ProgressLoading over the activity.
+    /// </summary>
+    public static class Loading
+    {
+        public static void ShowLoadingView(Android.App.Activity activity) => new Dialogs.ProgressLoading(activity).Show();
+
+        public static void HideLoadingView(Android.App.Activity activity) => new Dialogs.ProgressLoading(activity).Hide();
+    }
+}

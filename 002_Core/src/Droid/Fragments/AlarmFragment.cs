@@ -1,5 +1,6 @@
 using System;
 using CORE.Language;
+using Screens = CORE.Language.Screens;
 using CORE.ViewModels;
 using CoreBluetooth.Device;
 using Android.Graphics;

@@ -12,7 +12,6 @@ using Android.Support.V4.View;
 using Android.Views;
 using Android.Widget;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
 using Ralrarex.Droid.Utils;
 using Droid.Adapter;
 using Fragment = Android.Support.V4.App.Fragment;

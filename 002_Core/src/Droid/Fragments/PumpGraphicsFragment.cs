@@ -14,6 +14,7 @@ using Ralrarex.Droid.Utils;
 using CORE;
 using CORE.Extensions;
 using CORE.Language;
+using Screens = CORE.Language.Screens;
 using CORE.Model;
 using CoreBluetooth.Device;
 using static CoreBluetooth.Device.ConnexionState;

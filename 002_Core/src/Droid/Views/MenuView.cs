@@ -7,8 +7,7 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using Core;
-using Core.Enums;
-using Core.Helpers;
+using CORE.Enums;
 using Core.ViewModels;
 using CoreBluetooth.Bluetooth;
 using Droid.Activitys;
@@ -22,6 +21,7 @@ using Java.Lang;
 using Plugin.CurrentActivity;
 using Splat;
 using AlertDialog = Android.Support.V7.App.AlertDialog;
+using HomeActivity = Droid.Activitys.Menu.HomeActivity;
 
 namespace Droid.Views
 {
@@ -42,6 +42,9 @@ namespace Droid.Views
         private MenuItemView Actions;
         private MenuItemView Update;
         private MenuItemView Logout;
+        private MenuItemView Reporting;
+        private PumpGraphicsFragment _graphFragment;
+        private HomeFragment _homeFragment;
         private BaseMenuActivity _context;
         public MenuView(Context context) : base(context)
         {
@@ -62,9 +65,11 @@ namespace Droid.Views
         /// Must be called before the menu is used. The constructors leave _context null, and every
         /// click and the reset timer use it.
         /// </summary>
-        public void SetBaseActivity(BaseMenuActivity context)
+        public void SetBaseActivity(BaseMenuActivity context, PumpGraphicsFragment graphFragment = null, HomeFragment homeFragment = null)
         {
             _context = context;
+            _graphFragment = graphFragment;
+            _homeFragment = homeFragment;
         }
 
         void SetupReactiveObservables()
@@ -124,6 +129,8 @@ namespace Droid.Views
                 case MenuItemTag.Sound:
                 case MenuItemTag.TermsConds:
                 case MenuItemTag.ChangeUsername:
+                case MenuItemTag.UnitOfMeasure:
+                case MenuItemTag.ChangeUserData:
                     // Sub-items only mark the entry inside the parent's dropdown. CurrentSelected
                     // is left on the parent until the timer clears it.
                     Settings.SelectDropDown(tag);
@@ -175,6 +182,16 @@ namespace Droid.Views
                 case MenuItemTag.Year:
                 case MenuItemTag.All:
                     Actions.SelectDropDown(tag);
+                    break;
+                case MenuItemTag.Reporting:
+                    if (Reporting.IsSelected)
+                        CurrentSelected = null;
+                    else
+                        CurrentSelected = Reporting;
+                    return;
+                case MenuItemTag.NewReport:
+                case MenuItemTag.AllReports:
+                    Reporting.SelectDropDown(tag);
                     break;
                 case MenuItemTag.Update:
                     CurrentSelected = Update;
@@ -281,6 +298,53 @@ namespace Droid.Views
                         _context.CloseDrawerMenu();
                     else
                         _context.StartNewActivity(typeof(ChangeUsernameActivity));
+                    break;
+                case MenuItemTag.UnitOfMeasure:
+                    // The volume unit, then the pressure unit; each is written on OK and the fragments
+                    // then show the values in the chosen units.
+                    int volume = (int)CORE.Storage.Settings.CurrentVolumeUnit - 1;
+                    new AlertDialog.Builder(_context)
+                        .SetTitle(CORE.TReport.Volume)
+                        .SetSingleChoiceItems(new string[] { TUnit.TVolume.LH, TUnit.TVolume.LM, TUnit.TVolume.LS, TUnit.TVolume.M3H, TUnit.TVolume.GPM, TUnit.TVolume.FT3MIN }, volume, (sender, e) => volume = e.Which)
+                        .SetPositiveButton(Core.Screens.TGeneral.Ok, (sender, e) =>
+                        {
+                            CORE.Storage.Settings.CurrentVolumeUnit = (TUnit.TVolume.Units)(volume + 1);
+                            int pressure = (int)CORE.Storage.Settings.CurrnetPressureUnit;
+                            new AlertDialog.Builder(_context)
+                                .SetTitle(CORE.TReport.Pressure)
+                                .SetSingleChoiceItems(new string[] { TUnit.TPressure.MCA, TUnit.TPressure.FT, TUnit.TPressure.LBFFT2, TUnit.TPressure.PSI, TUnit.TPressure.BAR, TUnit.TPressure.MBAR }, pressure, (s2, e2) => pressure = e2.Which)
+                                .SetPositiveButton(Core.Screens.TGeneral.Ok, (s2, e2) =>
+                                {
+                                    CORE.Storage.Settings.CurrnetPressureUnit = (TUnit.TPressure.Units)pressure;
+                                    _graphFragment?.SetUnitFromSettings();
+                                    _homeFragment?.SetUnitFromSettings();
+                                })
+                                .SetNegativeButton(Core.Screens.TGeneral.Cancel, (s2, e2) => { })
+                                .Create().Show();
+                        })
+                        .SetNegativeButton(Core.Screens.TGeneral.Cancel, (sender, e) => { })
+                        .Create().Show();
+                    break;
+                case MenuItemTag.ChangeUserData:
+                    var userIntent = new Intent(Context, typeof(RegisterActivity));
+                    userIntent.PutExtra("FROM_HOME", true);
+                    _context.StartNewActivity(userIntent);
+                    break;
+                case MenuItemTag.NewReport:
+                    // The report starts from the connected pump's values.
+                    var info = CoreBluetooth.Device.ConnexionState.Device?.Info;
+                    CORE.StorageHelper.AddOrUpdate(ReportActivity.INFO, info == null ? new CORE.ReportModel() : new CORE.ReportModel
+                    {
+                        PumpName = info.Name, PumpModel = info.ModelName, PumpSerie = info.SerialNumber,
+                        Worktime = info.Workhours, Volume = info.Flow?.ToString(), Shutdowns = info.Shutdowns,
+                        Pressure = info.Head?.ToString(), TotalEnergy = info.Energy, Rotation = info.Rotation,
+                        OperatingMode = CORE.Extensions.ChartExtensions.GetOpMode(info.Mode), Power = info.Power,
+                        RotorBlocks = info.RotorBlocks, StepLosses = info.StepLosses, UnderVolt = info.UnderVolt, OverVolt = info.OverVolt
+                    });
+                    _context.StartNewActivity(typeof(ReportActivity));
+                    break;
+                case MenuItemTag.AllReports:
+                    _context.StartNewActivity(typeof(ReportListActivity));
                     break;
                 case MenuItemTag.Language:
                     _context.ShowAdapterBottom();
@@ -501,6 +565,8 @@ namespace Droid.Views
                 .AddSubMenuItem(Core.Screens.TMenu.Settings.Sound, MenuItemTag.Sound)
                 .AddSubMenuItem(Core.Screens.TMenu.Settings.TermsConds, MenuItemTag.TermsConds)
                 .AddSubMenuItem(Core.Screens.TMenu.Settings.ChangeUsername, MenuItemTag.ChangeUsername)
+                .AddSubMenuItem(CORE.TRegister.UserDetail, MenuItemTag.ChangeUserData)
+                .AddSubMenuItem(CORE.THome.UnitOfMeasure, MenuItemTag.UnitOfMeasure)
                 .Create();
             Content.AddView(Settings);
 
@@ -537,7 +603,9 @@ namespace Droid.Views
                 .SetTag(MenuItemTag.Assistance)
                 .SetOnClick(OnItemClick)
                 .SetIsDropDown(true)
+                .AddSubMenuItem(Core.Screens.TMenu.Assistance.Helpline, MenuItemTag.Helpline)
                 .AddSubMenuItem(Core.Screens.TMenu.Assistance.Centers, MenuItemTag.Centers)
+                .AddSubMenuItem(Core.Screens.TMenu.Assistance.Order, MenuItemTag.Order)
                 .Create();
             Content.AddView(Assistance);
 
@@ -563,6 +631,17 @@ namespace Droid.Views
                 .AddSubMenuItem(Core.Screens.TMenu.Actions.All, MenuItemTag.All)
                 .Create();
             Content.AddView(Actions);
+
+            Reporting = new MenuItemView.Builder(Context)
+                .SetIcon(Resource.Drawable.ic_manual_hover)
+                .SetLabel(CORE.THome.Reporting)
+                .SetTag(MenuItemTag.Reporting)
+                .SetOnClick(OnItemClick)
+                .SetIsDropDown(true)
+                .AddSubMenuItem(CORE.TReport.Title, MenuItemTag.NewReport)
+                .AddSubMenuItem(CORE.TReport.AllReports, MenuItemTag.AllReports)
+                .Create();
+            Content.AddView(Reporting);
 
             Update = new MenuItemView.Builder(Context)
                 .SetIcon(Resource.Drawable.ic_update_hover)
@@ -596,6 +675,8 @@ namespace Droid.Views
             Settings.ChangeDropDown(MenuItemTag.Sound, Core.Screens.TMenu.Settings.Sound);
             Settings.ChangeDropDown(MenuItemTag.TermsConds, Core.Screens.TMenu.Settings.TermsConds);
             Settings.ChangeDropDown(MenuItemTag.ChangeUsername, Core.Screens.TMenu.Settings.ChangeUsername);
+            Settings.ChangeDropDown(MenuItemTag.ChangeUserData, CORE.TRegister.UserDetail);
+            Settings.ChangeDropDown(MenuItemTag.UnitOfMeasure, CORE.THome.UnitOfMeasure);
             Language.Text = Core.Screens.TMenu.Language;
             Manual.Text = Core.Screens.TMenu.Manual.Label;
             Manual.ChangeDropDown(MenuItemTag.MyManuals, Core.Screens.TMenu.Manual.MyManuals);
@@ -612,6 +693,9 @@ namespace Droid.Views
             Actions.ChangeDropDown(MenuItemTag.Month, Core.Screens.TMenu.Actions.Month);
             Actions.ChangeDropDown(MenuItemTag.Year, Core.Screens.TMenu.Actions.Year);
             Actions.ChangeDropDown(MenuItemTag.All, Core.Screens.TMenu.Actions.All);
+            Reporting.Text = CORE.THome.Reporting;
+            Reporting.ChangeDropDown(MenuItemTag.NewReport, CORE.TReport.Title);
+            Reporting.ChangeDropDown(MenuItemTag.AllReports, CORE.TReport.AllReports);
             Update.Text = Core.Screens.TMenu.Update;
             Logout.Text = Core.Screens.TMenu.Logout;
         }

@@ -106,7 +106,7 @@ namespace Droid.Activitys.Assistant
             // happens.
             if(string.IsNullOrEmpty(code) || string.IsNullOrEmpty(name))
             {
-                ShowToast(TGeneral.GeneralError, ToastLength.Short);
+                ShowToast(TGeneral.GeneralError);
                 return false;
             }
             intent.PutExtra(extraCodeId, code);

@@ -9,6 +9,7 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
 using Ralrarex.Droid.Extensions;
+using Core;
 using Core.Model;
 using Core.ViewModels;
 using Droid.Activitys.Base;
@@ -19,7 +20,6 @@ using ReactiveUI;
 using Rx.Extensions;
 using Core.Screens;
 using Core.Graph;
-using Core.ViewModels.Languages;
 using Droid.Views.GraphView;
 
 namespace Droid.Activitys.Menu

@@ -6,7 +6,6 @@ using Android.Support.V7.Widget;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Ralrarex.Droid.Images;
 using Ralrarex.Droid.Widgets;
 using Ralrarex.Droid.Anim.Views;
 using Ralrarex.Droid.Anim;
@@ -26,7 +25,6 @@ using Core.Screens;
 using Plugin.ExternalMaps;
 using Plugin.ExternalMaps.Abstractions;
 using System.Reactive.Disposables;
-using ReactiveUI.Fody.Helpers;
 
 namespace Droid.Activitys.Menu
 {

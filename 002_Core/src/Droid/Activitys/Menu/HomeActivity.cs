@@ -27,8 +27,6 @@ using Plugin.Vibrate;
 using System.Threading;
 using Core.Storage;
 using Android.Media;
-using Core.Commands;
-using CoreBluetooth.Bluetooth.Base;
 using Rx;
 using System.Reactive.Linq;
 using Core.Model;
@@ -92,7 +90,7 @@ namespace Droid.Activitys.Menu
         {
             base.OnCreate(savedInstanceState);
             Window.AddFlags(WindowManagerFlags.KeepScreenOn);
-            SetContentView(Resource.Layout.Home);
+            SetContentView(Resource.Layout.HomeCover);
         }
 
         protected override void InjectViews()
@@ -757,7 +755,7 @@ namespace Droid.Activitys.Menu
                 // The dialog is shown when no firmware is present, or when there is internet.
                 // Without firmware it has no "later" button and can't be dismissed, so an update
                 // is required.
-                if (!UpdateViewModel.HasFirmware || Utils.HaveInternet())
+                if (!UpdateViewModel.HasFirmware || Core.Services.Utils.HaveInternet())
                 {
                     try
                     {
@@ -768,7 +766,7 @@ namespace Droid.Activitys.Menu
                             .SetMessage(UpdateViewModel.HasFirmware ? Core.Screens.TUpdate.NewUpdateAvailable : Core.Screens.TUpdate.NoFirmware)
                             .SetButtonLeft(Core.Screens.TUpdate.UpdateNow, () =>
                                 {
-                                    if (!Utils.HaveInternet())
+                                    if (!Core.Services.Utils.HaveInternet())
                                     {
                                         ShowToast(Core.Screens.TGeneral.NoNet);
                                         return;
@@ -788,7 +786,7 @@ namespace Droid.Activitys.Menu
                     }
                     catch (Exception e)
                     {
-                        AppBootstrapper.LogEx(e);
+                        Core.AppBootstrapper.LogEx(e);
                     }
                 }
             }

@@ -1,0 +1,7 @@
+namespace Droid.Fragments
+{
+    public abstract partial class BaseFragment
+    {
+        public void HideLoading() => Loading.HideLoadingView(Activity);
+    }
+}
