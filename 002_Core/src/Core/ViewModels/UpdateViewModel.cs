@@ -64,8 +64,8 @@ namespace Core.ViewModels
             var task = new TaskCompletionSource<bool>();
             System.Threading.ThreadPool.QueueUserWorkItem(async _ =>
             {
-                Model.CurrentTelranexVersion = await Ble.GetTelranexVersion();
-                Model.CurrentBleVersion = Ble.GetBleVersion();
+                Model?.CurrentTelranexVersion = await Ble.GetTelranexVersion();
+                Model?.CurrentBleVersion = Ble.GetBleVersion();
                 SetBadge(true);
                 task.TrySetResult(false);
             });

@@ -63,9 +63,9 @@ namespace Droid.Activitys
             SetPrivacyData(CheckTerms4, TRegister.Privacy4);
             if (!FromHome) return;
             lyPin.Visibility = ViewStates.Gone;
-            editCompany.Text = UserViewModel.User.Company;
-            editInstaller.Text = UserViewModel.User.Installer;
-            editEmail.Text = UserViewModel.User.Email;
+            editCompany.Text = UserViewModel.User?.Company;
+            editInstaller.Text = UserViewModel.User?.Installer;
+            editEmail.Text = UserViewModel.User?.Email;
         }
 
         protected override void OnResume()

@@ -101,7 +101,7 @@ namespace Droid.Activitys.Base
             InitViewModel(vm);
         }
 
-        public virtual void Error(Exception ex) => OnError(new CORE.Services.Dto.AppException(ex));
+        public virtual void Error(Exception ex) => OnError(new CORE.Services.Dto.AppException((ex as Core.AppException)?.Exception ?? ex));
         protected void ShowErrorDialog(string message) => Error(new Exception(message));
         void IBaseViewModelListener.Toast(string message) => ShowToast(message);
         void IBaseViewModelListener.Loading(bool isLoading) => Loading(isLoading, 0);
