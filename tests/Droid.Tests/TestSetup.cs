@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using Android;
 using Android.App;
@@ -16,6 +19,10 @@ namespace Droid.Tests
     static class TestSetup
     {
         public static readonly string DataDir = Path.Combine(Path.GetTempPath(), "droid-tests-" + Guid.NewGuid().ToString("N"));
+        public static readonly string Home = System.Environment.GetEnvironmentVariable("HOME");
+        public static readonly string ServerUrl = "http://127.0.0.1:" + FreePort();
+        public static readonly ConcurrentQueue<string> ServerLines = new ConcurrentQueue<string>();
+        static global::Tests.LocalServer _server;
 
         /// <summary>
         /// Settings and Core's cache go to a fresh folder for this test run.
@@ -26,6 +33,27 @@ namespace Droid.Tests
             Directory.CreateDirectory(DataDir);
             System.Environment.SetEnvironmentVariable("APP_DATA_DIR", DataDir);
             System.Environment.SetEnvironmentVariable("HOME", DataDir);
+            System.Environment.SetEnvironmentVariable("APP_SERVER_URL", ServerUrl);
+            Devices.SimulatedDevices.Register();
+        }
+
+        /// <summary>
+        /// The local server (stubs/Server) the app's addresses point at, started on first use, stopped at exit.
+        /// </summary>
+        public static void StartServer()
+        {
+            if (_server != null) return;
+            _server = new global::Tests.LocalServer(ServerUrl, Home, ServerLines);
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => _server.Dispose();
+        }
+
+        static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
     }
 

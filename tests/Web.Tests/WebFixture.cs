@@ -76,15 +76,6 @@ namespace Web.Tests
             await Until(() => (pin = ServerLines.Select(l => pattern.Match(l)).LastOrDefault(m => m.Success)?.Groups[1].Value) != null, "the mailed PIN");
             return pin;
         }
-
-        public static bool Reachable()
-        {
-            using (var client = new TcpClient())
-            {
-                try { client.Connect(new Uri(Url).Host, new Uri(Url).Port); return true; }
-                catch (SocketException) { return false; }
-            }
-        }
     }
 
     /// <summary>
@@ -93,30 +84,12 @@ namespace Web.Tests
     /// </summary>
     public sealed class ServerFixture : IDisposable, IBaseViewModelListener
     {
-        readonly Process _server;
+        readonly global::Tests.LocalServer _server;
 
         public ServerFixture()
         {
             Directory.CreateDirectory(TestRun.DataDir);
-            var folder = Path.Combine(AppContext.BaseDirectory, "server");
-            var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
-            {
-                WorkingDirectory = folder,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true,
-                UseShellExecute = false
-            };
-            foreach (var argument in new[] { Path.Combine(folder, "Server.dll"), "--urls", TestRun.Url })
-                start.ArgumentList.Add(argument);
-            start.Environment["HOME"] = TestRun.Home;
-            _server = Process.Start(start);
-            _server.OutputDataReceived += (_, e) => { if (e.Data != null) TestRun.ServerLines.Enqueue(e.Data); };
-            _server.ErrorDataReceived += (_, e) => { if (e.Data != null) TestRun.ServerLines.Enqueue(e.Data); };
-            _server.BeginOutputReadLine();
-            _server.BeginErrorReadLine();
-            TestRun.Until(() => _server.HasExited || TestRun.Reachable(), "the server").GetAwaiter().GetResult();
-            if (_server.HasExited)
-                throw new InvalidOperationException("The server stopped: " + string.Join("\n", TestRun.ServerLines));
+            _server = new global::Tests.LocalServer(TestRun.Url, TestRun.Home, TestRun.ServerLines);
 
             CORE.AppBootstrapper.Initialize();
             Core.AppBootstrapper.Initialize();
@@ -130,18 +103,9 @@ namespace Web.Tests
         public void Loading(bool isLoading) { }
         public void Update(UpdateState state) { }
 
-        [DllImport("libc", SetLastError = true)]
-        static extern int kill(int pid, int signal);
-
-        /// <summary>Asks the server to stop (SIGTERM, so it removes its upload folder), else kills it.</summary>
+        /// <summary>Stops the server and removes the run's folder.</summary>
         public void Dispose()
         {
-            try
-            {
-                if (!_server.HasExited && (!OperatingSystem.IsLinux() || kill(_server.Id, 15) != 0 || !_server.WaitForExit(10000)))
-                    _server.Kill(true);
-            }
-            catch (InvalidOperationException) { }
             _server.Dispose();
             try { Directory.Delete(TestRun.DataDir, true); } catch (IOException) { }
         }

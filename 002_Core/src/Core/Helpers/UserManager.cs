@@ -131,6 +131,8 @@ namespace CORE.Helpers
 			Settings.User = rsp.data[0].ToModel();
 			Settings.LoginType = LoginType.User;
 			UserState.UserStateMode = UserStateMode.Online;
+			// The same login signs in to the truck API (its token and truck list).
+			await new Core.ViewModels.LoginViewModel().Login(email, password, rememberMe);
 			return true;
 		}
 

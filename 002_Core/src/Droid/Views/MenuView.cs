@@ -435,9 +435,10 @@ namespace Droid.Views
                     _context.StartNewActivity(typeof(UpdateActivity));
                     break;
                 case MenuItemTag.Logout:
-                    // Order: the session is logged out, the login screen is started, and only then
-                    // is BLE stopped.
+                    // Order: both sessions (truck and pump) are logged out, the login screen is started,
+                    // and only then is BLE stopped.
                     await new LoginViewModel().TryLogout();
+                    await (_context.Usermanager.LogoutAsync() ?? System.Threading.Tasks.Task.CompletedTask);
                     _context.StartNewActivity(typeof(LoginActivity));
                     await BleManager.Stop();
                     break;
