@@ -345,7 +345,8 @@ namespace Android.Support.V7.App
 
         internal AlertDialog(Context context) : base(context) { }
 
-        public Button GetButton(int whichButton) => buttons.TryGetValue(whichButton, out var b) ? b.button : null;
+        // as Android's, the three standard buttons exist (hidden) even when not set
+        public Button GetButton(int whichButton) => buttons.TryGetValue(whichButton, out var b) ? b.button : whichButton is -1 or -2 or -3 ? new Button(Context) { Visibility = ViewStates.Gone } : null;
 
         internal void SetButton(int which, string text, EventHandler<DialogClickEventArgs> handler)
         {

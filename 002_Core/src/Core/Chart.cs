@@ -10,6 +10,8 @@ namespace CORE
     /// <summary>
     /// The pump curves of the graphics tab, flow in l/h and head in m: the model's min and max
     /// curves, nine constant-pressure, nine proportional-pressure and seven automatic lines.
+    /// Placeholder data: the repository holds no measured curves, so they are drawn from the model's
+    /// maximum head (4, 6 or 7 m) and a 3500 l/h maximum flow.
     /// </summary>
     public static class Chart
     {
@@ -48,9 +50,14 @@ namespace CORE
         }
 
         /// <summary>
-        /// The pump curve H = head * (1 - (Q / flow)^2).
+        /// The pump curve H = head * (1 - (Q / flow)^2), at the max curve's flows up to its own: the MinMax band
+        /// pairs Min and Max points by index.
         /// </summary>
-        static Series Curve(string name, double head, double flow) => Points(name, flow, q => head * (1 - q * q / (flow * flow)));
+        static Series Curve(string name, double head, double flow)
+        {
+            var flows = Enumerable.Range(0, 11).Select(i => MaxFlow * i / 10).Where(q => q <= flow).ToList();
+            return new Series(flows, flows.Select(q => head * (1 - q * q / (flow * flow))).ToList(), name);
+        }
 
         static Series Line(string name, double head0, double head1, double flow) => Points(name, flow, q => head0 + (head1 - head0) * q / flow);
 

@@ -42,8 +42,9 @@ namespace Droid
         protected override void OnStart()
         {
             _adapter.Clear();
-            // after the scanner's own subscription, made on the task pool
-            RxApp.TaskpoolScheduler.Schedule(() => _scanner.Start(null));
+            // The scanner subscribes to its devices on the task pool: the scan starts a moment later,
+            // so the list sees its first entries.
+            RxApp.TaskpoolScheduler.Schedule(TimeSpan.FromMilliseconds(200), () => _scanner.Start(null));
         }
 
         protected override void OnStop() => _scanner.Stop();
