@@ -128,7 +128,7 @@ namespace Droid.Tests
         {
             var phone = Start();
             Login(phone, "admin@example.com", Settings.PinAdmin);
-            Until(phone, "-- BleScannerDialog --");
+            Until(phone, "text TextView \"Demo\"");
             phone.Run("click Demo");
             var screen = Until(phone, "== HomeActivity ==");
             Assert.Contains("img_admin ImageView\n", screen);
@@ -172,7 +172,7 @@ namespace Droid.Tests
             Until(phone, "== LoginActivity ==");
 
             Login(phone, "start.register@example.com", "2468");
-            Until(phone, "-- BleScannerDialog --");
+            Until(phone, "text TextView \"Demo\"");
             phone.Run("click Demo");
             Until(phone, "== HomeActivity ==");
             phone.Run("click img_menu");
