@@ -122,10 +122,13 @@ namespace Android.Locations
 
         void Deliver()
         {
-            (string provider, ILocationListener listener)[] now;
-            lock (waiting) { now = waiting.ToArray(); waiting.Clear(); }
-            foreach (var (provider, listener) in now)
-                listener.OnLocationChanged(new Location(provider) { Latitude = position.Value.lat, Longitude = position.Value.lon });
+            // one request at a time: a listener that removed its updates in a callback gets no more
+            while (true)
+            {
+                (string provider, ILocationListener listener) next;
+                lock (waiting) { if (waiting.Count == 0) return; next = waiting[0]; waiting.RemoveAt(0); }
+                next.listener.OnLocationChanged(new Location(next.provider) { Latitude = position.Value.lat, Longitude = position.Value.lon });
+            }
         }
     }
 

@@ -79,7 +79,7 @@ namespace Android.Widget
             get
             {
                 var method = TransformationMethod;
-                if (method == null && (InputType & InputTypes.TextVariationPassword) == InputTypes.TextVariationPassword)
+                if (method == null && (InputType & (InputTypes)0xff0) == InputTypes.TextVariationPassword)
                     method = PasswordTransformationMethod.Instance;
                 if (method == null) return text;
                 var shown = method.GetTransformationFormatted(new Java.Lang.String(text), this);

@@ -121,7 +121,7 @@ namespace Core
         /// to other apps. Unlike DirPath, this needs no storage permission. The value is computed
         /// on every read.
         /// </summary>
-        public static string CachePath { get { return Environment.GetFolderPath(Environment.SpecialFolder.Personal); } }
+        public static string CachePath { get { return Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create); } }
 
         /// <summary>
         /// Taken from the Java runtime rather than System.Environment.NewLine, so text built with

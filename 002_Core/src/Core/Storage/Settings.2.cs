@@ -203,10 +203,9 @@ namespace CORE.Storage
 
         public static IList<ReportDto> Reports
         {
-            // The fallback list is bound to the store, so Add, Remove and the other edits persist
-            // at once; a list deserialised from stored JSON is a SettingsList built by the
-            // deserialiser and holds no store or key.
-            get => AppSettings.GetValueOrDefault(ListReportKey, string.Empty).FromJSON<SettingsList<ReportDto>>(new SettingsList<ReportDto>(AppSettings, ListReportKey));
+            // The list read back (empty when nothing is stored) is bound to the store, so Add,
+            // Remove and the other edits persist at once.
+            get => new SettingsList<ReportDto>(AppSettings, ListReportKey, AppSettings.GetValueOrDefault(ListReportKey, string.Empty).FromJSON(new List<ReportDto>()));
             // Assigning replaces the whole stored JSON array.
             set => AppSettings.AddOrUpdateValue(ListReportKey, value.ToJSON());
         }
@@ -234,10 +233,11 @@ namespace CORE.Storage
             /// </summary>
             List<T> _internalList = new List<T>();
 
-            public SettingsList(ISettings settings, string key)
+            public SettingsList(ISettings settings, string key, List<T> items)
             {
                 _settings = settings;
                 _key = key;
+                _internalList = items;
             }
 
             /// <summary>

@@ -331,10 +331,12 @@ namespace Droid.Views
                     _context.StartNewActivity(userIntent);
                     break;
                 case MenuItemTag.NewReport:
-                    // The report starts from the connected pump's values.
+                    // The report starts from the connected pump's values and graph and the user's company and installer.
                     var info = CoreBluetooth.Device.ConnexionState.Device?.Info;
+                    var user = CORE.Storage.Settings.User;
                     CORE.StorageHelper.AddOrUpdate(ReportActivity.INFO, info == null ? new CORE.ReportModel() : new CORE.ReportModel
                     {
+                        Company = user?.Company ?? "", Installer = user?.Installer ?? "", WorkingPoint = _graphFragment?.GetReportWorkingPoint() ?? "",
                         PumpName = info.Name, PumpModel = info.ModelName, PumpSerie = info.SerialNumber,
                         Worktime = info.Workhours, Volume = info.Flow?.ToString(), Shutdowns = info.Shutdowns,
                         Pressure = info.Head?.ToString(), TotalEnergy = info.Energy, Rotation = info.Rotation,
