@@ -1,5 +1,5 @@
 // Stand-in of ReactiveUI.AndroidSupport (the Android support-library part of ReactiveUI): activities, recycler-view
-// adapters and view holders that are reactive objects, activate with the screen and bind their view models.
+// adapters and view holders that are reactive objects, activate with the screen and bind their view models and commands.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,6 +18,8 @@ namespace ReactiveUI.AndroidSupport
     {
         readonly Subject<Unit> activated = new Subject<Unit>();
         readonly Subject<Unit> deactivated = new Subject<Unit>();
+
+        static ReactiveAppCompatActivity() => Splat.Locator.CurrentMutable.Register(() => new ViewCommandBinder(), typeof(ICreatesCommandBinding));
 
         public event PropertyChangingEventHandler PropertyChanging;
         public event PropertyChangedEventHandler PropertyChanged;
@@ -47,6 +49,27 @@ namespace ReactiveUI.AndroidSupport
 
         public TViewModel ViewModel { get => viewModel; set => this.RaiseAndSetIfChanged(ref viewModel, value); }
         object IViewFor.ViewModel { get => ViewModel; set => ViewModel = (TViewModel)value; }
+    }
+
+    /// <summary>As ReactiveUI binds a command to an Android view: a click runs it, and the view is enabled while it can run.</summary>
+    public class ViewCommandBinder : ICreatesCommandBinding
+    {
+        public int GetAffinityForObject(Type type, bool hasEventTarget) => !hasEventTarget && typeof(global::Android.Views.View).IsAssignableFrom(type) ? 6 : 0;
+
+        public IDisposable BindCommandToObject(System.Windows.Input.ICommand command, object target, IObservable<object> commandParameter)
+        {
+            var view = (global::Android.Views.View)target;
+            object parameter = null;
+            EventHandler click = (s, e) => { if (command.CanExecute(parameter)) command.Execute(parameter); };
+            EventHandler changed = (s, e) => view.Enabled = command.CanExecute(parameter);
+            view.Click += click;
+            command.CanExecuteChanged += changed;
+            var parameters = commandParameter.Subscribe(p => { parameter = p; changed(null, null); });
+            changed(null, null);
+            return System.Reactive.Disposables.Disposable.Create(() => { view.Click -= click; command.CanExecuteChanged -= changed; parameters.Dispose(); });
+        }
+
+        public IDisposable BindCommandToObject<TEventArgs>(System.Windows.Input.ICommand command, object target, IObservable<object> commandParameter, string eventName) => null;
     }
 }
 

@@ -18,9 +18,10 @@ namespace Core
     public class AppException
         : Exception
     {
-        public AppException(Exception ex)
+        public AppException(Exception ex) : base(ex?.Message)
         {
             Exception = ex;
+            Data["app_ex"] = true;
         }
 
         public Exception Exception { get; }

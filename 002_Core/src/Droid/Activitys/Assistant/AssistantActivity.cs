@@ -13,6 +13,7 @@ using System.Reactive.Disposables;
 using Splat;
 using Android.Widget;
 using Ralrarex.Droid.Widgets;
+using Rx.Extensions;
 using static Ralrarex.Droid.Widgets.RVBaseAdapter<Core.Model.Item, Droid.Adpaters.RVStringAdapter.ViewHolder>;
 
 namespace Droid.Activitys.Assistant
@@ -62,6 +63,20 @@ namespace Droid.Activitys.Assistant
 
             _adapterTop.AllowMultipleRow = true;
             PartsEditText.SetMaxLines(Int32.MaxValue);
+        }
+
+        protected override void SetupReactiveSubscriptions()
+        {
+            base.SetupReactiveSubscriptions();
+            CodeEditText.Text = ViewModel.CoverCode;
+            NameEditText?.Text = ViewModel.CoverName;
+            PartsEditText.WhenClick(OpenRecyclerView).DisposeWith(SubscriptionDisposables);
+            DateImageButton.WhenClick(_datePicker.Show).DisposeWith(SubscriptionDisposables);
+            _adapterTop.WhenItemClick().Subscribe(OnItemClick).DisposeWith(SubscriptionDisposables);
+            RightToolbarButton.WhenClick(OnDoneClick).DisposeWith(SubscriptionDisposables);
+            this.OneWayBind(ViewModel, vm => vm.DateString, v => v.DateEditText.Text).DisposeWith(SubscriptionDisposables);
+            this.OneWayBind(ViewModel, vm => vm.PartsString, v => v.PartsEditText.Text).DisposeWith(SubscriptionDisposables);
+            this.Bind(ViewModel, vm => vm.NotesString, v => v.NotesEditText.Text).DisposeWith(SubscriptionDisposables);
         }
 
         private async void OpenRecyclerView()

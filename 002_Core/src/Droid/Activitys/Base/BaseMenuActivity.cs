@@ -102,7 +102,7 @@ namespace Droid.Activitys.Base
         }
 
         public virtual void Error(Exception ex) => OnError(new CORE.Services.Dto.AppException((ex as Core.AppException)?.Exception ?? ex));
-        protected void ShowErrorDialog(string message) => Error(new Exception(message));
+        protected void ShowErrorDialog(string message) => OnError(new CORE.Services.Dto.AppException(new Exception(message)));
         void IBaseViewModelListener.Toast(string message) => ShowToast(message);
         void IBaseViewModelListener.Loading(bool isLoading) => Loading(isLoading, 0);
         void IBaseViewModelListener.Update(UpdateState state) { }
