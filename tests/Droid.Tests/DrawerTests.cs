@@ -290,7 +290,7 @@ namespace Droid.Tests
             Assert.True(phone.WaitFor(() => phone.Screen().Contains("\"Winter check\"")), phone.Screen());
             phone.Run("scroll news_items_rv");
             Assert.True(phone.WaitFor(() => phone.Screen().Contains("news_items_rv RecyclerView rows=6")), phone.Screen());
-            phone.Run("row news_items_rv 4");
+            phone.Run("click Firmware 2.0");
 
             Assert.True(phone.WaitFor(() => phone.Activity is Activitys.Menu.NewsDetailsActivity && phone.Screen().Contains("news_content TextView \"Firmware 2.0 adds the emergency stop counter.\"")), phone.Screen());
         }
