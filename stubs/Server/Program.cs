@@ -145,6 +145,8 @@ app.MapPost("/api/report/insert", async (HttpRequest req) =>
     var report = new JsonObject { ["id"] = id, ["created_at"] = int.TryParse(form["created_at"], out var created) ? created : (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
     foreach (var field in reportFields) report[field] = form.ContainsKey(field) ? (string)form[field] : null;
     try { report["gps"] = JsonNode.Parse((string)form["gps"] ?? ""); } catch (JsonException) { report["gps"] = null; }
+    // A gps without latitude and longitude (the app sends {} when it has no fix) is no position.
+    if (report["gps"] is JsonObject gps && (gps["lat"] == null || gps["long"] == null)) report["gps"] = null;
     var folder = Directory.CreateDirectory(Path.Combine(uploads, id.ToString())).FullName;
     async Task<string> Save(IFormFile file, string prefix)
     {

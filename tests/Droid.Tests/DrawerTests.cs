@@ -161,6 +161,14 @@ namespace Droid.Tests
             phone.Run("press img_stop_pressed");
             Assert.True(phone.WaitFor(() => !Cover.EmergencyStopped && !phone.Screen().Contains("img_cover ImageView disabled"), 8000));
             phone.Run("release img_stop_pressed");
+            // Released, the cover's buttons are back beside the stop's panels and move the cover again.
+            phone.Run("press img_uncover");
+            Assert.True(phone.WaitFor(() => Cover.CoverPercent < 100));
+            phone.Run("release img_uncover");
+            var percent = Cover.CoverPercent;
+            phone.Run("press img_cover");
+            Assert.True(phone.WaitFor(() => Cover.CoverPercent > percent), phone.Screen());
+            phone.Run("release img_cover");
         }
 
         [Fact]
@@ -169,14 +177,15 @@ namespace Droid.Tests
             var phone = LogIn();
             AddCover(phone, "HW-ONE");
             AddCover(phone, "HW-TWO", "Truck Two");
+            Assert.Contains("tv_truck TextView \"Truck Two\"", phone.Screen());
             phone.Run("click Later");
 
             var screen = phone.Run("click menu_truck");
-            Assert.Contains("text TextView \"Truck One\" selected", screen);
-            phone.Run("row menu_top 1");
+            Assert.Contains("text TextView \"Truck Two\" selected", screen);
+            phone.Run("row menu_top 0");
 
-            Assert.True(phone.WaitFor(() => phone.Screen().Contains("tv_truck TextView \"Truck Two\"") && phone.Screen().Contains("-- DefaultDialog")));
-            Assert.Equal("HW-TWO", Core.ViewModels.TruckViewModel.SelectedTruck.Code);
+            Assert.True(phone.WaitFor(() => phone.Screen().Contains("tv_truck TextView \"Truck One\"") && phone.Screen().Contains("-- DefaultDialog")));
+            Assert.Equal("HW-ONE", Core.ViewModels.TruckViewModel.SelectedTruck.Code);
         }
 
         [Fact]

@@ -15,7 +15,7 @@ using Xunit;
 namespace Droid.Tests
 {
     /// <summary>
-    /// Installation reports (issue 13): new report, saved reports and report view on the simulated pump and the
+    /// Installation reports: new report, saved reports and report view on the simulated pump and the
     /// local server, then the rules they rest on.
     /// </summary>
     public class ReportTests
@@ -137,6 +137,8 @@ namespace Droid.Tests
             Assert.StartsWith("== ReportViewActivity ==", view);
             foreach (var value in new[] { "Cellar", "Tests", "Tester", "client@example.com", "Runs quietly" })
                 Assert.Contains("edit_text TextView \"" + value + "\"", view);
+            // sent without a position, it reads back with none
+            Assert.Contains("gps CustomText\n    text_hint TextView \"GPS position\"\n    edit_text TextView \"\"\n", view);
             Assert.Matches("img1 CustomImageView image=.*cellar.png", view);
             Assert.Contains("cImg2 CardView invisible", view);
             Assert.Matches("cart CardView\n +graphImg CustomImageView image=.*graph.png", view);

@@ -28,6 +28,7 @@ namespace Core.ViewModels.Assistant
         private readonly ObservableAsPropertyHelper<string> _partsString;
         private string _notesString = "";
         private bool _initSuccefully;
+        private Task _init;
         private DateTime _dateTime = DateTime.Now;
 
         protected AssistantViewModel(string coverCode, string coverName)
@@ -108,7 +109,17 @@ namespace Core.ViewModels.Assistant
             }
         }
 
-        public override async Task InitAsync()
+        /// <summary>
+        /// A call while the list is loading waits for that load instead of starting another, whose
+        /// new part objects would replace the ones a screen already shows.
+        /// </summary>
+        public override Task InitAsync()
+        {
+            if (_init == null || _init.IsCompleted) _init = LoadAsync();
+            return _init;
+        }
+
+        private async Task LoadAsync()
         {
             // After one successful load later calls do nothing; a failed load leaves the flag
             // false so the next call retries.

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reactive.Disposables;
 using Android.App;
 using Android.Content.PM;
@@ -69,7 +70,7 @@ namespace Droid.Activitys.User
             Loading(true);
             await ViewModel.AddTruck(truck);
             Loading(false);
-            TruckViewModel.SelectedTruck = ViewModel.GetTruck(truck.CoverName) ?? truck;
+            TruckViewModel.SelectedTruck = ViewModel.Data.Trucks.FirstOrDefault(item => item.Code == truck.Code) ?? truck;
             RunOnUiThread(() => StartNewActivity(typeof(Menu.HomeActivity)));
         }
     }
