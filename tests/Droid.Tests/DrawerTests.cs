@@ -32,13 +32,14 @@ namespace Droid.Tests
         }
 
         /// <summary>Logs in on the login screen and takes the demo pump: the pump home, with the drawer.</summary>
-        static Phone LogIn(string email = null)
+        static Phone LogIn(string email = null, bool remember = false)
         {
             email ??= NewUser();
             var phone = Phone.Start(typeof(Resource).Assembly, TextWriter.Null);
             _logStart = phone.Log.Count;
             phone.Run("type txt_email " + email);
             phone.Run("type txt_pin 1234");
+            if (phone.Find<CheckBox>("cb_remember_me").Checked != remember) phone.Run("check cb_remember_me");
             phone.Run("click btn_login");
             Assert.True(phone.WaitFor(() => phone.Activity is Activitys.TutorialActivity || phone.Screen().Contains("text TextView \"Demo\"")), phone.Screen());
             if (phone.Activity is Activitys.TutorialActivity)
@@ -165,6 +166,7 @@ namespace Droid.Tests
             phone.Run("press img_uncover");
             Assert.True(phone.WaitFor(() => Cover.CoverPercent < 100));
             phone.Run("release img_uncover");
+            Assert.True(phone.WaitFor(() => !phone.Screen().Contains("img_cover ImageView disabled")));
             var percent = Cover.CoverPercent;
             phone.Run("press img_cover");
             Assert.True(phone.WaitFor(() => Cover.CoverPercent > percent), phone.Screen());
@@ -347,7 +349,7 @@ namespace Droid.Tests
         [Fact]
         public void ChangePinShowsTheServersErrorForAWrongPinAndChangesIt()
         {
-            var phone = LogIn();
+            var phone = LogIn(remember: true);
             Menu(phone, "Settings", "Change PIN");
             phone.Run("type NPinText 4321");
             phone.Run("type VPinText 4321");
@@ -361,6 +363,11 @@ namespace Droid.Tests
 
             Assert.True(phone.WaitFor(() => phone.Screen().Contains("dialog_title TextView \"Your PIN has been changed\"")), phone.Screen());
             Assert.Equal("4321", Core.Storage.Settings.Login.Pin);
+            // the next start fills the new PIN, and the login takes it
+            phone = Phone.Start(typeof(Resource).Assembly, TextWriter.Null);
+            Assert.Contains("EditText \"4321\"", phone.Screen());
+            phone.Run("click btn_login");
+            Assert.True(phone.WaitFor(() => phone.Activity is Activitys.TutorialActivity || phone.Screen().Contains("text TextView \"Demo\"")), phone.Screen());
         }
 
         [Fact]
@@ -379,6 +386,8 @@ namespace Droid.Tests
 
             Assert.True(phone.WaitFor(() => phone.Screen().Contains("dialog_title TextView \"Your username has been changed\"")), phone.Screen());
             Assert.Equal(email, Core.Storage.Settings.Login.Email);
+            phone.Run("dialog positive");
+            Assert.Contains("editEmail EditText \"" + email + "\"", Menu(phone, "Settings", CORE.TRegister.UserDetail));
         }
 
         [Fact]
@@ -414,6 +423,14 @@ namespace Droid.Tests
             Assert.True(string.IsNullOrEmpty(Core.Storage.Settings.Login.Email));
             Assert.Equal(CORE.ViewModels.LoginType.None, CORE.Storage.Settings.LoginType);
             Assert.Null(CORE.Service.Token);
+            // a demo start right after it has no truck session: the truck screens show the server's refusal
+            phone.Run("click btn_demo");
+            Assert.True(phone.WaitFor(() => phone.Activity is Activitys.HomeActivity));
+            Menu(phone, "News");
+            Assert.True(phone.WaitFor(() => phone.Screen().Contains("message \"Unauthenticated. \"")), phone.Screen());
+            // leaves the news (its list would load more whenever the next start shows a loader)
+            phone.Run("dialog positive");
+            phone.Run("back");
         }
 
         // ---- the rules and error paths these jobs rest on ----
@@ -434,22 +451,7 @@ namespace Droid.Tests
             Assert.IsType<Activitys.HomeActivity>(phone.Activity);
         }
 
-        [Fact]
-        public void ADemoLoginHasNoTruckSessionSoTheTruckScreensShowTheServersRefusal()
-        {
-            // The truck session lives in memory only: a restarted app has none.
-            TestSetup.StartServer();
-            Core.Services.AppService.Token = null;
-            var phone = Phone.Start(typeof(Resource).Assembly, TextWriter.Null);
-            phone.Run("click btn_demo");
-            Assert.True(phone.WaitFor(() => phone.Activity is Activitys.HomeActivity));
-
-            Menu(phone, "News");
-
-            Assert.True(phone.WaitFor(() => phone.Screen().Contains("message \"Unauthenticated. \"")), phone.Screen());
-        }
-
-        [Fact]
+[Fact]
         public void TheTrucksFollowTheUserWhoLogsIn()
         {
             var phone = LogIn();

@@ -40,6 +40,10 @@ namespace Core.ViewModels
                 Settings.Data.Save();
                 Settings.Login.Pin = nPin;
                 Settings.Login.Save();
+                // The pump side's saved login, which the login screen uses, takes the new PIN too.
+                var info = CORE.Storage.Settings.LoginInfo;
+                info.Password = nPin;
+                CORE.Storage.Settings.LoginInfo = info;
 
                 return true;
             });
@@ -67,6 +71,16 @@ namespace Core.ViewModels
                 Settings.Data.Save();
                 Settings.Login.Email = email;
                 Settings.Login.Save();
+                // The pump side's saved login and user take the new e-mail too.
+                var info = CORE.Storage.Settings.LoginInfo;
+                info.Username = email;
+                CORE.Storage.Settings.LoginInfo = info;
+                var user = CORE.Storage.Settings.User;
+                if (user != null)
+                {
+                    user.Email = email;
+                    CORE.Storage.Settings.User = user;
+                }
 
                 return true;
             });

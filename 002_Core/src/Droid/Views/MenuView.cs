@@ -440,6 +440,7 @@ namespace Droid.Views
                     // Order: both sessions (truck and pump) are logged out, the login screen is started,
                     // and only then is BLE stopped.
                     await new LoginViewModel().TryLogout();
+                    Core.Services.AppService.Token = null;
                     await (_context.Usermanager.LogoutAsync() ?? System.Threading.Tasks.Task.CompletedTask);
                     _context.StartNewActivity(typeof(LoginActivity));
                     await BleManager.Stop();
