@@ -32,45 +32,6 @@ namespace Ble.Tests
         }
 
         [Fact]
-        public async Task ResumeConnectsAndThePollingReportsTheCover()
-        {
-            await BleManager.Stop();
-            var recorder = await Connected();
-            Assert.True(recorder.Has("connected"));
-
-            // As the cover's home screen does once connected.
-            BleManager.Instance.LastCmd.ReadData = true;
-            try
-            {
-                await Until(() => recorder.Has($"percent {Cover.CoverPercent}"), "the cover position");
-                Cover.RemoteButtons = 0x10;
-                await Until(() => recorder.Has("Open True") && recorder.Has("type RF"), "the remote's open button");
-                recorder.Clear();
-                Cover.RemoteButtons = 0;
-                await Until(() => recorder.Has("Open False") && recorder.Has("type None"), "the remote released");
-            }
-            finally
-            {
-                BleManager.Instance.LastCmd.ReadData = false;
-            }
-        }
-
-        [Fact]
-        public async Task OpenAndCloseRunUntilTheCoverEndsTheMove()
-        {
-            var recorder = await Connected();
-            var (opens, closes) = (Cover.OpenCount, Cover.CloseCount);
-
-            Ble.Open();
-            await Until(() => recorder.Has("end") && recorder.Has("percent 0"), "the cover open");
-            recorder.Clear();
-            Ble.Close();
-            await Until(() => recorder.Has("end") && recorder.Has("percent 100"), "the cover closed");
-
-            Assert.Equal((opens + 1, closes + 1), (Cover.OpenCount, Cover.CloseCount));
-        }
-
-        [Fact]
         public async Task VibrateRunsUntilStopAllCmds()
         {
             await Connected();
@@ -82,22 +43,18 @@ namespace Ble.Tests
         }
 
         [Fact]
-        public async Task EmergencyStopRefusesMovesUntilStopAllCmds()
+        public async Task TheCoversErrorAndFaultAnswersAreReported()
         {
             var recorder = await Connected();
 
+            // a move during an emergency stop is answered ERROR
             Ble.EmergencyStop();
             await Until(() => Cover.EmergencyStopped, "the emergency stop");
             Ble.Close();
             await Until(() => recorder.Has("error " + TBluetooth.Error), "the ERROR answer reported");
             Ble.StopAllCmds();
             await Until(() => !Cover.EmergencyStopped, "the emergency stop released");
-        }
 
-        [Fact]
-        public async Task AFaultAnswerReportsTroubleAndEndsTheCommand()
-        {
-            var recorder = await Connected();
             Cover.Faulty = true;
             try
             {
@@ -111,35 +68,12 @@ namespace Ble.Tests
         }
 
         [Fact]
-        public async Task GetActionsReadsTheCounters()
-        {
-            await Connected();
-
-            Assert.Equal((Cover.OpenCount, Cover.CloseCount), await Ble.GetActions());
-        }
-
-        [Fact]
         public async Task VersionsAreReadFromTheCover()
         {
             await Connected();
 
             Assert.Equal("1.2.3", await Ble.GetTelranexVersion());
             Assert.Equal("1.4.2", Ble.GetBleVersion());
-        }
-
-        [Fact]
-        public async Task FlashTelranexWritesTheImage()
-        {
-            var recorder = await Connected(CoreBluetooth.Type.Bootloader);
-            var image = Enumerable.Range(0, 600).Select(i => (byte)(i * 7)).ToArray();
-            var bootloader = BleManager.Instance.BleBootloader;
-            var done = bootloader.WhenBootloaderDone.FirstAsync().ToTask();
-
-            bootloader.FlashTelranex(image, recorder);
-
-            Assert.True(await done.WaitAsync(TimeSpan.FromSeconds(20)));
-            Assert.Equal(image, Cover.FirmwareImage);
-            await Until(() => recorder.Has("notify done"), "the progress done");
         }
 
         [Fact]

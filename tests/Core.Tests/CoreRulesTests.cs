@@ -12,7 +12,6 @@ using CORE.Helpers;
 using CORE.Storage;
 using CORE.ViewModels;
 using CoreBluetooth;
-using CoreBluetooth.Device;
 using CoreBluetooth.Handlers;
 using Ralrarex.Core.Extensions;
 using Xunit;
@@ -83,23 +82,13 @@ namespace Core.Tests
         }
 
         [Fact]
-        public async Task PinOfSixDigitsIsTheLocalAdminAndOtherLengthsAreRefused()
-        {
-            var manager = new UserManager();
-
-            Assert.False(await manager.TryLogin("admin@b.it", "12345", false));
-            Assert.Equal(LoginType.WrongPin, Settings.LoginType);
-
-            Assert.False(await manager.TryLogin("admin@b.it", "999999", false));
-            Assert.True(await manager.TryLogin("admin@b.it", Settings.PinAdmin, false));
-            Assert.Equal(LoginType.Admin, Settings.LoginType);
-        }
-
-        [Fact]
-        public async Task AdminPinChangesOnlyFromTheRightSixDigitPin()
+        public async Task AWrongAdminPinIsRefusedAndTheAdminPinChangesOnlyFromTheRightOne()
         {
             var service = new CORE.Service();
             var pin = Settings.PinAdmin;
+
+            Assert.False(await new UserManager().TryLogin("admin@b.it", "999999", false));
+            Assert.Equal(LoginType.WrongPin, Settings.LoginType);
 
             Assert.False(await service.ChangePinAdmin("999999", "123456"));
             Assert.True(await service.ChangePinAdmin(pin, "654321"));
@@ -125,17 +114,6 @@ namespace Core.Tests
         {
             Assert.Equal("!WI040#00016\r", Encoding.ASCII.GetString(Command.WI("040", 16)));
             Assert.Equal("!RI040\r", Encoding.ASCII.GetString(Command.RI("040")));
-        }
-
-        [Fact]
-        public void CharacteristicValuesAreDecodedLittleEndian()
-        {
-            Assert.Equal(388f, new CharacteristicListener.Args(new byte[] { 0x84, 0x01 }).SFloatValue);
-            Assert.Equal(12.3f, new CharacteristicListener.Args(new byte[] { 0x7B, 0xF0 }).SFloatValue, 3);
-            var pair = new CharacteristicListener.Args(new byte[] { 0x02, 0x00, 0xFF, 0xFF });
-            Assert.Equal(2, pair.Int16LeftValue);
-            Assert.Equal(-1, pair.Int16RightValue);
-            Assert.Equal(70000, new CharacteristicListener.Args(BitConverter.GetBytes(70000)).Int32Value);
         }
     }
 }

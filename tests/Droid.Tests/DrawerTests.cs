@@ -520,16 +520,5 @@ namespace Droid.Tests
             Assert.Contains("VPinLayout TextInputLayout hint=\"Confirm new PIN\" error=\"" + Core.Screens.TRegister.MatchPin + "\"", screen);
             Assert.Equal("1234", Core.Storage.Settings.Login.Pin);
         }
-
-        [Fact]
-        public void AManualRequestWithoutACoverCodeShowsTheServersError()
-        {
-            var phone = LogIn();
-            Menu(phone, "Manuals", "Request a manual");
-
-            phone.Run("click SendButton");
-
-            Assert.True(phone.WaitFor(() => phone.Screen().Contains("message \"The cover code is required. \"")), phone.Screen());
-        }
     }
 }

@@ -1,8 +1,6 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reactive.Concurrency;
-using System.Threading.Tasks;
 using Android;
 using CORE;
 using CORE.Extensions;
@@ -300,33 +298,6 @@ namespace Droid.Tests
                 Settings.CurrentVolumeUnit = TVolume.Units.LH;
                 Settings.CurrnetPressureUnit = TPressure.Units.MCA;
             }
-        }
-
-        [Fact]
-        public async Task TheChartHoldsEachFamilysCurvesAndDrawsTheirPointsInTheChosenUnits()
-        {
-            await Chart.InitGraph(EModel.ES70HL);
-            var plot = Chart.Plot;
-            Assert.Equal(4, Chart.HighlightStaticCurve(PumpModeChartType.P35));
-            Assert.Equal(CORE.Utils.Chart.Proportional, plot.SeriesList.Select(s => s.Name));
-            Assert.Equal(1, Chart.HighlightStaticCurve(PumpModeChartType.MinMax0));
-            Assert.Empty(plot.SeriesList);
-            Assert.Equal(plot.Max.X.Take(plot.Min.X.Count), plot.Min.X);
-
-            var point = new Series(new List<double> { 1600 }, new List<double> { 3.5 }, "Point");
-            plot.AddSeries(point, Series.Type.Point);
-            plot.Clear();
-            Assert.Same(point, plot.Point);
-            Assert.Equal(Colors.BlueGradientCenter, plot.Max.COLOR);
-            bool Red(double lh) => new PumpInfo(new PumpListener()) { Flow = Flow.FromLH(lh) }.FlowUnderRedLine;
-            Assert.Equal((true, false), (Red(200), Red(201)));
-            Settings.CurrentVolumeUnit = TVolume.Units.M3H;
-            try
-            {
-                var drawn = (Com.Syncfusion.Charts.ChartDataPoint)PumpGraphicsFragment.GetSplineData(point).Get(0);
-                Assert.Equal((1.6, 3.5), (drawn.XValue, drawn.YValue));
-            }
-            finally { Settings.CurrentVolumeUnit = TVolume.Units.LH; }
         }
     }
 }

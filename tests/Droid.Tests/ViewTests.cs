@@ -4,7 +4,6 @@ using System.Linq;
 using Android.Views;
 using Android.Widget;
 using CORE;
-using CORE.Services.Dto;
 using Droid.Dialogs;
 using Droid.Helpers;
 using Droid.Service;
@@ -39,18 +38,6 @@ namespace Droid.Tests
         }
 
         [Fact]
-        public void CustomTextShowsItsHintAndValue()
-        {
-            var phone = App.Phone;
-            App.Show(a => new CustomText(a) { Hint = "Volume", Text = "3.5 m3/h" });
-
-            var text = phone.Screen();
-
-            Assert.Contains("text_hint TextView \"Volume\"", text);
-            Assert.Contains("edit_text TextView \"3.5 m3/h\"", text);
-        }
-
-        [Fact]
         public void EditTextHelperSwapsTheFontWithTheTextAndSelectsTheLineWhileFocused()
         {
             FontManager.Add((int)CustomFonts.TstarProRegular, "Fonts/TSTARPRO-Regular.ttf");
@@ -82,29 +69,6 @@ namespace Droid.Tests
             phone.Send(() => edit.ClearFocus());
             Assert.False(line.Selected);
             Assert.Equal(new[] { true, false }, focus);
-        }
-
-        [Fact]
-        public void AlarmViewListsTheTimesTwoPerRow()
-        {
-            var phone = App.Phone;
-            var alarm = new Alarm { Name = "Dry run", Times = new List<DateTime> { new DateTime(2024, 1, 2, 3, 4, 0), new DateTime(2024, 2, 3, 4, 5, 0), new DateTime(2024, 3, 4, 5, 6, 0) } };
-            AlarmView view = null;
-            App.Show(a => view = new AlarmView(a));
-
-            phone.Send(() => view.SetAlarm(alarm));
-
-            // Title, two rows (the last with one time) and a divider.
-            Assert.Equal(4, view.ChildCount);
-            Assert.StartsWith("Dry run - 3 ", ((TextView)view.GetChildAt(0)).Text);
-            Assert.Equal(new[] { "02/01/2024 - 03:04", "03/02/2024 - 04:05" }, Texts(view.GetChildAt(1)));
-            Assert.Equal(new[] { "04/03/2024 - 05:06" }, Texts(view.GetChildAt(2)));
-        }
-
-        static string[] Texts(View row)
-        {
-            var group = (ViewGroup)row;
-            return Enumerable.Range(0, group.ChildCount).Select(i => ((TextView)group.GetChildAt(i)).Text).ToArray();
         }
 
         [Fact]

@@ -24,8 +24,6 @@ namespace Web.Tests
         public static readonly string DataDir = Path.Combine(Path.GetTempPath(), "web-tests-" + Guid.NewGuid().ToString("N"));
         public static readonly string Home = Environment.GetEnvironmentVariable("HOME");
         public static readonly string Url = "http://127.0.0.1:" + FreePort();
-        /// <summary>A loopback address nothing listens on: the app finds no net there.</summary>
-        public static readonly string ClosedUrl = "http://127.0.0.1:" + FreePort();
         public static readonly TimeSpan Timeout = TimeSpan.FromSeconds(30);
         public static readonly ConcurrentQueue<string> ServerLines = new ConcurrentQueue<string>();
         public static readonly ConcurrentQueue<string> Seen = new ConcurrentQueue<string>();
