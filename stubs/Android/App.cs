@@ -11,16 +11,11 @@ using Android.Widget;
 
 namespace Android.App
 {
-    public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
+    public enum Result { Canceled = 0, Ok = -1 }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ApplicationAttribute : Attribute
     {
-        public string Label { get; set; }
-        public string Icon { get; set; }
-        public string Theme { get; set; }
-        public bool AllowBackup { get; set; }
-        public bool Debuggable { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -28,7 +23,6 @@ namespace Android.App
     {
         public string Label { get; set; }
         public string Theme { get; set; }
-        public string Icon { get; set; }
         public bool MainLauncher { get; set; }
         public bool NoHistory { get; set; }
         public ConfigChanges ConfigurationChanges { get; set; }
@@ -73,7 +67,6 @@ namespace Android.App
         public LayoutInflater LayoutInflater => LayoutInflater.FromContext(this);
         public FragmentManager FragmentManager { get; } = new FragmentManager();
         public bool IsFinishing { get; internal set; }
-        public bool IsDestroyed { get; internal set; }
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
@@ -95,7 +88,7 @@ namespace Android.App
         internal void PerformResume() { if (IsResumed) return; IsResumed = true; OnResume(); OnPostResume(); StateChanged(4); Phone.Current.RequestLayout(); }
         internal void PerformPause() { if (!IsResumed) return; IsResumed = false; StateChanged(3); OnPause(); }
         internal void PerformStop() { if (!IsStarted) return; IsStarted = false; StateChanged(2); OnStop(); }
-        internal void PerformDestroy() { IsDestroyed = true; StateChanged(0); OnDestroy(); }
+        internal void PerformDestroy() { StateChanged(0); OnDestroy(); }
         internal void PerformActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
         internal void PerformRequestPermissionsResult(int requestCode, string[] permissions, Permission[] results) => OnRequestPermissionsResult(requestCode, permissions, results);
 
@@ -148,16 +141,12 @@ namespace Android.App
         internal Activity Owner => Context as Activity ?? Phone.Current.Activity;
         internal Support.V4.App.DialogFragment Fragment;
 
-        public event EventHandler DismissEvent;
-        public event EventHandler CancelEvent;
-
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
         protected virtual void OnStop() { }
 
         public void SetContentView(int layoutResID) { Content.RemoveAllViews(); LayoutInflater.FromContext(Context).Inflate(layoutResID, Content, true); }
         public void SetContentView(View view) { Content.RemoveAllViews(); Content.AddView(view); }
-        public View FindViewById(int id) => Content.FindViewById(id);
         public T FindViewById<T>(int id) where T : View => Content.FindViewById<T>(id);
         public void SetCancelable(bool flag) => Cancelable = flag;
         public void SetCanceledOnTouchOutside(bool cancel) { }
@@ -177,15 +166,10 @@ namespace Android.App
             IsShowing = false;
             Phone.Current.RemoveDialog(this);
             OnStop();
-            DismissEvent?.Invoke(this, EventArgs.Empty);
             if (Fragment != null) Fragment.Dismiss();
         }
 
-        public void Cancel()
-        {
-            CancelEvent?.Invoke(this, EventArgs.Empty);
-            Dismiss();
-        }
+        public void Cancel() => Dismiss();
 
         /// <summary>What the back key does while the dialog is on top.</summary>
         public virtual void OnBackPressed()
@@ -245,9 +229,6 @@ namespace Android.App
         {
             public DateSetEventArgs(DateTime date) { Date = date; }
             public DateTime Date { get; }
-            public int Year => Date.Year;
-            public int MonthOfYear => Date.Month - 1;
-            public int DayOfMonth => Date.Day;
         }
     }
 
@@ -258,11 +239,7 @@ namespace Android.App
 
     public class DialogFragment : Java.Lang.Object
     {
-        Dialog dialog;
-
         public Activity Activity { get; private set; }
-        public Bundle Arguments { get; set; }
-        public bool Cancelable { get; set; } = true;
 
         public virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(Activity);
@@ -271,12 +248,8 @@ namespace Android.App
         {
             Activity = Phone.Current.Activity;
             OnCreate(null);
-            dialog = OnCreateDialog(null);
-            dialog.SetCancelable(Cancelable);
-            dialog.Show();
+            OnCreateDialog(null).Show();
         }
-
-        public void Dismiss() => dialog?.Dismiss();
     }
 
     public class Notification : Java.Lang.Object
@@ -293,7 +266,6 @@ namespace Android.App
             public Builder SetSmallIcon(int icon) => this;
             public Builder SetLargeIcon(Graphics.Bitmap icon) => this;
             public Builder SetCategory(string category) => this;
-            public Builder SetAutoCancel(bool autoCancel) => this;
             public Notification Build() => new Notification { Text = $"{title}: {text}{progress}" };
         }
     }
@@ -301,6 +273,5 @@ namespace Android.App
     public class NotificationManager : Java.Lang.Object
     {
         public void Notify(int id, Notification notification) => Phone.Print($"notification {id}: {notification.Text}");
-        public void Cancel(int id) => Phone.Print($"notification {id}: removed");
     }
 }

@@ -2,7 +2,6 @@
 // permission enums, and Android.Content.Res (Resources read from the app's values, assets by name).
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 
 namespace Android.Content
@@ -15,9 +14,7 @@ namespace Android.Content
 
         public Res.Resources Resources => Phone.Current.Resources.Values;
         public Res.AssetManager Assets { get; } = new Res.AssetManager();
-        public ContentResolver ContentResolver { get; } = new ContentResolver();
         public OS.Looper MainLooper => OS.Looper.MainLooper;
-        public Context ApplicationContext => App.Application.Context;
 
         public virtual void StartActivity(Intent intent) => Phone.Current.StartActivity(intent, this as App.Activity, -1);
         public void StartActivity(Type type) => StartActivity(new Intent(this, type));
@@ -30,19 +27,14 @@ namespace Android.Content
         };
     }
 
-    public class ContentResolver : Java.Lang.Object
-    {
-        public Stream OpenInputStream(Net.Uri uri) => File.OpenRead(uri.Path);
-    }
-
     [Flags]
-    public enum ActivityFlags { NoHistory = 0x40000000, NewTask = 0x10000000, ClearTop = 0x04000000, SingleTop = 0x20000000, ClearTask = 0x00008000 }
+    public enum ActivityFlags { NoHistory = 0x40000000, NewTask = 0x10000000, ClearTop = 0x04000000 }
 
     public class ActivityNotFoundException : Exception
     {
     }
 
-    public enum DialogButtonType { Positive = -1, Negative = -2, Neutral = -3 }
+    public enum DialogButtonType { Positive = -1, Negative = -2 }
 
     public class DialogClickEventArgs : EventArgs
     {
@@ -59,11 +51,8 @@ namespace Android.Content
     public class Intent : Java.Lang.Object
     {
         public const string ActionView = "android.intent.action.VIEW";
-        public const string ActionPick = "android.intent.action.PICK";
         public const string ActionGetContent = "android.intent.action.GET_CONTENT";
         public const string ActionChooser = "android.intent.action.CHOOSER";
-        public const string ActionDial = "android.intent.action.DIAL";
-        public const string ActionSendto = "android.intent.action.SENDTO";
         public const string ExtraIntent = "android.intent.extra.INTENT";
         public const string ExtraTitle = "android.intent.extra.TITLE";
 
@@ -71,7 +60,6 @@ namespace Android.Content
 
         public Intent() { }
         public Intent(string action) { Action = action; }
-        public Intent(string action, Net.Uri uri) { Action = action; Data = uri; }
         public Intent(Context context, Type type) { Component = type; }
 
         public string Action { get; set; }
@@ -82,23 +70,17 @@ namespace Android.Content
 
         public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
-        public Intent SetAction(string action) { Action = action; return this; }
         public Intent SetType(string type) { Type = type; return this; }
         public Intent SetData(Net.Uri data) { Data = data; return this; }
         public Intent SetDataAndType(Net.Uri data, string type) { Data = data; Type = type; return this; }
 
         public Intent PutExtra(string name, string value) { Extras[name] = value; return this; }
         public Intent PutExtra(string name, int value) { Extras[name] = value; return this; }
-        public Intent PutExtra(string name, long value) { Extras[name] = value; return this; }
         public Intent PutExtra(string name, bool value) { Extras[name] = value; return this; }
-        public Intent PutExtra(string name, double value) { Extras[name] = value; return this; }
         public Intent PutExtra(string name, Java.Lang.Object value) { Extras[name] = value; return this; }
-        public bool HasExtra(string name) => Extras.ContainsKey(name);
         public string GetStringExtra(string name) => Extras.TryGetValue(name, out var v) ? v?.ToString() : null;
         public int GetIntExtra(string name, int defaultValue) => Extras.TryGetValue(name, out var v) && v is int i ? i : defaultValue;
-        public long GetLongExtra(string name, long defaultValue) => Extras.TryGetValue(name, out var v) && v is long l ? l : defaultValue;
         public bool GetBooleanExtra(string name, bool defaultValue) => Extras.TryGetValue(name, out var v) && v is bool b ? b : defaultValue;
-        public double GetDoubleExtra(string name, double defaultValue) => Extras.TryGetValue(name, out var v) && v is double d ? d : defaultValue;
         public Java.Lang.Object GetParcelableExtra(string name) => Extras.TryGetValue(name, out var v) ? v as Java.Lang.Object : null;
 
         public static Intent CreateChooser(Intent target, string title) => new Intent(ActionChooser).PutExtra(ExtraIntent, target).PutExtra(ExtraTitle, title);
@@ -120,10 +102,10 @@ namespace Android.Content.PM
 {
     public enum Permission { Granted = 0, Denied = -1 }
 
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1, Sensor = 4 }
+    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
 
     [Flags]
-    public enum ConfigChanges { Orientation = 128, KeyboardHidden = 32, ScreenSize = 1024, Locale = 4 }
+    public enum ConfigChanges { Orientation = 128, ScreenSize = 1024 }
 }
 
 namespace Android.Content.Res
@@ -137,8 +119,6 @@ namespace Android.Content.Res
         public Util.DisplayMetrics DisplayMetrics { get; } = new Util.DisplayMetrics();
 
         public bool GetBoolean(int id) => app.Value(id, "bool") == "true";
-        public int GetInteger(int id) => int.Parse(app.Value(id, "integer"));
-        public string GetString(int id) => app.Value(id, "string");
         public float GetDimension(int id) => app.Dimension(app.Value(id, "dimen"));
         public int GetColor(int id) => app.Color(app.Value(id, "color"));
 
@@ -151,6 +131,5 @@ namespace Android.Content.Res
     /// <summary>The app's assets by path; fonts and images are not needed as files.</summary>
     public class AssetManager : Java.Lang.Object
     {
-        public string[] List(string path) => new string[0];
     }
 }

@@ -10,15 +10,9 @@ namespace Android.Graphics
         public Color(int argb) { this.argb = argb; }
         public Color(int r, int g, int b) : this(255, r, g, b) { }
         public Color(int a, int r, int g, int b) { argb = (a & 255) << 24 | (r & 255) << 16 | (g & 255) << 8 | (b & 255); }
-        public byte A => (byte)(argb >> 24);
-        public byte R => (byte)(argb >> 16);
-        public byte G => (byte)(argb >> 8);
-        public byte B => (byte)argb;
         public int ToArgb() => argb;
         public static Color White => new Color(unchecked((int)0xFFFFFFFF));
-        public static Color Black => new Color(unchecked((int)0xFF000000));
         public static Color Red => new Color(unchecked((int)0xFFFF0000));
-        public static Color Transparent => new Color(0);
         public static implicit operator int(Color color) => color.argb;
         public override string ToString() => "#" + ((uint)argb).ToString("X8");
     }
@@ -43,12 +37,11 @@ namespace Android.Graphics
     public static class BitmapFactory
     {
         public static Bitmap DecodeResource(Content.Res.Resources resources, int id) => new Bitmap(Phone.ResourceName(id));
-        public static Bitmap DecodeFile(string path) => System.IO.File.Exists(path) ? new Bitmap(path) : null;
     }
 
     public class Paint : Java.Lang.Object
     {
-        public enum Style { Fill, Stroke, FillAndStroke }
+        public enum Style { }
     }
 }
 
@@ -59,10 +52,5 @@ namespace Android.Graphics.Drawables
         internal Drawable(string source) { Source = source; }
         internal string Source { get; }
         public override string ToString() => Source;
-    }
-
-    public class ColorDrawable : Drawable
-    {
-        public ColorDrawable(Color color) : base(color.ToString()) { }
     }
 }

@@ -10,21 +10,12 @@ namespace Java.Lang
     public class Object : IDisposable
     {
         public Object() { }
-        public Object(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) { }
-        public IntPtr Handle => IntPtr.Zero;
         public void Dispose() { Dispose(true); }
         protected virtual void Dispose(bool disposing) { }
 
         public static implicit operator Object(int value) => new Boxed(value);
-        public static implicit operator Object(long value) => new Boxed(value);
-        public static implicit operator Object(bool value) => new Boxed(value);
-        public static implicit operator Object(double value) => new Boxed(value);
         public static implicit operator Object(string value) => value == null ? null : new String(value);
         public static explicit operator int(Object value) => Convert.ToInt32(Unbox(value));
-        public static explicit operator long(Object value) => Convert.ToInt64(Unbox(value));
-        public static explicit operator bool(Object value) => Convert.ToBoolean(Unbox(value));
-        public static explicit operator double(Object value) => Convert.ToDouble(Unbox(value));
-        public static explicit operator string(Object value) => value?.ToString();
 
         static object Unbox(Object value) => value is Boxed b ? b.Value : value is String s ? s.ToString() : value;
 
@@ -40,7 +31,6 @@ namespace Java.Lang
     {
         char CharAt(int index);
         int Length();
-        ICharSequence SubSequenceFormatted(int start, int end);
         string ToString();
     }
 
@@ -50,7 +40,6 @@ namespace Java.Lang
         public String(string value) { this.value = value ?? ""; }
         public char CharAt(int index) => value[index];
         public int Length() => value.Length;
-        public ICharSequence SubSequenceFormatted(int start, int end) => new String(value.Substring(start, end - start));
         public IEnumerator<char> GetEnumerator() => value.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
         public override string ToString() => value;
@@ -86,7 +75,6 @@ namespace Java.IO
     {
         public File(string path) { AbsolutePath = path; }
         public string AbsolutePath { get; }
-        public string Path => AbsolutePath;
         public override string ToString() => AbsolutePath;
     }
 }
@@ -97,7 +85,6 @@ namespace Java.Util
     {
         readonly List<object> items = new List<object>();
         public bool Add(object item) { items.Add(item); return true; }
-        public int Size() => items.Count;
         public object Get(int index) => items[index];
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }

@@ -1,5 +1,5 @@
 // Stand-ins of the Android-only libraries the app calls, each doing the plain thing a phone would show:
-// ShortcutBadger (launcher badge count), FFImageLoading (image loading into an ImageView, its cache), AndHUD (the
+// ShortcutBadger (launcher badge count), FFImageLoading (its image cache), AndHUD (the
 // loading overlay the screen shows), Plugin.Vibrate, Plugin.CurrentActivity, Plugin.ExternalMaps (a line is printed)
 // and Splat's Android colour conversion (ToNative).
 using System;
@@ -11,57 +11,24 @@ namespace ME.Leolin.Shortcutbadger
 {
     public static class ShortcutBadger
     {
-        public static int Count { get; private set; }
-        public static bool ApplyCount(Context context, int badgeCount) { Count = badgeCount; Phone.Print("badge: " + badgeCount); return true; }
+        public static bool ApplyCount(Context context, int badgeCount) { Phone.Print("badge: " + badgeCount); return true; }
         public static bool RemoveCount(Context context) => ApplyCount(context, 0);
-    }
-}
-
-namespace FFImageLoading.Work
-{
-    public interface ITransformation
-    {
-    }
-
-    /// <summary>One image load: where from, how shrunk and shaped, and into which view.</summary>
-    public class TaskParameter
-    {
-        internal TaskParameter(string source) { Source = source; }
-        internal string Source { get; }
-        public TaskParameter DownSample(int width = 0, int height = 0) => this;
-        public TaskParameter Transform(ITransformation transformation) => this;
-        public void Into(Android.Widget.ImageView imageView) => imageView.Image = Source;
-    }
-}
-
-namespace FFImageLoading
-{
-    public class ImageService
-    {
-        public static ImageService Instance { get; } = new ImageService();
-        public Work.TaskParameter LoadFile(string filepath) => new Work.TaskParameter(filepath);
-        public Work.TaskParameter LoadUrl(string url) => new Work.TaskParameter(url);
-        public Work.TaskParameter LoadCompiledResource(string resourceName) => new Work.TaskParameter(resourceName);
     }
 }
 
 namespace FFImageLoading.Transformations
 {
-    public class RoundedTransformation : Work.ITransformation
-    {
-        public RoundedTransformation(double radius) { }
-    }
-
-    public class CircleTransformation : Work.ITransformation
+    /// <summary>The app imports this namespace but uses nothing from it; this type only makes the namespace exist.</summary>
+    static class NamespaceMarker
     {
     }
 }
 
 namespace FFImageLoading.Views
 {
-    public class ImageViewAsync : Android.Widget.ImageView
+    /// <summary>The app imports this namespace but uses nothing from it; this type only makes the namespace exist.</summary>
+    static class NamespaceMarker
     {
-        public ImageViewAsync(Context context, Android.Util.IAttributeSet attrs = null) : base(context, attrs) { }
     }
 }
 
@@ -76,14 +43,14 @@ namespace FFImageLoading.Cache
 
 namespace AndroidHUD
 {
-    public enum MaskType { None = 1, Clear = 2, Black = 3 }
+    public enum MaskType { Black = 3 }
 
     /// <summary>The loading overlay: the screen shows it until dismissed.</summary>
     public class AndHUD
     {
         public static AndHUD Shared { get; } = new AndHUD();
 
-        public void Show(Context context, string status = null, int progress = -1, MaskType maskType = MaskType.Black, TimeSpan? timeout = null, Action clickCallback = null, bool centered = true, Action cancelCallback = null)
+        public void Show(Context context, string status = null, int progress = -1, MaskType maskType = MaskType.Black)
             => Phone.Current.Hud = "loading" + (status != null ? " " + status : "") + (progress >= 0 ? $" {progress}%" : "");
 
         public void Dismiss(Context context = null) => Phone.Current.Hud = null;
@@ -130,7 +97,7 @@ namespace Plugin.CurrentActivity
 
 namespace Plugin.ExternalMaps.Abstractions
 {
-    public enum NavigationType { Default, Driving, Walking }
+    public enum NavigationType { Default }
 
     public interface IExternalMaps
     {

@@ -1,5 +1,5 @@
 // Stand-ins of the smaller Android namespaces (Xamarin.Android): Manifest permissions, Android.Resource styles,
-// Android.Net.Uri, Android.Provider.MediaStore, Android.Media.MediaPlayer (a played sound is printed),
+// Android.Net.Uri, Android.Media.MediaPlayer (a played sound is printed),
 // Android.Locations (the position comes from the phone's user; addresses from what the user gave) and
 // Android.Bluetooth (the radio is always present and on).
 using System;
@@ -22,7 +22,6 @@ namespace Android
             public const string AccessFineLocation = "android.permission.ACCESS_FINE_LOCATION";
             public const string AccessCoarseLocation = "android.permission.ACCESS_COARSE_LOCATION";
             public const string Internet = "android.permission.INTERNET";
-            public const string Camera = "android.permission.CAMERA";
         }
     }
 
@@ -43,7 +42,6 @@ namespace Android.Net
         Uri(string text) { this.text = text; }
         public static Uri Parse(string uriString) => new Uri(uriString);
         public static Uri FromFile(Java.IO.File file) => new Uri("file://" + file.AbsolutePath);
-        public string Scheme => text.Contains(':') ? text.Substring(0, text.IndexOf(':')) : null;
         public string Path => text.StartsWith("file://") ? text.Substring(7) : System.Uri.TryCreate(text, UriKind.Absolute, out var u) ? u.AbsolutePath : text;
         public override string ToString() => text;
     }
@@ -51,10 +49,9 @@ namespace Android.Net
 
 namespace Android.Provider
 {
-    public static class MediaStore
+    /// <summary>The app imports this namespace but uses nothing from it; this type only makes the namespace exist.</summary>
+    static class NamespaceMarker
     {
-        public const string ActionImageCapture = "android.media.action.IMAGE_CAPTURE";
-        public const string ExtraOutput = "output";
     }
 }
 
@@ -66,13 +63,12 @@ namespace Android.Media
         MediaPlayer(string name) { this.name = name; }
         public static MediaPlayer Create(Context context, int resid) => new MediaPlayer(Phone.ResourceName(resid));
         public void Start() => Phone.Print("sound: " + name);
-        public void Stop() { }
     }
 }
 
 namespace Android.Locations
 {
-    public enum Availability { OutOfService = 0, TemporarilyUnavailable = 1, Available = 2 }
+    public enum Availability { }
 
     public interface ILocationListener
     {

@@ -12,11 +12,6 @@ namespace Android.OS
         public void PutInt(string key, int value) => values[key] = value;
         public int GetInt(string key) => GetInt(key, 0);
         public int GetInt(string key, int defaultValue) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public void PutString(string key, string value) => values[key] = value;
-        public string GetString(string key) => values.TryGetValue(key, out var v) ? v as string : null;
-        public void PutBoolean(string key, bool value) => values[key] = value;
-        public bool GetBoolean(string key) => values.TryGetValue(key, out var v) && v is bool b && b;
-        public bool ContainsKey(string key) => values.ContainsKey(key);
     }
 
     /// <summary>The UI thread's message loop; the phone has only this one.</summary>
@@ -24,19 +19,15 @@ namespace Android.OS
     {
         Looper() { }
         public static Looper MainLooper { get; } = new Looper();
-        public static Looper MyLooper() => Phone.Current.IsUiThread ? MainLooper : null;
     }
 
     public class Handler : Java.Lang.Object
     {
-        public Handler() { }
         public Handler(Looper looper) { }
         public bool Post(Action action) { Phone.Current.Post(action); return true; }
-        public bool Post(Java.Lang.IRunnable runnable) { Phone.Current.Post(runnable.Run); return true; }
-        public bool PostDelayed(Action action, long delayMillis) { Phone.Current.Post(action, delayMillis); return true; }
     }
 
-    public enum BuildVersionCodes { Lollipop = 21, M = 23, N = 24, O = 26, P = 28 }
+    public enum BuildVersionCodes { P = 28 }
 
     public static class Build
     {
@@ -50,7 +41,6 @@ namespace Android.OS
     public static class Environment
     {
         public const string DirectoryDownloads = "Download";
-        public const string DirectoryPictures = "Pictures";
 
         public static Java.IO.File GetExternalStoragePublicDirectory(string type)
         {

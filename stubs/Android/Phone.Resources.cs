@@ -25,8 +25,7 @@ namespace Android
         {
             static readonly Dictionary<string, string> ClassOfType = new Dictionary<string, string>
             {
-                ["bool"] = "Boolean", ["dimen"] = "Dimension", ["color"] = "Color", ["string"] = "String", ["integer"] = "Integer",
-                ["layout"] = "Layout", ["id"] = "Id", ["drawable"] = "Drawable", ["mipmap"] = "Mipmap", ["raw"] = "Raw", ["style"] = "Style"
+                ["bool"] = "Boolean", ["dimen"] = "Dimension", ["color"] = "Color"
             };
 
             readonly Assembly app;
@@ -261,8 +260,6 @@ namespace Android.Util
 
         internal string IdName { get; }
         internal int Id { get; }
-
-        public string GetAttributeValue(string namespaceUri, string name) => (string)element.Attribute(XName.Get(name, namespaceUri ?? ""));
 
         internal string Get(string name) => (string)element.Attribute(XName.Get(name, AndroidNs)) ?? (string)element.Attributes().FirstOrDefault(a => a.Name.LocalName == name);
 

@@ -25,9 +25,8 @@ namespace Android
         readonly List<Activity> stack = new List<Activity>();
         readonly List<Dialog> dialogs = new List<Dialog>();
         readonly List<string> log = new List<string>();
-        readonly List<Exception> errors = new List<Exception>();
         readonly Queue<string> photos = new Queue<string>();
-        (Activity from, int requestCode, Intent intent)? pick;
+        (Activity from, int requestCode)? pick;
         Thread uiThread;
         long sequence, lastWork;
         bool busy, layoutPending, inLayout;
@@ -51,9 +50,7 @@ namespace Android
         /// <summary>Where the lines the user sees outside the screen (toasts, notifications, intents) are written.</summary>
         public TextWriter Out { get; set; } = Console.Out;
         public IReadOnlyList<string> Log { get { lock (log) return log.ToList(); } }
-        public IReadOnlyList<Exception> Errors { get { lock (errors) return errors.ToList(); } }
         public SynchronizationContext SynchronizationContext { get; }
-        public IReadOnlyList<Activity> Activities => stack.ToList();
         public Activity Activity => stack.LastOrDefault();
         public bool IsUiThread => Thread.CurrentThread == uiThread;
         internal AppResources Resources => resources ??= new AppResources(null);
@@ -178,11 +175,10 @@ namespace Android
             }
         }
 
-        /// <summary>An exception the app let through on the UI thread: printed, kept in Errors, and the phone goes on.</summary>
+        /// <summary>An exception the app let through on the UI thread: printed, and the phone goes on.</summary>
         void Report(Exception e)
         {
             if (e is TargetInvocationException t && t.InnerException != null) e = t.InnerException;
-            lock (errors) errors.Add(e);
             Print($"error: {e.GetType().Name}: {e.Message}");
             Console.Error.WriteLine(e);
         }
@@ -287,10 +283,10 @@ namespace Android
         void External(Intent intent, Activity from, int requestCode)
         {
             Print("intent: " + intent);
-            bool picture = intent.Action == Intent.ActionPick || intent.Action == Intent.ActionGetContent || intent.Action == Provider.MediaStore.ActionImageCapture;
+            bool picture = intent.Action == Intent.ActionGetContent;
             if (requestCode >= 0 && from != null && picture)
             {
-                pick = (from, requestCode, intent);
+                pick = (from, requestCode);
                 if (from.IsResumed) from.PerformPause();
                 if (photos.Count > 0) DeliverPhoto(photos.Dequeue());
             }
@@ -300,13 +296,9 @@ namespace Android
 
         void DeliverPhoto(string path)
         {
-            var (from, requestCode, intent) = pick.Value;
+            var (from, requestCode) = pick.Value;
             pick = null;
-            Intent data = null;
-            if (intent.GetParcelableExtra(Provider.MediaStore.ExtraOutput) is Net.Uri output)
-                File.Copy(path, output.Path, true);
-            else
-                data = new Intent().SetData(Net.Uri.FromFile(new Java.IO.File(path)));
+            var data = new Intent().SetData(Net.Uri.FromFile(new Java.IO.File(path)));
             from.PerformActivityResult(requestCode, path == null ? Result.Canceled : Result.Ok, path == null ? null : data);
             if (Activity == from && !from.IsResumed) from.PerformResume();
         }

@@ -43,14 +43,6 @@ namespace ReactiveUI.AndroidSupport
         }
     }
 
-    public class ReactiveAppCompatActivity<TViewModel> : ReactiveAppCompatActivity, IViewFor<TViewModel> where TViewModel : class
-    {
-        TViewModel viewModel;
-
-        public TViewModel ViewModel { get => viewModel; set => this.RaiseAndSetIfChanged(ref viewModel, value); }
-        object IViewFor.ViewModel { get => ViewModel; set => ViewModel = (TViewModel)value; }
-    }
-
     /// <summary>As ReactiveUI binds a command to an Android view: a click runs it, and the view is enabled while it can run.</summary>
     public class ViewCommandBinder : ICreatesCommandBinding
     {

@@ -33,10 +33,6 @@ namespace Android.Support.V4.App
         public Android.Content.Res.Resources Resources => Phone.Current.Resources.Values;
         public View View { get; private set; }
         public Bundle Arguments { get; set; }
-        public string Tag { get; internal set; }
-        public bool IsAdded => State > 0;
-        public bool IsResumed => State == 4;
-        public FragmentManager FragmentManager => Manager;
         public FragmentManager ChildFragmentManager => Children ??= new FragmentManager(Manager?.Activity, this);
 
         public virtual void OnAttach(Context context) { }
@@ -113,14 +109,8 @@ namespace Android.Support.V4.App
             this.parent = parent;
         }
 
-        public int BackStackEntryCount => backStack.Count;
-        public IList<Fragment> Fragments => Added.ToList();
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
-        public Fragment FindFragmentByTag(string tag) => Added.FirstOrDefault(f => f.Tag == tag);
-        public Fragment FindFragmentById(int id) => Added.LastOrDefault(f => f.Container?.Id == id);
-        public bool ExecutePendingTransactions() => true;
 
-        public void PopBackStack() => Phone.Current.Post(() => PopBackStackImmediate());
         public void PopBackStack(string name, int flags) => Phone.Current.Post(() => Pop(name, flags));
 
         public bool PopBackStackImmediate()
@@ -148,11 +138,10 @@ namespace Android.Support.V4.App
             return view as ViewGroup ?? throw new InvalidOperationException($"No view found for id {Phone.ResourceName(id)} for fragment");
         }
 
-        internal void Attach(Fragment fragment, ViewGroup container, string tag, int upTo = 4)
+        internal void Attach(Fragment fragment, ViewGroup container, int upTo = 4)
         {
             fragment.Manager = this;
             fragment.Container = container;
-            if (tag != null) fragment.Tag = tag;
             if (!Added.Contains(fragment)) Added.Add(fragment);
             fragment.Detached = false;
             fragment.MoveTo(Math.Min(upTo, HostState));
@@ -180,38 +169,33 @@ namespace Android.Support.V4.App
     public class FragmentTransaction : Java.Lang.Object
     {
         readonly FragmentManager manager;
-        readonly List<(Fragment fragment, int containerId, string tag, bool remove)> ops = new List<(Fragment, int, string, bool)>();
+        readonly List<(Fragment fragment, int containerId, bool remove)> ops = new List<(Fragment, int, bool)>();
         readonly List<(Fragment fragment, ViewGroup container)> replaced = new List<(Fragment, ViewGroup)>();
         internal string Name;
         bool toBackStack;
 
         internal FragmentTransaction(FragmentManager manager) { this.manager = manager; }
 
-        public FragmentTransaction Add(int containerViewId, Fragment fragment) => Add(containerViewId, fragment, null);
-        public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) { ops.Add((fragment, containerViewId, tag, false)); return this; }
+        public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) { ops.Add((fragment, containerViewId, false)); return this; }
         public FragmentTransaction Replace(int containerViewId, Fragment fragment) => Replace(containerViewId, fragment, null);
-        public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag) { ops.Add((null, containerViewId, null, true)); return Add(containerViewId, fragment, tag); }
-        public FragmentTransaction Remove(Fragment fragment) { ops.Add((fragment, 0, null, true)); return this; }
+        public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag) { ops.Add((null, containerViewId, true)); return Add(containerViewId, fragment, tag); }
         public FragmentTransaction AddToBackStack(string name) { toBackStack = true; Name = name; return this; }
         public int Commit() { Phone.Current.Post(Run); return 0; }
-        public int CommitAllowingStateLoss() => Commit();
-        public void CommitNow() => Run();
 
         void Run()
         {
-            foreach (var (fragment, containerId, tag, remove) in ops)
+            foreach (var (fragment, containerId, remove) in ops)
             {
-                var container = containerId != 0 ? manager.FindContainer(containerId) : null;
+                var container = manager.FindContainer(containerId);
                 if (remove)
                 {
-                    var gone = fragment != null ? new List<Fragment> { fragment } : manager.Added.Where(f => f.Container == container).ToList();
-                    foreach (var f in gone)
+                    foreach (var f in manager.Added.Where(f => f.Container == container).ToList())
                     {
                         replaced.Add((f, f.Container));
                         manager.Detach(f, !toBackStack);
                     }
                 }
-                else manager.Attach(fragment, container, tag);
+                else manager.Attach(fragment, container);
             }
             if (toBackStack) manager.AddToBackStack(this);
         }
@@ -219,10 +203,10 @@ namespace Android.Support.V4.App
         /// <summary>Undoes the transaction when the back stack pops it.</summary>
         internal void Reverse()
         {
-            foreach (var (fragment, _, _, remove) in Enumerable.Reverse(ops))
+            foreach (var (fragment, _, remove) in Enumerable.Reverse(ops))
                 if (!remove) manager.Detach(fragment, true);
             foreach (var (fragment, container) in Enumerable.Reverse(replaced))
-                manager.Attach(fragment, container, null);
+                manager.Attach(fragment, container);
         }
     }
 
@@ -230,7 +214,6 @@ namespace Android.Support.V4.App
     public class DialogFragment : Fragment
     {
         public const int StyleNormal = 0;
-        public const int StyleNoTitle = 1;
 
         public Android.App.Dialog Dialog { get; private set; }
         public bool Cancelable { get; set; } = true;
@@ -240,10 +223,10 @@ namespace Android.Support.V4.App
 
         public void Show(FragmentManager manager, string tag)
         {
-            manager.Attach(this, null, tag, 1);
+            manager.Attach(this, null, 1);
             Dialog = OnCreateDialog(null);
             Dialog.Fragment = this;
-            manager.Attach(this, Dialog.Content, tag);
+            manager.Attach(this, Dialog.Content);
             Dialog.SetCancelable(Cancelable);
             Dialog.Show();
         }
@@ -270,7 +253,7 @@ namespace Android.Support.V4.App
         public override Java.Lang.Object InstantiateItem(ViewGroup container, int position)
         {
             if (!pages.TryGetValue(position, out var fragment)) pages[position] = fragment = GetItem(position);
-            manager.Attach(fragment, container, null);
+            manager.Attach(fragment, container);
             return fragment;
         }
 
@@ -345,8 +328,8 @@ namespace Android.Support.V7.App
 
         internal AlertDialog(Context context) : base(context) { }
 
-        // as Android's, the three standard buttons exist (hidden) even when not set
-        public Button GetButton(int whichButton) => buttons.TryGetValue(whichButton, out var b) ? b.button : whichButton is -1 or -2 or -3 ? new Button(Context) { Visibility = ViewStates.Gone } : null;
+        // as Android's, the standard buttons exist (hidden) even when not set
+        public Button GetButton(int whichButton) => buttons.TryGetValue(whichButton, out var b) ? b.button : whichButton is -1 or -2 ? new Button(Context) { Visibility = ViewStates.Gone } : null;
 
         internal void SetButton(int which, string text, EventHandler<DialogClickEventArgs> handler)
         {
@@ -361,7 +344,7 @@ namespace Android.Support.V7.App
 
         internal override string Answer(string answer)
         {
-            int which = answer switch { "positive" => -1, "negative" => -2, "neutral" => -3, _ => int.TryParse(answer, out var n) ? n : -100 };
+            int which = answer switch { "positive" => -1, "negative" => -2, _ => int.TryParse(answer, out var n) ? n : -100 };
             if (which >= 0)
             {
                 if (Items == null || which >= Items.Length) return "no item " + answer;
@@ -381,7 +364,7 @@ namespace Android.Support.V7.App
             if (Message != null) lines.Add($"message \"{Message}\"");
             if (Items != null) lines.Add("items: " + string.Join("  ", Items.Select((item, i) => (i == CheckedItem ? "(*) " : "( ) ") + i + " " + item)));
             if (buttons.Count > 0)
-                lines.Add("buttons: " + string.Join(" ", buttons.OrderBy(b => -b.Key).Select(b => $"[{(b.Key == -1 ? "positive" : b.Key == -2 ? "negative" : "neutral")} \"{b.Value.text}\"]")));
+                lines.Add("buttons: " + string.Join(" ", buttons.OrderBy(b => -b.Key).Select(b => $"[{(b.Key == -1 ? "positive" : "negative")} \"{b.Value.text}\"]")));
         }
 
         public class Builder : Java.Lang.Object
@@ -398,7 +381,6 @@ namespace Android.Support.V7.App
             public Builder SetView(View view) { dialog.SetContentView(view); return this; }
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.SetButton(-1, text, handler); return this; }
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.SetButton(-2, text, handler); return this; }
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.SetButton(-3, text, handler); return this; }
 
             public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler)
             {
@@ -409,7 +391,6 @@ namespace Android.Support.V7.App
             }
 
             public AlertDialog Create() => dialog;
-            public AlertDialog Show() { dialog.Show(); return dialog; }
         }
     }
 }

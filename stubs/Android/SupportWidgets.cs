@@ -17,12 +17,10 @@ namespace Android.Support.V4.View
 
     public abstract class PagerAdapter : Java.Lang.Object
     {
-        internal ViewPager Pager;
         public abstract int Count { get; }
         public virtual ICharSequence GetPageTitleFormatted(int position) => null;
         public abstract Java.Lang.Object InstantiateItem(ViewGroup container, int position);
         public abstract void DestroyItem(ViewGroup container, int position, Java.Lang.Object item);
-        public void NotifyDataSetChanged() => Pager?.Populate();
         internal abstract View PageView(Java.Lang.Object item);
     }
 
@@ -47,7 +45,6 @@ namespace Android.Support.V4.View
                 pages.Clear();
                 adapter = value;
                 current = 0;
-                if (adapter != null) adapter.Pager = this;
                 Populate();
             }
         }
@@ -98,7 +95,6 @@ namespace Android.Support.V4.Widget
         public DrawerLayout(Context context, IAttributeSet attrs = null) : base(context, attrs) { }
 
         public void OpenDrawer(View drawerView) => open.Add(drawerView);
-        public void CloseDrawer(View drawerView) => open.Remove(drawerView);
         public void CloseDrawers() => open.Clear();
         public bool IsDrawerOpen(View drawer) => open.Contains(drawer);
         internal bool IsDrawer(View child) => Children.Count > 0 && Children[0] != child;
@@ -125,7 +121,6 @@ namespace Android.Support.V7.Widget
         public ItemAnimator GetItemAnimator() => itemAnimator;
         public Adapter GetAdapter() => adapter;
         public void AddOnScrollListener(OnScrollListener listener) => scrollListeners.Add(listener);
-        public void RemoveOnScrollListener(OnScrollListener listener) => scrollListeners.Remove(listener);
         internal IReadOnlyList<ViewHolder> Holders => holders;
 
         public void SetAdapter(Adapter value)
@@ -137,8 +132,6 @@ namespace Android.Support.V7.Widget
             holders.Clear();
             Refresh(-1);
         }
-
-        public void ScrollToPosition(int position) => ScrollTo(position, 0);
 
         /// <summary>Moves the first visible row and tells the scroll listeners.</summary>
         internal void ScrollTo(int first, int dy)
@@ -188,16 +181,11 @@ namespace Android.Support.V7.Widget
             public abstract ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType);
             public abstract void OnBindViewHolder(ViewHolder holder, int position);
             public virtual int GetItemViewType(int position) => 0;
-            public virtual long GetItemId(int position) => -1;
 
             public void NotifyDataSetChanged() => Changed(-1);
             public void NotifyItemChanged(int position) => Changed(position);
             public void NotifyItemInserted(int position) => Changed(-1);
             public void NotifyItemRemoved(int position) => Changed(-1);
-            public void NotifyItemMoved(int fromPosition, int toPosition) => Changed(-1);
-            public void NotifyItemRangeChanged(int positionStart, int itemCount) => Changed(-1);
-            public void NotifyItemRangeInserted(int positionStart, int itemCount) => Changed(-1);
-            public void NotifyItemRangeRemoved(int positionStart, int itemCount) => Changed(-1);
 
             void Changed(int position)
             {
@@ -211,7 +199,6 @@ namespace Android.Support.V7.Widget
             protected ViewHolder(Views.View itemView) { ItemView = itemView; }
             public Views.View ItemView { get; }
             public int AdapterPosition => Position;
-            public int LayoutPosition => Position;
             public int ItemViewType { get; internal set; }
         }
 
@@ -227,7 +214,6 @@ namespace Android.Support.V7.Widget
         public abstract class OnScrollListener : Java.Lang.Object
         {
             public virtual void OnScrolled(RecyclerView recyclerView, int dx, int dy) { }
-            public virtual void OnScrollStateChanged(RecyclerView recyclerView, int newState) { }
         }
 
         public abstract class ItemAnimator : Java.Lang.Object
@@ -238,17 +224,9 @@ namespace Android.Support.V7.Widget
     /// <summary>Lays rows out in a column; the phone's screen holds ten of them at a time.</summary>
     public class LinearLayoutManager : RecyclerView.LayoutManager
     {
-        public const int Vertical = 1;
-        public const int Horizontal = 0;
+        public LinearLayoutManager(Context context) { }
 
-        public LinearLayoutManager(Context context) : this(context, Vertical, false) { }
-        public LinearLayoutManager(Context context, int orientation, bool reverseLayout) { Orientation = orientation; }
-
-        public int Orientation { get; set; }
-        public int FindFirstVisibleItemPosition() => ItemCount == 0 ? -1 : First;
         public int FindLastVisibleItemPosition() => ItemCount == 0 ? -1 : First + ChildCount - 1;
-        public int FindFirstCompletelyVisibleItemPosition() => FindFirstVisibleItemPosition();
-        public int FindLastCompletelyVisibleItemPosition() => FindLastVisibleItemPosition();
     }
 
     public abstract class SimpleItemAnimator : RecyclerView.ItemAnimator
@@ -271,12 +249,8 @@ namespace Android.Support.V7.Widget.Helper
     /// <summary>Hands a row the user swipes (the host's `swipe LIST N`) to its callback.</summary>
     public class ItemTouchHelper : Java.Lang.Object
     {
-        public const int Up = 1;
-        public const int Down = 2;
         public const int Left = 4;
         public const int Right = 8;
-        public const int Start = 16;
-        public const int End = 32;
 
         internal readonly Callback TouchCallback;
 
@@ -289,18 +263,13 @@ namespace Android.Support.V7.Widget.Helper
 
         public abstract class Callback : Java.Lang.Object
         {
-            public abstract int GetMovementFlags(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder);
             public abstract bool OnMove(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder, RecyclerView.ViewHolder target);
             public abstract void OnSwiped(RecyclerView.ViewHolder viewHolder, int direction);
-            public static int MakeMovementFlags(int dragFlags, int swipeFlags) => swipeFlags << 8 | dragFlags << 16;
         }
 
         public abstract class SimpleCallback : Callback
         {
-            readonly int dragDirs, swipeDirs;
-            protected SimpleCallback(int dragDirs, int swipeDirs) { this.dragDirs = dragDirs; this.swipeDirs = swipeDirs; }
-            public virtual int GetSwipeDirs(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder) => swipeDirs;
-            public override int GetMovementFlags(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder) => MakeMovementFlags(dragDirs, GetSwipeDirs(recyclerView, viewHolder));
+            protected SimpleCallback(int dragDirs, int swipeDirs) { }
         }
     }
 }

@@ -10,10 +10,10 @@ using Com.Syncfusion.Charts.Enums;
 
 namespace Com.Syncfusion.Charts.Enums
 {
-    public enum ChartDock { Bottom, Top, Left, Right, Floating }
-    public enum Visibility { Visible, Gone }
-    public enum ChartLegendIcon { None, Rectangle, Circle }
-    public enum NumericalPadding { Auto, None, Normal, Round, Additional }
+    public enum ChartDock { Bottom }
+    public enum Visibility { Gone = 1 }
+    public enum ChartLegendIcon { Rectangle = 1 }
+    public enum NumericalPadding { Round = 3 }
 }
 
 namespace Com.Syncfusion.Charts
@@ -28,9 +28,6 @@ namespace Com.Syncfusion.Charts
         public ChartSeriesCollection Series { get; } = new ChartSeriesCollection();
         public event EventHandler<SelectionChangedEventArgs> SelectionChanged;
 
-        /// <summary>The user taps a series (selects it).</summary>
-        internal void Select(ChartSeries series) => SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(new ChartSelectionEvent(series)));
-
         internal string Describe()
         {
             string Range(ChartAxis axis) => axis is NumericalAxis n ? string.Format(CultureInfo.InvariantCulture, "{0:0.##}..{1:0.##}", n.Minimum, n.Maximum) : "?";
@@ -40,14 +37,12 @@ namespace Com.Syncfusion.Charts
 
         public class SelectionChangedEventArgs : EventArgs
         {
-            public SelectionChangedEventArgs(ChartSelectionEvent p1) { P1 = p1; }
             public ChartSelectionEvent P1 { get; }
         }
     }
 
     public class ChartSelectionEvent : Java.Lang.Object
     {
-        public ChartSelectionEvent(ChartSeries selectedSeries) { SelectedSeries = selectedSeries; }
         public ChartSeries SelectedSeries { get; }
     }
 
@@ -113,10 +108,9 @@ namespace Com.Syncfusion.Charts
     public class ChartDataPoint : Java.Lang.Object
     {
         public ChartDataPoint(double x, double y) { XValue = x; YValue = y; }
-        public ChartDataPoint(double x, double y, double z) : this(x, y) { Size = z; }
+        public ChartDataPoint(double x, double y, double z) : this(x, y) { }
         public double XValue { get; }
         public double YValue { get; }
-        public double Size { get; }
     }
 
     public class ObservableArrayList : Java.Util.ArrayList

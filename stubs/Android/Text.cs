@@ -12,7 +12,7 @@ namespace Android.Text
     [Flags]
     public enum InputTypes
     {
-        Null = 0, ClassText = 1, ClassNumber = 2, ClassPhone = 3, ClassDatetime = 4,
+        Null = 0, ClassText = 1, ClassNumber = 2, ClassPhone = 3,
         TextVariationEmailAddress = 0x20, TextVariationPassword = 0x80, TextVariationWebEmailAddress = 0xd0,
         NumberVariationPassword = 0x10, TextFlagCapCharacters = 0x1000, TextFlagMultiLine = 0x20000
     }
@@ -29,24 +29,16 @@ namespace Android.Text
 
     public class TextChangedEventArgs : EventArgs
     {
-        public TextChangedEventArgs(IEnumerable<char> text, int start, int before, int after) { Text = text; Start = start; BeforeCount = before; AfterCount = after; }
-        public IEnumerable<char> Text { get; }
-        public int Start { get; }
-        public int BeforeCount { get; }
-        public int AfterCount { get; }
     }
 
     public interface ISpanned : ICharSequence
     {
     }
 
-    public enum FromHtmlOptions { ModeLegacy = 0, ModeCompact = 63 }
-
     /// <summary>HTML text as the screen shows it: tags dropped, entities decoded.</summary>
     public static class Html
     {
         public static ISpanned FromHtml(string source) => new Spanned(source);
-        public static ISpanned FromHtml(string source, FromHtmlOptions flags) => new Spanned(source);
 
         sealed class Spanned : Java.Lang.Object, ISpanned
         {
@@ -57,7 +49,6 @@ namespace Android.Text
             }
             public char CharAt(int index) => text[index];
             public int Length() => text.Length;
-            public ICharSequence SubSequenceFormatted(int start, int end) => new Java.Lang.String(text.Substring(start, end - start));
             public IEnumerator<char> GetEnumerator() => text.GetEnumerator();
             System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
             public override string ToString() => text;
@@ -103,5 +94,5 @@ namespace Android.Text.Method
 namespace Android.Text.Util
 {
     [Flags]
-    public enum MatchOptions { None = 0, WebUrls = 1, EmailAddresses = 2, PhoneNumbers = 4, All = 15 }
+    public enum MatchOptions { }
 }

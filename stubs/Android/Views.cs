@@ -14,17 +14,15 @@ namespace Android.Views
     public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
 
     [Flags]
-    public enum GravityFlags { NoGravity = 0, Left = 3, Right = 5, Top = 48, Bottom = 80, CenterVertical = 16, CenterHorizontal = 1, Center = 17, Start = 8388611, End = 8388613 }
+    public enum GravityFlags { Right = 5, End = 8388613 }
 
-    public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3 }
-
-    [Flags]
-    public enum SoftInput { AdjustUnspecified = 0, AdjustResize = 16, AdjustPan = 32, StateHidden = 2 }
+    public enum MotionEventActions { Down = 0, Up = 1, Cancel = 3 }
 
     [Flags]
-    public enum WindowManagerFlags { KeepScreenOn = 128, Fullscreen = 1024 }
+    public enum SoftInput { AdjustResize = 16, AdjustPan = 32 }
 
-    public enum WindowFeatures { NoTitle = 1 }
+    [Flags]
+    public enum WindowManagerFlags { KeepScreenOn = 128 }
 
     public interface IViewParent
     {
@@ -32,18 +30,13 @@ namespace Android.Views
 
     public class MotionEvent : Java.Lang.Object
     {
-        readonly View view;
-        internal MotionEvent(MotionEventActions action, View view) { ActionMasked = action; this.view = view; }
+        internal MotionEvent(MotionEventActions action) { ActionMasked = action; }
         public MotionEventActions ActionMasked { get; }
-        public MotionEventActions Action => ActionMasked;
-        public float GetX() => view.Width / 2f;
-        public float GetY() => view.Height / 2f;
     }
 
     public class ViewTreeObserver : Java.Lang.Object
     {
         public event EventHandler GlobalLayout;
-        public bool IsAlive => true;
         internal void DispatchGlobalLayout() => GlobalLayout?.Invoke(this, EventArgs.Empty);
     }
 
@@ -130,7 +123,6 @@ namespace Android.Views
             FocusChange?.Invoke(this, new FocusChangeEventArgs(hasFocus));
         }
 
-        public bool Post(Action action) { Phone.Current.Post(action); return true; }
         public bool PostDelayed(Action action, long delayMillis) { Phone.Current.Post(action, delayMillis); return true; }
 
         public void SetBackgroundResource(int resid) => Background = new Drawable(Phone.ResourceName(resid));
@@ -169,7 +161,7 @@ namespace Android.Views
 
         internal bool DispatchTouch(MotionEventActions action)
         {
-            var args = new TouchEventArgs(true, new MotionEvent(action, this));
+            var args = new TouchEventArgs(true, new MotionEvent(action));
             Touch?.Invoke(this, args);
             return args.Handled;
         }
@@ -211,7 +203,6 @@ namespace Android.Views
         public Animation.LayoutTransition LayoutTransition { get; set; }
 
         public void AddView(View child) => AddView(child, -1, child.LayoutParameters);
-        public void AddView(View child, int index) => AddView(child, index, child.LayoutParameters);
         public void AddView(View child, LayoutParams layoutParams) => AddView(child, -1, layoutParams);
 
         public void AddView(View child, int index, LayoutParams layoutParams)
@@ -263,7 +254,6 @@ namespace Android.Views
         public class LayoutParams : Java.Lang.Object
         {
             public const int MatchParent = -1;
-            public const int FillParent = -1;
             public const int WrapContent = -2;
             public LayoutParams(int width, int height) { Width = width; Height = height; }
             public int Width { get; set; }
@@ -273,11 +263,7 @@ namespace Android.Views
         public class MarginLayoutParams : LayoutParams
         {
             public MarginLayoutParams(int width, int height) : base(width, height) { }
-            public int LeftMargin { get; set; }
-            public int TopMargin { get; set; }
-            public int RightMargin { get; set; }
-            public int BottomMargin { get; set; }
-            public void SetMargins(int left, int top, int right, int bottom) { LeftMargin = left; TopMargin = top; RightMargin = right; BottomMargin = bottom; }
+            public void SetMargins(int left, int top, int right, int bottom) { }
         }
     }
 
@@ -295,14 +281,9 @@ namespace Android.Views
 
     public class Window : Java.Lang.Object
     {
-        public SoftInput SoftInputMode { get; private set; }
-        public WindowManagerFlags Flags { get; private set; }
-        public void SetSoftInputMode(SoftInput mode) => SoftInputMode = mode;
-        public void AddFlags(WindowManagerFlags flags) => Flags |= flags;
-        public void ClearFlags(WindowManagerFlags flags) => Flags &= ~flags;
+        public void SetSoftInputMode(SoftInput mode) { }
+        public void AddFlags(WindowManagerFlags flags) { }
         public void SetBackgroundDrawableResource(int resid) { }
-        public void SetBackgroundDrawable(Drawable drawable) { }
-        public bool RequestFeature(WindowFeatures featureId) => true;
     }
 
     /// <summary>A view animation: it changes nothing on screen and ends after its duration.</summary>
@@ -317,9 +298,6 @@ namespace Android.Views
 
         public ViewPropertyAnimator TranslationX(float value) { changes.Add(() => view.TranslationX = value); return this; }
         public ViewPropertyAnimator TranslationY(float value) { changes.Add(() => view.TranslationY = value); return this; }
-        public ViewPropertyAnimator ScaleX(float value) { changes.Add(() => view.ScaleX = value); return this; }
-        public ViewPropertyAnimator ScaleY(float value) { changes.Add(() => view.ScaleY = value); return this; }
-        public ViewPropertyAnimator Alpha(float value) { changes.Add(() => view.Alpha = value); return this; }
         public ViewPropertyAnimator SetDuration(long value) { duration = value; return this; }
         public ViewPropertyAnimator WithEndAction(Java.Lang.IRunnable runnable) { endAction = runnable; return this; }
 
@@ -336,18 +314,16 @@ namespace Android.Views
 
 namespace Android.Views.Animations
 {
-    public enum Dimension { Absolute = 0, RelativeToSelf = 1, RelativeToParent = 2 }
+    public enum Dimension { RelativeToSelf = 1 }
 
     public class Animation : Java.Lang.Object
     {
         public long Duration { get; set; }
         public event EventHandler<AnimationEndEventArgs> AnimationEnd;
-        internal void Start() => Phone.Current.Post(() => AnimationEnd?.Invoke(this, new AnimationEndEventArgs(this)), Duration);
+        internal void Start() => Phone.Current.Post(() => AnimationEnd?.Invoke(this, new AnimationEndEventArgs()), Duration);
 
         public class AnimationEndEventArgs : EventArgs
         {
-            public AnimationEndEventArgs(Animation animation) { Animation = animation; }
-            public Animation Animation { get; }
         }
     }
 
@@ -368,15 +344,13 @@ namespace Android.Util
 {
     public interface IAttributeSet
     {
-        string GetAttributeValue(string namespaceUri, string name);
     }
 
-    public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2 }
+    public enum ComplexUnitType { Px = 0, Sp = 2 }
 
     public class DisplayMetrics : Java.Lang.Object
     {
         public float Density { get; set; } = 3f;
-        public float ScaledDensity => Density;
         public int WidthPixels { get; set; } = 1080;
         public int HeightPixels { get; set; } = 1920;
     }

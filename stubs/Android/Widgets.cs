@@ -16,7 +16,7 @@ namespace Android.Widget
 {
     public enum Orientation { Horizontal = 0, Vertical = 1 }
 
-    public enum ToastLength { Short = 0, Long = 1 }
+    public enum ToastLength { Short = 0 }
 
     public class TextView : View
     {
@@ -45,7 +45,7 @@ namespace Android.Widget
                     if (text.Length > filter.Max) text = text.Substring(0, filter.Max);
                 SelectionStart = text.Length;
                 if (old == text) return;
-                TextChanged?.Invoke(this, new TextChangedEventArgs(text, 0, old.Length, text.Length));
+                TextChanged?.Invoke(this, new TextChangedEventArgs());
                 RaisePropertyChanged(nameof(Text));
             }
         }
@@ -158,7 +158,6 @@ namespace Android.Widget
 
         public void SetImageResource(int resId) => Image = resId == 0 ? null : Phone.ResourceName(resId);
         public void SetImageDrawable(Drawable drawable) => Image = drawable?.Source;
-        public void SetImageBitmap(Bitmap bitmap) => Image = bitmap?.Source;
         public void SetImageURI(Net.Uri uri) => Image = uri?.Path;
         public void SetColorFilter(Color color) => ColorFilter = color;
         public void ClearColorFilter() => ColorFilter = null;
@@ -187,19 +186,19 @@ namespace Android.Widget
         public int Progress
         {
             get => progress;
-            set => SetProgress(value, false);
+            set => SetProgress(value);
         }
 
-        internal void SetProgress(int value, bool fromUser)
+        internal void SetProgress(int value)
         {
             value = System.Math.Max(0, System.Math.Min(value, Max));
             if (value == progress) return;
             progress = value;
-            OnProgressChanged(fromUser);
+            OnProgressChanged();
             RaisePropertyChanged(nameof(Progress));
         }
 
-        internal virtual void OnProgressChanged(bool fromUser) { }
+        internal virtual void OnProgressChanged() { }
     }
 
     public class SeekBar : ProgressBar
@@ -207,37 +206,25 @@ namespace Android.Widget
         public SeekBar(Context context, IAttributeSet attrs = null, int defStyleAttr = 0) : base(context, attrs, defStyleAttr) { }
 
         public event EventHandler<ProgressChangedEventArgs> ProgressChanged;
-        public event EventHandler<StartTrackingTouchEventArgs> StartTrackingTouch;
         public event EventHandler<StopTrackingTouchEventArgs> StopTrackingTouch;
 
-        internal override void OnProgressChanged(bool fromUser) => ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(this, Progress, fromUser));
+        internal override void OnProgressChanged() => ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(Progress));
 
         /// <summary>The user drags the thumb to a value and lets it go.</summary>
         internal void Seek(int value)
         {
-            StartTrackingTouch?.Invoke(this, new StartTrackingTouchEventArgs(this));
-            SetProgress(value, true);
-            StopTrackingTouch?.Invoke(this, new StopTrackingTouchEventArgs(this));
+            SetProgress(value);
+            StopTrackingTouch?.Invoke(this, new StopTrackingTouchEventArgs());
         }
 
         public class ProgressChangedEventArgs : EventArgs
         {
-            public ProgressChangedEventArgs(SeekBar seekBar, int progress, bool fromUser) { SeekBar = seekBar; Progress = progress; FromUser = fromUser; }
-            public SeekBar SeekBar { get; }
+            public ProgressChangedEventArgs(int progress) { Progress = progress; }
             public int Progress { get; }
-            public bool FromUser { get; }
-        }
-
-        public class StartTrackingTouchEventArgs : EventArgs
-        {
-            public StartTrackingTouchEventArgs(SeekBar seekBar) { SeekBar = seekBar; }
-            public SeekBar SeekBar { get; }
         }
 
         public class StopTrackingTouchEventArgs : EventArgs
         {
-            public StopTrackingTouchEventArgs(SeekBar seekBar) { SeekBar = seekBar; }
-            public SeekBar SeekBar { get; }
         }
     }
 
@@ -284,8 +271,7 @@ namespace Android.Widget
     public class ScrollView : FrameLayout
     {
         public ScrollView(Context context, IAttributeSet attrs = null, int defStyleAttr = 0) : base(context, attrs, defStyleAttr) { }
-        public int ScrollY { get; private set; }
-        public void ScrollTo(int x, int y) => ScrollY = y;
+        public void ScrollTo(int x, int y) { }
     }
 
     /// <summary>A list that asks its adapter for every row's view.</summary>
@@ -300,9 +286,7 @@ namespace Android.Widget
             get => adapter;
             set
             {
-                if (adapter != null) adapter.Changed -= Refresh;
                 adapter = value;
-                if (adapter != null) adapter.Changed += Refresh;
                 Refresh();
             }
         }
@@ -321,11 +305,9 @@ namespace Android.Widget
 
     public abstract class BaseAdapter : Java.Lang.Object
     {
-        internal event Action Changed;
         public abstract int Count { get; }
         public abstract long GetItemId(int position);
         public abstract View GetView(int position, View convertView, ViewGroup parent);
-        public void NotifyDataSetChanged() => Changed?.Invoke();
     }
 
     public abstract class BaseAdapter<T> : BaseAdapter

@@ -1,7 +1,6 @@
 // Stand-in of the Bluetooth devices around the phone: one circulating pump and one truck cover,
 // put in range of the simulated radio (Plugin.BLE replacement in stubs/Packages).
 using System;
-using System.Linq;
 using Plugin.BLE.Simulation;
 
 namespace Devices
@@ -13,18 +12,15 @@ namespace Devices
         public static SimulatedCover Cover { get; private set; }
 
         /// <summary>
-        /// Puts a new pump and a new cover in range, unless the ones registered before are still
-        /// there (a SimulatedBluetoothLE.Reset takes them away).
+        /// Puts a new pump and a new cover in range, unless the ones registered before are there.
         /// </summary>
         public static void Register()
         {
             var adapter = SimulatedBluetoothLE.Instance.Adapter;
             lock (adapter)
             {
-                if (Pump != null && adapter.Devices.Contains(Pump) && adapter.Devices.Contains(Cover))
+                if (Pump != null)
                     return;
-                if (Pump != null) adapter.Unregister(Pump);
-                if (Cover != null) adapter.Unregister(Cover);
                 Pump = new SimulatedPump(Guid.Parse("7a1c0000-0000-4000-8000-00000000a001"), "Pump 4F2A");
                 Cover = new SimulatedCover(Guid.Parse("7a1c0000-0000-4000-8000-00000000c001"), "CR-7K2Q9");
                 adapter.Register(Pump);

@@ -23,7 +23,7 @@ namespace Devices
             Energy = 0x27, Air = 0x28, ShutdownCount = 0x29, Blocks = 0x30, Voltages = 0x31, ModelValue = 0x32,
             RemoteStatus = 0x33, Serial = 0x34, ModelText = 0x35, AppStatus = 0x36, SpeedValue = 0x37;
 
-        float _powerWatts = 100, _flowLitresPerHour = 1600, _rpm = 2400, _headMetres = 3.5f;
+        float _powerWatts = 100, _flowLitresPerHour = 1600;
         bool _airDetected, _remoteControlled;
 
         public SimulatedPump(Guid id, string name) : base(id, name)
@@ -61,9 +61,9 @@ namespace Devices
 
         public float FlowLitresPerHour { get => _flowLitresPerHour; set { _flowLitresPerHour = value; Changed(Volume); } }
 
-        public float Rpm { get => _rpm; set { _rpm = value; Changed(Rotation); } }
+        public float Rpm { get; } = 2400;
 
-        public float HeadMetres { get => _headMetres; set { _headMetres = value; Changed(Pressure); } }
+        public float HeadMetres { get; } = 3.5f;
 
         public bool AirDetected { get => _airDetected; set { _airDetected = value; Changed(Air); } }
 

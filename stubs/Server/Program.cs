@@ -288,7 +288,7 @@ app.MapPost("/api/interventions", async (HttpRequest req) =>
             interventions.RemoveAll(i => i.user == user.id && i.code == first.code && i.created_at == first.date);
             interventions.Add(new Intervention
             {
-                intervention_id = nextId++, user = user.id, code = first.code, name_number = first.name_number, created_at = (int)first.date,
+                intervention_id = nextId++, user = user.id, code = first.code, created_at = (int)first.date,
                 name_parts = string.Join(", ", group.Select(i => i.part_name)), service_name = first.service_name, notes = first.notes
             });
         }
@@ -466,8 +466,8 @@ class User
     [JsonIgnore(Condition = JsonIgnoreCondition.WhenWritingNull)] public string old_pin, pin_confirmation;
 }
 
-class ActionItem { public string cover_name, code, name_number; public int action, date; }
+class ActionItem { public string code, name_number; public int action, date; }
 class TruckItem { public string cover_name, code, name_number, guid; }
 class NewsItem { public int news_post_id; public string title, type, content, image; public long created_at; }
-class InterventionPart { public int part_id; public string part_name, code, name_number, service_name, notes; public long date; }
-class Intervention { public int intervention_id, user, created_at; public string code, name_number, name_parts, service_name, notes; }
+class InterventionPart { public string part_name, code, service_name, notes; public long date; }
+class Intervention { public int intervention_id, user, created_at; public string code, name_parts, service_name, notes; }

@@ -10,22 +10,14 @@ namespace Plugin.BLE.Abstractions
     public enum DeviceState
     {
         Disconnected,
-        Connecting,
-        Connected,
-        Limited
+        Connected = 2
     }
 
     public struct ConnectParameters
     {
         public ConnectParameters(bool autoConnect = false, bool forceBleTransport = false)
         {
-            AutoConnect = autoConnect;
-            ForceBleTransport = forceBleTransport;
         }
-
-        public bool AutoConnect { get; }
-
-        public bool ForceBleTransport { get; }
     }
 }
 
@@ -33,20 +25,14 @@ namespace Plugin.BLE.Abstractions.Contracts
 {
     public enum BluetoothState
     {
-        Unknown,
-        Unavailable,
-        Unauthorized,
-        TurningOn,
-        On,
+        On = 4,
         TurningOff,
         Off
     }
 
     public enum ScanMode
     {
-        Passive,
-        LowPower,
-        Balanced,
+        Balanced = 2,
         LowLatency
     }
 
@@ -166,14 +152,6 @@ namespace Plugin.BLE.Abstractions.EventArgs
 
     public class BluetoothStateChangedArgs : System.EventArgs
     {
-        public BluetoothStateChangedArgs(BluetoothState oldState, BluetoothState newState)
-        {
-            OldState = oldState;
-            NewState = newState;
-        }
-
-        public BluetoothState OldState { get; }
-
         public BluetoothState NewState { get; }
     }
 
@@ -184,7 +162,6 @@ namespace Plugin.BLE.Abstractions.EventArgs
 
     public class DeviceErrorEventArgs : DeviceEventArgs
     {
-        public string ErrorMessage { get; set; }
     }
 
     public class CharacteristicUpdatedEventArgs : System.EventArgs
@@ -202,15 +179,9 @@ namespace Plugin.BLE.Abstractions.Exceptions
 {
     public class DeviceConnectionException : Exception
     {
-        public DeviceConnectionException(Guid deviceId, string deviceName, string message) : base(message)
+        public DeviceConnectionException(string message) : base(message)
         {
-            DeviceId = deviceId;
-            DeviceName = deviceName;
         }
-
-        public Guid DeviceId { get; }
-
-        public string DeviceName { get; }
     }
 }
 

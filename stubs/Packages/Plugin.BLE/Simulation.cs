@@ -27,46 +27,20 @@ namespace Plugin.BLE.Simulation
     {
         public static SimulatedBluetoothLE Instance { get; } = new SimulatedBluetoothLE();
 
-        BluetoothState _state = BluetoothState.On;
-
-        public event EventHandler<BluetoothStateChangedArgs> StateChanged;
-
         /// <summary>
-        /// Setting it raises StateChanged; turning the radio off ends the scan and every
-        /// connection, as on a phone.
+        /// The radio stays on: the event is never raised.
         /// </summary>
-        public BluetoothState State
-        {
-            get => _state;
-            set
-            {
-                var oldState = _state;
-                if (oldState == value)
-                    return;
-                _state = value;
-                if (value != BluetoothState.On)
-                    Adapter.DropAll();
-                StateChanged?.Invoke(this, new BluetoothStateChangedArgs(oldState, value));
-            }
-        }
+        public event EventHandler<BluetoothStateChangedArgs> StateChanged { add { } remove { } }
 
-        public bool IsAvailable => State != BluetoothState.Unavailable;
+        public BluetoothState State => BluetoothState.On;
 
-        public bool IsOn => State == BluetoothState.On;
+        public bool IsAvailable => true;
+
+        public bool IsOn => true;
 
         public SimulatedAdapter Adapter { get; } = new SimulatedAdapter();
 
         IAdapter IBluetoothLE.Adapter => Adapter;
-
-        /// <summary>
-        /// For tests: the radio is on again, with no scan, no connection and no device
-        /// registered. Handlers the app attached to the events stay attached.
-        /// </summary>
-        public void Reset()
-        {
-            _state = BluetoothState.On;
-            Adapter.Reset();
-        }
     }
 
     public sealed class SimulatedAdapter : IAdapter
@@ -117,19 +91,6 @@ namespace Plugin.BLE.Simulation
             }
             if (scan != null)
                 Advertise(scan, device);
-        }
-
-        /// <summary>
-        /// Takes a device out of range; a connection to it is lost.
-        /// </summary>
-        public void Unregister(SimulatedDevice device)
-        {
-            device.LoseConnection("Device out of range");
-            lock (_gate)
-            {
-                _devices.Remove(device);
-                device.Adapter = null;
-            }
         }
 
         public async Task StartScanningForDevicesAsync(Guid[] serviceUuids = null, Func<IDevice, bool> deviceFilter = null, bool allowDuplicatesKey = false, CancellationToken cancellationToken = default)
@@ -183,10 +144,8 @@ namespace Plugin.BLE.Simulation
         {
             cancellationToken.ThrowIfCancellationRequested();
 
-            if (!SimulatedBluetoothLE.Instance.IsOn)
-                throw new DeviceConnectionException(device.Id, device.Name, "Bluetooth is off");
             if (!(device is SimulatedDevice simulated) || simulated.Adapter != this)
-                throw new DeviceConnectionException(device.Id, device.Name, "Device not in range");
+                throw new DeviceConnectionException("Device not in range");
             if (simulated.State == DeviceState.Connected)
                 return Task.CompletedTask;
 
@@ -201,7 +160,7 @@ namespace Plugin.BLE.Simulation
             lock (_gate)
                 device = _devices.FirstOrDefault(known => known.Id == deviceGuid);
             if (device == null)
-                throw new DeviceConnectionException(deviceGuid, null, "No device with this Id in range");
+                throw new DeviceConnectionException("No device with this Id in range");
 
             await ConnectToDeviceAsync(device, connectParameters, cancellationToken);
             return device;
@@ -217,9 +176,9 @@ namespace Plugin.BLE.Simulation
             return Task.CompletedTask;
         }
 
-        internal void RaiseConnectionLost(SimulatedDevice device, string errorMessage)
+        internal void RaiseConnectionLost(SimulatedDevice device)
         {
-            DeviceConnectionLost?.Invoke(this, new DeviceErrorEventArgs { Device = device, ErrorMessage = errorMessage });
+            DeviceConnectionLost?.Invoke(this, new DeviceErrorEventArgs { Device = device });
         }
 
         internal void Post(Action action)
@@ -240,32 +199,9 @@ namespace Plugin.BLE.Simulation
             }
         }
 
-        /// <summary>
-        /// Ends the scan and every connection without raising events (radio off or Reset).
-        /// </summary>
-        internal void DropAll()
-        {
-            StopScanningForDevicesAsync();
-            foreach (var device in Devices)
-                device.Drop();
-        }
-
-        internal void Reset()
-        {
-            DropAll();
-            lock (_gate)
-            {
-                foreach (var device in _devices)
-                    device.Adapter = null;
-                _devices.Clear();
-            }
-            ScanTimeout = DefaultScanTimeout;
-            ScanMode = ScanMode.Balanced;
-        }
-
         void Advertise(ScanSession scan, SimulatedDevice device)
         {
-            if (scan.Ended || !SimulatedBluetoothLE.Instance.IsOn)
+            if (scan.Ended)
                 return;
             if (scan.ServiceUuids != null && scan.ServiceUuids.Length > 0 && !scan.ServiceUuids.Any(device.HasService))
                 return;
@@ -382,7 +318,7 @@ namespace Plugin.BLE.Simulation
             if (State != DeviceState.Connected)
                 return;
             Drop();
-            Adapter?.RaiseConnectionLost(this, errorMessage);
+            Adapter?.RaiseConnectionLost(this);
         }
 
         /// <summary>

@@ -44,19 +44,10 @@ namespace Plugin.Connectivity
         }
 
         /// <summary>
-        /// Opens a TCP connection to host:port within msTimeout. The host may be given as a URL
-        /// ("http://host" or "http://host:port/..."); a port written in the URL wins over port.
+        /// Opens a TCP connection to host:port within msTimeout.
         /// </summary>
         public async Task<bool> IsRemoteReachable(string host, int port = 80, int msTimeout = 5000)
         {
-            if (host.Contains("://"))
-            {
-                var uri = new Uri(host);
-                host = uri.Host;
-                if (!uri.IsDefaultPort)
-                    port = uri.Port;
-            }
-
             using (var client = new TcpClient())
             using (var timeout = new CancellationTokenSource(msTimeout))
             {
