@@ -85,7 +85,6 @@ namespace Java.Util
     {
         readonly List<object> items = new List<object>();
         public bool Add(object item) { items.Add(item); return true; }
-        public object Get(int index) => items[index];
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 }
