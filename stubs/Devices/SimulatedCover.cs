@@ -178,7 +178,7 @@ namespace Devices
                 Task.Run(async () =>
                 {
                     await Task.Delay(300);
-                    LoseConnection("Restarting into DFU mode");
+                    LoseConnection();
                 });
                 return true;
             }

@@ -112,7 +112,7 @@ namespace Ble.Tests
         {
             var recorder = await Connected();
 
-            Cover.LoseConnection("Out of range");
+            Cover.LoseConnection();
 
             await Until(() => recorder.Has("disconnected") && !BleManager.Instance.IsConnected, "the link lost");
             Assert.True(await BleManager.Resume(recorder, new Device(Cover.Name), CoreBluetooth.Type.Normal));

@@ -192,7 +192,7 @@ namespace Droid.Tests
         {
             var phone = Home();
             var mode = Pump.Mode;
-            Pump.LoseConnection("Out of range");
+            Pump.LoseConnection();
             Until(phone, "NoBleDialogTitle");
             var log = phone.Log.Count;
             phone.Run("click minmaxChartButton");

@@ -313,7 +313,7 @@ namespace Plugin.BLE.Simulation
         /// The device ends the connection itself (it restarts, or goes out of range): the adapter
         /// raises DeviceConnectionLost.
         /// </summary>
-        public void LoseConnection(string errorMessage)
+        public void LoseConnection()
         {
             if (State != DeviceState.Connected)
                 return;
