@@ -58,9 +58,10 @@ foreach (var file in seed["files"].AsArray())
 app.MapGet("/", () => Ok(new object[0]));
 
 // ---- Pump reports API (CORE.IService): envelope {status_code, error, errors, data:[T]} ----
-app.MapPost("/api/auth/login", (HttpRequest req) =>
+app.MapPost("/api/auth/login", async (HttpRequest req) =>
 {
-    lock (gate) return Login(req.Query["email"], req.Query["pin"]);
+    var form = req.HasFormContentType ? await req.ReadFormAsync() : FormCollection.Empty;
+    lock (gate) return Login(form["email"], form["pin"]);
 });
 app.MapPost("/api/auth/logout", async (HttpRequest req) =>
 {
@@ -78,13 +79,14 @@ app.MapPost("/api/user/register", async (HttpRequest req) =>
     var dto = await Body<User>(req);
     lock (gate) return Register(dto, true);
 });
-app.MapPost("/api/user/change-pin", (HttpRequest req) =>
+app.MapPost("/api/user/change-pin", async (HttpRequest req) =>
 {
+    var form = req.HasFormContentType ? await req.ReadFormAsync() : FormCollection.Empty;
     lock (gate)
     {
         var user = Auth(req);
         if (user == null) return Unauthorized();
-        string pin = req.Query["pin"], newPin = req.Query["new_pin"];
+        string pin = form["pin"], newPin = form["new_pin"];
         if (pin != user.pin) return Fail(422, "The current PIN is wrong.");
         if (string.IsNullOrEmpty(newPin) || !newPin.All(char.IsDigit)) return Fail(422, "The new PIN must be digits.");
         user.pin = newPin;
@@ -292,7 +294,7 @@ app.MapPost("/api/interventions", async (HttpRequest req) =>
                 name_parts = string.Join(", ", group.Select(i => i.part_name)), service_name = first.service_name, notes = first.notes
             });
         }
-        return Results.Text("null", "application/json");
+        return Ok(new object[0]);
     }
 });
 app.MapGet("/api/interventions", (HttpRequest req) =>

@@ -26,14 +26,17 @@ namespace CORE
         Task<ResponseDto<object>> Register([Body(BodySerializationMethod.Serialized)]RegisterDto userData);
 
         /// <summary>
-        /// Without a Body attribute, the aliased parameters pin and email go into the query string.
+        /// The aliased parameters pin and email go as multipart form data, not in the address.
         /// </summary>
+        [Multipart]
         [Post("/api/auth/login")]
         Task<ResponseDto<LoginRspDto>> Login([AliasAs("pin")] string pin, [AliasAs("email")] string email);
 
         /// <summary>
-        /// If token is left empty, the Authorization header is sent with an empty value.
+        /// If token is left empty, the Authorization header is sent with an empty value. Both PINs go
+        /// as multipart form data.
         /// </summary>
+        [Multipart]
         [Post("/api/user/change-pin")]
         Task<ResponseDto<LoginRspDto>> ChangePin([AliasAs("pin")] string pin, [AliasAs("new_pin")] string newPin, [Header("Authorization")] string token = "");
 

@@ -50,10 +50,10 @@ namespace Core.ViewModels
             await CheckServerVersion();
             await CheckLocalVersion();
 
-            Debug($"[Update][BLE] Current Version:{Model.CurrentBleVersion}");
-            Debug($"[Update][BLE] Server Version:{Model.BleVersion}");
-            Debug($"[Update][Frm] Current Version:{Model.CurrentTelranexVersion}");
-            Debug($"[Update][Frm] Server Version:{Model.TelranexVersion}");
+            Debug($"[Update][BLE] Current Version:{Model?.CurrentBleVersion}");
+            Debug($"[Update][BLE] Server Version:{Model?.BleVersion}");
+            Debug($"[Update][Frm] Current Version:{Model?.CurrentTelranexVersion}");
+            Debug($"[Update][Frm] Server Version:{Model?.TelranexVersion}");
 
             return IsUpToDate;
         }
@@ -128,7 +128,11 @@ namespace Core.ViewModels
             System.Threading.ThreadPool.QueueUserWorkItem(async _ => {
                 byte[] data = GetTelranexFirmware();
                 var device = TruckViewModel.SelectedTruck;
-                if (device == null || device.Device == Guid.Empty) return;
+                if (device == null || device.Device == Guid.Empty)
+                {
+                    _subject_update_done.OnNext(false);
+                    return;
+                }
                 var result = await BleManager.Resume(_listener, new Device(TruckViewModel.SelectedTruck.CoverName), CoreBluetooth.Type.Bootloader, false);
                 Bootloader.FlashTelranex(data, notify);
             });
@@ -142,6 +146,7 @@ namespace Core.ViewModels
             if (device == null || device.Device == Guid.Empty)
             {
                 Debug("[Update] Fail (device == null || device.Device == Guid.Empty)");
+                _subject_update_done.OnNext(false);
                 return;
             }
             var result = await BleManager.Resume(_listener, new Device(TruckViewModel.SelectedTruck.CoverName), CoreBluetooth.Type.Normal, false);
@@ -169,6 +174,7 @@ namespace Core.ViewModels
             if (device == null || device.Device == Guid.Empty)
             {
                 Debug("[Update] Fail (device == null || device.Device == Guid.Empty)");
+                _subject_update_done.OnNext(false);
                 return;
             }
             if (success)
@@ -211,7 +217,7 @@ namespace Core.ViewModels
                     Console.WriteLine("##### Already downloaded");
                     return _bins[url];
                 }
-                var fullUrl = Constants.OnServer("http://firmware.example/") + url;
+                var fullUrl = Constants.OnServer("https://firmware.example/") + url;
                 using (var webClient = new System.Net.WebClient())
                 {
                     byte[] data = webClient.DownloadData(fullUrl);
