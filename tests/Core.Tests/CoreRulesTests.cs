@@ -97,6 +97,28 @@ namespace Core.Tests
         }
 
         [Fact]
+        public void OneSubscriberAtATimeHoldsASingleSubscriptionAndARefusedOneEndsAtOnce()
+        {
+            var subscriptions = 0;
+            var single = CORE.Extensions.ObservableExtensions.SingleSubscription(System.Reactive.Linq.Observable.Create<int>(o =>
+            {
+                if (++subscriptions == 1) o.OnCompleted();
+                return System.Reactive.Disposables.Disposable.Empty;
+            }));
+
+            // the first sequence ends and is then disposed: its slot is given back once
+            single.Subscribe(_ => { }).Dispose();
+            using (single.Subscribe(_ => { }))
+            {
+                var refusedEnded = false;
+                single.Subscribe(_ => { }, () => refusedEnded = true);
+
+                Assert.Equal(2, subscriptions);
+                Assert.True(refusedEnded);
+            }
+        }
+
+        [Fact]
         public void BootloaderFramesCarryACrcThatDetectsACorruptByte()
         {
             var frame = Packet.Reset();

@@ -79,6 +79,23 @@ namespace Core.Tests
             Assert.Equal(screensEnglish, Core.Screens.TGeneral.Ok);
         }
 
+        [Fact]
+        public void WithNoLanguageChosenTheDevicesLanguageIsTaken()
+        {
+            var (before, chosen) = (System.Globalization.CultureInfo.CurrentUICulture, CORE.Storage.Settings.CurrentLanguage);
+            CORE.Storage.Settings.CurrentLanguage = Lang.N;
+            System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo("cs-CZ");
+            try
+            {
+                Assert.Equal("cz", CoreLanguage.SelectedLocaleString);
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentUICulture = before;
+                CORE.Storage.Settings.CurrentLanguage = chosen;
+            }
+        }
+
         static IEnumerable<Type> WithNested(Type type) =>
             new[] { type }.Concat(type.GetNestedTypes().SelectMany(WithNested));
 

@@ -425,7 +425,16 @@ namespace CORE.Extensions
                 // already holds the slot.
                 if (!ss.Wait(0))
                 {
-                    return Observable.Empty<TSource>().Subscribe();
+                    return Observable.Empty<TSource>().Subscribe(o);
+                }
+
+                // The slot is released once, by whichever comes first: the end of the sequence
+                // or the disposal of the subscription.
+                var released = 0;
+                void Release()
+                {
+                    if (Interlocked.Exchange(ref released, 1) == 0)
+                        ss.Release();
                 }
 
                 var disposable = source.Subscribe(t => o.OnNext(t),
@@ -433,18 +442,16 @@ namespace CORE.Extensions
                     {
                         // Releasing before forwarding lets a handler that resubscribes on error
                         // get the slot.
-                        ss.Release();
+                        Release();
                         o.OnError(ex);
                     },
                     () =>
                     {
-                        ss.Release();
+                        Release();
                         o.OnCompleted();
                     });
 
-                // Disposing releases the slot as well, so a sequence that ended and was then
-                // disposed releases twice and raises the count above one.
-                return new DisposableRelease(ss, disposable);
+                return new DisposableRelease(Release, disposable);
             });
 
             return newSourse;
@@ -452,18 +459,18 @@ namespace CORE.Extensions
 
         class DisposableRelease : IDisposable
         {
-            private readonly SemaphoreSlim _ss;
+            private readonly Action _release;
             private readonly IDisposable _disposable;
 
-            public DisposableRelease(SemaphoreSlim ss, IDisposable disposable)
+            public DisposableRelease(Action release, IDisposable disposable)
             {
-                _ss = ss;
+                _release = release;
                 _disposable = disposable;
             }
 
             public void Dispose()
             {
-                _ss.Release();
+                _release();
                 _disposable.Dispose();
             }
         }

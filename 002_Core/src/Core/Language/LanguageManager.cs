@@ -89,6 +89,7 @@ namespace CORE.Language
                 case "de": return Lang.DE;
                 case "pl": return Lang.PL;
                 case "cz": return Lang.CZ;
+                case "cs": return Lang.CZ;
                 // Any unrecognised code, including null, maps to English.
                 default: return Lang.EN;
             }

@@ -77,8 +77,10 @@ namespace CORE.ViewModels
             catch (ApiException apiException)
             {
                 // Tries to read the server envelope from the HTTP error body so its message is
-                // shown.
-                var testContents = apiException.GetContentAs<ResponseDto<T>>();
+                // shown; a body that is not one (an HTML error page) gives the HTTP error.
+                ResponseDto<T> testContents = null;
+                try { testContents = apiException.GetContentAs<ResponseDto<T>>(); }
+                catch (Newtonsoft.Json.JsonException) { }
                 if (testContents != null)
                 {
                     OnError(testContents.AppException);
