@@ -126,16 +126,21 @@ namespace Core
         /// </summary>
         public static async void SendActions()
         {
-            var count = LocalData.Actions.Count;
+            List<ActionToSendModel> actions;
+            lock (_lock) actions = LocalData.Actions.ToList();
+            var count = actions.Count;
             if (count == 0) return;
 
-            var isSend = await AddAction(LocalData.Actions);
+            var isSend = await AddAction(actions);
             if (isSend)
             {
-                // Removes only the first count items, keeping any queued while the send was in
-                // flight.
-                LocalData.Actions.RemoveRange(0, count);
-                SaveData();
+                lock (_lock)
+                {
+                    // Removes only the first count items, keeping any queued while the send was in
+                    // flight; a list AddActions cleared meanwhile has fewer left.
+                    LocalData.Actions.RemoveRange(0, Math.Min(count, LocalData.Actions.Count));
+                    SaveData();
+                }
             }
         }
 

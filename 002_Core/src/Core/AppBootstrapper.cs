@@ -248,9 +248,9 @@ namespace Core
 					new AssistanceCity { City = Screens.TAssistance.Select }
 				}
             };
-            // Cities are made distinct case-sensitively but matched ignoring case, so two
-            // spellings differing only in case each list the centres of both.
-            var cities = list.Select(x => x.city).Distinct().OrderBy(x => x);
+            // Cities are made distinct and matched ignoring case, so two spellings differing only
+            // in case make one city; the first spelling names it.
+            var cities = list.Select(x => x.city).Distinct(StringComparer.OrdinalIgnoreCase).OrderBy(x => x);
             foreach (var city in cities)
             {
                 model.AssistanceCitys.Add(new AssistanceCity

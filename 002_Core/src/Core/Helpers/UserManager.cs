@@ -63,7 +63,8 @@ namespace CORE.Helpers
 		{
 			if (!Service.IsOnline)
 			{
-				return null;
+				Settings.LoginType = LoginType.None;
+				return Task.CompletedTask;
 			}
 
 			Settings.LoginType = LoginType.None;

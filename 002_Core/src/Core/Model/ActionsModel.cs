@@ -32,7 +32,7 @@ namespace Core.Model
                 MinYear = _years.Any() ? _years.Values.Min(item => item.Year) : DateTime.Now.Year;
                 // Takes the lowest month of the earliest year only, so 2020 holding months 5 and 9
                 // gives 5; with no months it falls back to the current month.
-                MinMonth = _years != null && _years.ContainsKey(MinYear) && _years[MinYear]?.Months != null ? _years[MinYear].Months.Values.Min(item => item.Month) : DateTime.Now.Month;
+                MinMonth = _years != null && _years.ContainsKey(MinYear) && _years[MinYear]?.Months?.Any() == true ? _years[MinYear].Months.Values.Min(item => item.Month) : DateTime.Now.Month;
             }
         }
 

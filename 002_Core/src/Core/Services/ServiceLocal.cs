@@ -98,6 +98,9 @@ namespace CORE.Services
 				if (pin.Length == 4 && pin == Settings.Pin)
 				{
 					Settings.Pin = newPin;
+					var user = Settings.User;
+					user.Pin = newPin;
+					Settings.User = user;
 					return new ResponseDto<LoginRspDto>
 					{
 						data = new List<LoginRspDto>
@@ -143,11 +146,11 @@ namespace CORE.Services
 							token = "token",
 							user = new UserDto()
 							{
-								id = Settings.User.Id,
-								company_name = Settings.User.Company,
-								email = Settings.User.Email,
-								name = Settings.User.Installer,
-								pin = Settings.User.Pin
+								id = Settings.User?.Id ?? 0,
+								company_name = Settings.User?.Company,
+								email = Settings.User?.Email,
+								name = Settings.User?.Installer,
+								pin = Settings.User?.Pin
 							}
 						}
 					}
@@ -159,7 +162,7 @@ namespace CORE.Services
 		{
 			return Task.Run(() =>
 			{
-				var user = Settings.User;
+				var user = Settings.User ?? new UserModel();
 				user.Company = userData.company_name;
 				user.Email = userData.email;
 				user.Installer = userData.name;

@@ -115,7 +115,8 @@ namespace Core.ViewModels
                                     }
                                     if (month.Days == null)
                                     {
-                                        month.Days = new Dictionary<int, ActionsDay>();
+                                        // Every day of the month, each with no actions.
+                                        month.Days = Enumerable.Range(1, month.DaysInMonth).ToDictionary(day => day, day => new ActionsDay { Day = day });
                                     }
                                 }
                                 items.Add(new GraphItem()

@@ -110,8 +110,15 @@ namespace Core.ViewModels
 
 						Settings.Data.Save();
 
-						TruckViewModel.TrucksData.Instance.CheckUser();
-						await new TruckViewModel().GetTruckList();
+						try
+						{
+							TruckViewModel.TrucksData.Instance.CheckUser();
+							await new TruckViewModel().GetTruckList();
+						}
+						catch (System.Exception ex)
+						{
+							OnError(ex);
+						}
 						SetLoading(false);
 						tc.TrySetResult(true);
 					});

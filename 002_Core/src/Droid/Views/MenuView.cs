@@ -441,7 +441,7 @@ namespace Droid.Views
                     // and only then is BLE stopped.
                     await new LoginViewModel().TryLogout();
                     Core.Services.AppService.Token = null;
-                    await (_context.Usermanager.LogoutAsync() ?? System.Threading.Tasks.Task.CompletedTask);
+                    await _context.Usermanager.LogoutAsync();
                     _context.StartNewActivity(typeof(LoginActivity));
                     await BleManager.Stop();
                     break;
@@ -457,9 +457,9 @@ namespace Droid.Views
             if (IsEnteredWithoutConnecting())
                 return;
 
-            // For version "1.1.0" or "N/A" the BLE fetch is skipped and the activity opens
-            // directly.
-            if (UpdateViewModel._Model.CurrentTelranexVersion != "1.1.0" &&
+            // For version "1.1.0", "N/A" or no version data the BLE fetch is skipped and the
+            // activity opens directly.
+            if (UpdateViewModel._Model != null && UpdateViewModel._Model.CurrentTelranexVersion != "1.1.0" &&
                 UpdateViewModel._Model.CurrentTelranexVersion != "N/A")
             {
                 // ReadData is turned off while the actions are read over BLE and turned back on

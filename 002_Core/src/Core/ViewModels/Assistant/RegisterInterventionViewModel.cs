@@ -59,16 +59,15 @@ namespace Core.ViewModels.Assistant
                 });
             }
             var rsp = await Service.ReplaceIntervention(items).ToTask();
-            // A null response counts as saved.
-            if (rsp is null)
+            // A null response counts as saved, as does a valid one.
+            if (rsp is null || rsp.IsValid)
             {
                 ShowToast(TGeneral.Saved);
                 OnSave?.Invoke(true);
+                return;
             }
-            else if (!rsp.IsValid) throw rsp.AppException;
-            // Runs after the success branch too, so a successful save raises OnSave(true) then
-            // OnSave(false).
             OnSave?.Invoke(false);
+            throw rsp.AppException;
         }
     }
 }

@@ -26,10 +26,10 @@ namespace Core.ViewModels.News
             _items = new ReactiveList<NewsViewModel>();
             TotalPages = 1;
 
-            // Loading is allowed while CurrentPage <= TotalPages; TotalPages starts at 1 so the
+            // Loading is allowed while CurrentPage < TotalPages; TotalPages starts at 1 so the
             // first page can be requested before metadata arrives.
             var observable = this.WhenAnyValue<NewsListViewModel, bool, int, int>(vm => vm.CurrentPage, vm => vm.TotalPages,
-                (currentPage, totalPages) => currentPage <= totalPages);
+                (currentPage, totalPages) => currentPage < totalPages);
 
             OnLoadMore = ReactiveCommand.CreateFromTask(() => LoadMoreItemsAsync(), observable);
             WireCommand(OnLoadMore);
@@ -39,7 +39,7 @@ namespace Core.ViewModels.News
 
         public ReactiveCommand<Unit, Unit> OnLoadMore { get; }
 
-        public bool CanLoadMore => CurrentPage <= TotalPages;
+        public bool CanLoadMore => CurrentPage < TotalPages;
 
         [Reactive]
         public partial int CurrentPage { get; private set; }
@@ -105,8 +105,9 @@ namespace Core.ViewModels.News
             {
                 IsLoadingMore = true;
                 
-                // CurrentPage is incremented before the call and stays advanced if the request
-                // fails, so the offline fallback reads that same page.
+                // CurrentPage is incremented before the call; if the request fails it stays
+                // advanced offline, so the fallback reads that same page, and goes back online,
+                // so the next load asks for the page again.
                 var rsp = await Service.GetNews(++CurrentPage).ToTask();
                 if (!rsp.IsValid) throw rsp.AppException;
                 
@@ -121,7 +122,10 @@ namespace Core.ViewModels.News
                 // Errors are only reported when online; offline, the cached page is shown instead,
                 // or nothing if none is cached.
                 if (Utils.HaveInternet())
+                {
+                    CurrentPage--;
                     OnError(e);
+                }
                 else
                     TryOfflineData();
             }

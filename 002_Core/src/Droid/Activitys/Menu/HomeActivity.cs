@@ -791,9 +791,9 @@ namespace Droid.Activitys.Menu
                 }
             }
 
-            // Stored actions are read from the cover only when the reported version is neither of
-            // these two strings.
-            if (UpdateViewModel.Model.CurrentTelranexVersion != "1.1.0"
+            // Stored actions are read from the cover only when the reported version is known and
+            // neither of these two strings.
+            if (UpdateViewModel.Model != null && UpdateViewModel.Model.CurrentTelranexVersion != "1.1.0"
                 && UpdateViewModel.Model.CurrentTelranexVersion != "N/A")
             {
 
