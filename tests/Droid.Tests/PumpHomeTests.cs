@@ -175,6 +175,9 @@ namespace Droid.Tests
             phone.Run("click constantChartArrowRight");
             Assert.Contains("constantArrowsValue TextView \"C7\"", Until(phone, "C7(11)*"));
             Assert.Equal((int)PumpModeChartType.C22, Pump.Mode);
+            // another curve set on the pump without the arrows moves the arrows' curve too
+            ConnexionState.Device.SetModeConstant(7).Wait();
+            Assert.Contains("constantArrowsValue TextView \"C8\"", Until(phone, "C8(11)*"));
 
             phone.Run("click proportionalChartButton");
             Until(phone, "P6(11)*");

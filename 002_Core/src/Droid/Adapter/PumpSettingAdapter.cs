@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using Android.Graphics;
@@ -107,13 +108,15 @@ namespace Droid.Adapter
                 _titleTextView.Typeface = FontManager.Get((int)CustomFonts.TstarProRegular);
                 _valueTextView.Typeface = FontManager.Get((int)CustomFonts.TstarProBold);
 
-                // Activates view models that support activation each time a new one is bound; null
-                // is skipped because holders start without one.
+                // Activates view models that support activation each time a new one is bound, and
+                // deactivates the one bound before; null is skipped because holders start without
+                // one.
+                var activation = new SerialDisposable();
                 this.WhenAnyValue(v => v.ViewModel)
                     .Where(vm => vm != null)
                     .Subscribe(vm =>
                     {
-                        (vm as IActivatableViewModel)?.Activator.Activate();
+                        activation.Disposable = (vm as IActivatableViewModel)?.Activator.Activate();
                     });
 
                 this.OneWayBind(ViewModel, vm => vm.Icon, v => v.Icon, icon => (int)icon);

@@ -30,10 +30,9 @@ namespace Droid.Extensions
 
         public static AlertDialog.Builder SetTitleWithFont(this AlertDialog.Builder This, Android.Content.Context context, String text)
         {
-            // The density is truncated to an int, so a 1.5 density screen gets a ratio of 1 and a
-            // padding of 22 pixels rather than 33.
-            var ratio = (int)context.Resources.DisplayMetrics.Density;
-            var padding = ratio * 22;
+            // 22 dp: a 1.5 density screen gets a padding of 33 pixels.
+            var ratio = context.Resources.DisplayMetrics.Density;
+            var padding = (int)(ratio * 22);
 
             var title = new TextView(context);
             title.SetPadding(padding, padding, 0, 0);

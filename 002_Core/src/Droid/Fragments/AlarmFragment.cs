@@ -1,4 +1,5 @@
 using System;
+using System.Reactive.Disposables;
 using CORE.Language;
 using Screens = CORE.Language.Screens;
 using CORE.ViewModels;
@@ -57,8 +58,8 @@ namespace Droid.Fragments
             _recyclerView.SetAdapter(_adapter);
 
             _backButton.Click += (sender, e) => { Navigator.PopFragment(); };
-            // Not tied to the subscription disposable, so it outlives pause.
-            LanguageManager.WhenLanguageChange.Subscribe(_ => SetLanguage());
+            // Tied to the view, so it outlives pause and ends with the view.
+            LanguageManager.WhenLanguageChange.Subscribe(_ => SetLanguage()).DisposeWith(ViewDisposable);
         }
 
         private void SetLanguage()

@@ -17,6 +17,10 @@ namespace Droid.Fragments
         /// </summary>
         public bool IsTablet => Resources.GetBoolean(Resource.Boolean.isTablet);
         public CompositeDisposable SubscriptionDisposable { get; } = new CompositeDisposable();
+        /// <summary>
+        /// Subscriptions made with the view, released when the view is destroyed.
+        /// </summary>
+        public CompositeDisposable ViewDisposable { get; } = new CompositeDisposable();
 
         protected abstract void InjectViews();
 
@@ -63,6 +67,7 @@ namespace Droid.Fragments
         {
             base.OnDestroyView();
             SubscriptionDisposable.Clear();
+            ViewDisposable.Clear();
         }
 
         #endregion

@@ -176,8 +176,8 @@ namespace Droid.Fragments
                 InitPhone();
             }
 
-            // This subscription is not added to the disposable, so it lives beyond pause.
-            WhenLanguageChange.Subscribe(_ => SetLanguage());
+            // Tied to the view, so it lives beyond pause and ends with the view.
+            WhenLanguageChange.Subscribe(_ => SetLanguage()).DisposeWith(ViewDisposable);
         }
 
         public void SetUnitFromSettings()

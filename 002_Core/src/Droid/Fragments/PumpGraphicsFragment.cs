@@ -90,7 +90,7 @@ namespace Droid.Fragments
 			LanguageManager.WhenLanguageChange.Subscribe(_ =>
 			{
 				SetLanguage();
-			});
+			}).DisposeWith(ViewDisposable);
 		}
 
 		private void SetLanguage()
@@ -124,7 +124,8 @@ namespace Droid.Fragments
 				.Subscribe((args) =>
 				{
 					IsChartReady = true;
-					ChangeChartMode(ChartType);
+					// A new model brings its own curves, so the chart is rebuilt.
+					ChangeChartMode(ChartType, true);
 				})
 				.DisposeWith(disp);
 
@@ -726,13 +727,21 @@ namespace Droid.Fragments
 				case PumpModeChartCategory.Proportional:
 					{
 						selectedSeries = GetSeries(pos);
-
+						if (selectedSeries != null)
+						{
+							_currentProportionalCurve = pos - 1;
+							proportionalArrowsValue.Text = ProportionalModesArray[_currentProportionalCurve];
+						}
 					}
 					break;
 				case PumpModeChartCategory.Constant:
 					{
 						selectedSeries = GetSeries(pos);
-
+						if (selectedSeries != null)
+						{
+							_currentConstantCurve = pos - 1;
+							constantArrowsValue.Text = ConstantModesArray[_currentConstantCurve];
+						}
 					}
 					break;
 				case PumpModeChartCategory.Automatic:
@@ -1012,10 +1021,10 @@ namespace Droid.Fragments
 				{
 					chart.Series.Add(this.GetSplineAreaSeries(plot.Min, plot.Max));
 				}
-				else
+				else if (s.Count > 0)
 				{
 					// The last series in the list is taken as the outer curve, and it is drawn as
-					// the shaded background. The list must not be empty at this point.
+					// the shaded background.
 					chart.Series.Add(this.GetSplineBgSeries(s[s.Count - 1]));
 				}
 				foreach (Series t in s)

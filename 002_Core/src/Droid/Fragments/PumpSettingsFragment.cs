@@ -40,12 +40,11 @@ namespace Droid.Fragments
             RecyclerView.HasFixedSize = true;
             RecyclerView.SetAdapter(_adapter);
 
-            // This subscription is not added to a disposable, so it stays alive after the fragment
-            // view is gone.
+            // Tied to the view, so it lives beyond pause and ends with the view.
             LanguageManager.WhenLanguageChange.Subscribe(_ => 
             {
                 SetLanguage();
-            });
+            }).DisposeWith(ViewDisposable);
         }
 
         void SetLanguage()

@@ -14,7 +14,7 @@ namespace Droid.Fragments
 
         private ImageView Image {get; set;}
 
-        private TutorialFragment()
+        public TutorialFragment()
         {
         }
 

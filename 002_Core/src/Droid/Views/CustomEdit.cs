@@ -114,7 +114,7 @@ namespace Droid.Views
                 switch (_keyboardType)
                 {
                     case KeyboardType.Email:
-                        EditText.InputType = InputTypes.TextVariationWebEmailAddress;
+                        EditText.InputType = InputTypes.ClassText | InputTypes.TextVariationWebEmailAddress;
                         break;
                     case KeyboardType.Phone:
                         EditText.InputType = InputTypes.ClassPhone;
@@ -126,11 +126,11 @@ namespace Droid.Views
                         EditText.InputType = InputTypes.ClassText;
                         break;
                     case KeyboardType.CapCharacters:
-                        // Flag values are set alone, without a class.
-                        EditText.InputType = InputTypes.TextFlagCapCharacters;
+                        // Variations and flags take effect only with the text class.
+                        EditText.InputType = InputTypes.ClassText | InputTypes.TextFlagCapCharacters;
                         break;
                     case KeyboardType.MultiLine:
-                        EditText.InputType = InputTypes.TextFlagMultiLine;
+                        EditText.InputType = InputTypes.ClassText | InputTypes.TextFlagMultiLine;
                         break;
                     case KeyboardType.Password:
                         // The transformation is set explicitly so the text is masked whatever the
