@@ -123,6 +123,7 @@ namespace Android.Views
             FocusChange?.Invoke(this, new FocusChangeEventArgs(hasFocus));
         }
 
+        public bool Post(Action action) { Phone.Current.Post(action); return true; }
         public bool PostDelayed(Action action, long delayMillis) { Phone.Current.Post(action, delayMillis); return true; }
 
         public void SetBackgroundResource(int resid) => Background = new Drawable(Phone.ResourceName(resid));

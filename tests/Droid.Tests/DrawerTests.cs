@@ -428,6 +428,8 @@ namespace Droid.Tests
             Assert.True(phone.WaitFor(() => phone.Activity is Activitys.HomeActivity));
             Menu(phone, "News");
             Assert.True(phone.WaitFor(() => phone.Screen().Contains("message \"Unauthenticated. \"")), phone.Screen());
+            // the refused page is the one the list asks for next
+            Assert.Equal(0, ((Activitys.Menu.NewsActivity)phone.Activity).ViewModel.CurrentPage);
             // leaves the news (its list would load more whenever the next start shows a loader)
             phone.Run("dialog positive");
             phone.Run("back");
@@ -497,6 +499,7 @@ namespace Droid.Tests
             Assert.True(phone.WaitFor(() => phone.Screen().Contains("list_recycler RecyclerView rows=1")));
 
             Assert.Contains("message \"Delete this intervention?\"", phone.Run("swipe list_recycler 0"));
+            Assert.Contains("message \"Delete this intervention?\"", phone.Run("back"));
             Assert.Contains("list_recycler RecyclerView rows=1", phone.Run("dialog negative"));
 
             Menu(phone, "Interventions", "View interventions");

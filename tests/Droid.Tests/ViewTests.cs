@@ -38,6 +38,22 @@ namespace Droid.Tests
         }
 
         [Fact]
+        public void ALongTouchClicksOnTheUiThreadOnceHeldLongEnough()
+        {
+            var phone = App.Phone;
+            View view = null;
+            App.Show(a => view = new View(a));
+            int ui = 0, clicked = 0;
+            phone.Send(() => ui = System.Environment.CurrentManagedThreadId);
+            var effect = new Ralrarex.Droid.Anim.Views.DefaultLongTouchEffect { Seconds = 0 };
+
+            phone.Send(() => effect.OnTouch(view, Ralrarex.Droid.Anim.TState.Pressing, () => clicked = System.Environment.CurrentManagedThreadId));
+
+            Assert.True(phone.WaitFor(() => clicked != 0));
+            Assert.Equal(ui, clicked);
+        }
+
+        [Fact]
         public void EditTextHelperSwapsTheFontWithTheTextAndSelectsTheLineWhileFocused()
         {
             FontManager.Add((int)CustomFonts.TstarProRegular, "Fonts/TSTARPRO-Regular.ttf");

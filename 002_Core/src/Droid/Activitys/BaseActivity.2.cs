@@ -217,8 +217,9 @@ namespace Droid.Activitys
             // a Bluetooth one.
             IPumpDevice pumpDevice = device == null ? (IPumpDevice)new CoreBluetooth.Device.DemoPumpDevice() : new BlePumpDevice(device);
             // The device switch is awaited before HomeActivity starts so the home screen opens
-            // with the new device already set.
-            await CoreBluetooth.Device.ConnexionState.ChangeDevice(pumpDevice);
+            // with the new device already set; a failed switch is logged and opens nothing.
+            try { await CoreBluetooth.Device.ConnexionState.ChangeDevice(pumpDevice); }
+            catch (Exception ex) { DeviceLog.Log(ex); return; }
             Intent intent = new Intent(this, typeof(HomeActivity));
             StartActivity(intent); // Start new HomeActivity
         }

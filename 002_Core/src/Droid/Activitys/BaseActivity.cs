@@ -45,7 +45,7 @@ namespace Droid.Activitys
                 // emptied.
                 await Task.Delay(500);
                 DisableLoading(this.GetType().Name + " EmptyWrittingBuffers");
-            }));
+            }).DisposeWith(SubscriptionDisposables));
 
             Task.WhenAll(ConnexionState.ConnectionEstablishing.Subscribe(t =>
             {
@@ -219,7 +219,7 @@ namespace Droid.Activitys
                         break;
                     }
                 }
-            })
+            }).DisposeWith(SubscriptionDisposables)
             );
         }
 

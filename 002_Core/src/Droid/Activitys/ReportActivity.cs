@@ -260,6 +260,7 @@ namespace Droid.Activitys
                                     {
                                         HideLoading();
                                         _info.InstallationOverview = bms;
+                                        _info.InstallationId = installerId.Text;
                                         SetPage(TabletPage.ValuesSettings_AlarmLog);
                                     });
                                 });
@@ -310,6 +311,7 @@ namespace Droid.Activitys
                             {
                                 HideLoading();
                                 _info.InstallationOverview = bms;
+                                _info.InstallationId = installerId.Text;
                                 SetPage(Page.ValuesSettings);
                             });
                         });
@@ -458,7 +460,7 @@ namespace Droid.Activitys
             // marshals its UI work itself. If a location already arrived, nothing happens.
             _noLocationTimer = new System.Threading.Timer(state =>
                                         {
-                                            _noLocationTimer.Dispose();
+                                            _noLocationTimer?.Dispose();
                                             _noLocationTimer = null;
 
                                             if (_currentLocation != null)
@@ -1034,9 +1036,10 @@ namespace Droid.Activitys
             rlBack.Enabled = true;
             rlNext.Enabled = true;
 
-            // The installation id is rebuilt from pump model and series on every visit, so an edit
-            // made on an earlier visit is overwritten.
-            _info.InstallationId = string.Format("{0}-{1}",_info.PumpModel,_info.PumpSerie);
+            // The installation id is built from pump model and series on the first visit; an edit
+            // is kept when the page is left with Next.
+            if (string.IsNullOrEmpty(_info.InstallationId))
+                _info.InstallationId = string.Format("{0}-{1}",_info.PumpModel,_info.PumpSerie);
             installerId.Text = _info.InstallationId;
             installerId.IsEnabled = true;
         }

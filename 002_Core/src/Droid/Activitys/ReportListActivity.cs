@@ -137,9 +137,14 @@ namespace Droid.Activitys
 
             backButton.Click += (sender, e) => { OnBackPressed(); };
 
-            // Pop suggests the stored report is taken out of storage, so a second OnCreate may get
-            // nothing; a null or non-ReportModel value makes _info null, and SetData then throws.
+            // Pop takes the stored report out of storage, so a second OnCreate may get nothing;
+            // with no report there is nothing to show and the screen closes.
             _info = StorageHelper.Pop("report_info") as ReportModel;
+            if (_info == null)
+            {
+                Finish();
+                return;
+            }
 
             // SetData must run before the layout callback, because the callback only resizes the
             // photo cards when at least one photo exists.

@@ -38,9 +38,13 @@ namespace Ralrarex.Droid.Anim.Views
                     // earlier timer, so that one can still fire.
                     _timer = new Timer((s) =>
                     {
-                        // Runs on a thread-pool thread, not the UI thread.
-                        clickCallback?.Invoke();
-                        CloseTimer();
+                        // The timer fires on a thread-pool thread; the click and the cleanup run
+                        // on the UI thread.
+                        view.Post(() =>
+                        {
+                            clickCallback?.Invoke();
+                            CloseTimer();
+                        });
                     }, null, Seconds * 1000, 0);
                     break;
 

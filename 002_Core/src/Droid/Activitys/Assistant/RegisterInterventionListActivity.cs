@@ -120,13 +120,15 @@ namespace Droid.Activitys.Assistant
 				var item = _list[position];
 				
 				// The row is removed before the user confirms, so a confirmed delete needs no
-				// further UI update.
+				// further UI update; the dialog can't be dismissed without an answer, so a removed
+				// row is always deleted or restored.
 				_adapter.RemoveAt(position);
 				_list.RemoveAt(position);
 				
 				var dialog = new Android.Support.V7.App.AlertDialog.Builder (this)
 					.SetTitle (TGeneral.Warning)
 					.SetMessage (TViewInterventions.Delete)
+					.SetCancelable (false)
 					.SetPositiveButton (TGeneral.Ok, async (sender, e) => 
 					{
 						// Only a false response restores the row; on success the item stays

@@ -107,8 +107,9 @@ namespace Droid.Activitys.Menu
             }
             else
             {
-                // The first city is shown by default, matching the (null, 0) start of
-                // _selectedCity.
+                // The first city is shown by default, and _selectedCity goes back to its (null, 0)
+                // start to match.
+                _selectedCity = default;
                 City.Text = assistanceCities[0].City.ToUpper();
                 // A city whose AssistanceCenters is null gets a blank count, not "(0)".
                 CityCount.Text = assistanceCities[0].AssistanceCenters == null ? "" : $"({assistanceCities[0].AssistanceCenters.Count})";

@@ -139,6 +139,8 @@ namespace Droid.Activitys.Menu
         protected override void SetupReactiveSubscriptions()
         {
             base.SetupReactiveSubscriptions();
+            // A pause drops an answer still pending, so the button is usable again on resume.
+            Change.Enabled = true;
             Change.WhenClick(OnChangePinClick)
                 .DisposeWith(SubscriptionDisposables);
         }
@@ -156,6 +158,8 @@ namespace Droid.Activitys.Menu
             ViewModel.ChangePin(CPinText.Text, NPinText.Text)
                 .Subscribe((rsp) =>
                 {
+                    // The button stays disabled until the server has answered.
+                    RunOnUiThread(() => Change.Enabled = true);
                     // A false response shows a toast and no dialog; exceptions go to Error
                     // instead.
                     if (!rsp)
@@ -176,8 +180,6 @@ namespace Droid.Activitys.Menu
                         .Create();
                     dialog.Show(this.SupportFragmentManager, "dialog_app");
                 }).DisposeWith(SubscriptionDisposables);
-
-            Change.Enabled = true;
         }
 
         /// <summary>
