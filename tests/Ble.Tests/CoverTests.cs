@@ -115,6 +115,21 @@ namespace Ble.Tests
             Cover.LoseConnection();
 
             await Until(() => recorder.Has("disconnected") && !BleManager.Instance.IsConnected, "the link lost");
+
+            // a reconnect slower than the 15 s watchdog is given up, and stays given up
+            Cover.ConnectDelay = 16000;
+            try
+            {
+                Assert.False(await BleManager.Resume(recorder, new Device(Cover.Name), CoreBluetooth.Type.Normal));
+            }
+            finally
+            {
+                Cover.ConnectDelay = 0;
+            }
+            recorder.Clear();
+            await Task.Delay(2000);
+            Assert.False(BleManager.Instance.IsConnected || recorder.Has("connected"));
+
             Assert.True(await BleManager.Resume(recorder, new Device(Cover.Name), CoreBluetooth.Type.Normal));
         }
 

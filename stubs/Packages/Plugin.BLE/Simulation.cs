@@ -162,6 +162,7 @@ namespace Plugin.BLE.Simulation
             if (device == null)
                 throw new DeviceConnectionException("No device with this Id in range");
 
+            await Task.Delay(device.ConnectDelay, cancellationToken);
             await ConnectToDeviceAsync(device, connectParameters, cancellationToken);
             return device;
         }
@@ -271,6 +272,11 @@ namespace Plugin.BLE.Simulation
         public object NativeDevice { get; set; }
 
         public DeviceState State { get; internal set; }
+
+        /// <summary>
+        /// Milliseconds a connect by Id takes before the link is up.
+        /// </summary>
+        public int ConnectDelay { get; set; }
 
         internal SimulatedAdapter Adapter { get; set; }
 

@@ -216,9 +216,10 @@ namespace CoreBluetooth.Bluetooth
           }
 
           _connect_timer?.Dispose();
-          // Watchdog: after 15000 ms with no fully set-up link it reports Disconnected and
-          // resolves false. TrySetResult lets it race the connect path safely, since only the
-          // first result counts.
+          System.Threading.CancellationTokenSource cts = new System.Threading.CancellationTokenSource();
+          System.Threading.CancellationToken token = cts.Token;
+          // Watchdog: after 15000 ms with no fully set-up link it cancels cts, which stops the
+          // connect and runs the callback below.
           _connect_timer = new System.Threading.Timer(timerState =>
           {
             _connect_timer?.Dispose();
@@ -227,15 +228,12 @@ namespace CoreBluetooth.Bluetooth
             if (IsConnected)
               return;
 
-            this.Listener?.Debug($"[BLE] Disconnected");
-            this.Listener?.Disconnected();
-            taskCompletionSource.TrySetResult(false);
+            cts.Cancel();
 
           }, null, 15000, 0);
 
-          System.Threading.CancellationTokenSource cts = new System.Threading.CancellationTokenSource();
-          System.Threading.CancellationToken token = cts.Token;
-          // This callback fires only if cts is cancelled, and nothing here cancels it.
+          // Fires when the watchdog cancels cts: reports Disconnected and resolves false.
+          // TrySetResult lets it race the connect path safely, since only the first result counts.
           token.Register(async () => 
           {
             this.Listener?.Debug($"[BLE] Disconnected");
