@@ -183,19 +183,16 @@ namespace CoreBluetooth.Bluetooth
         }
 
         /// <summary>
-        /// Drops a value equal to the current Progress. Progress itself is assigned on the pool
-        /// thread, so two quick calls with the same value can both get through.
+        /// Drops a value equal to the current Progress. Observers are told on the caller's thread,
+        /// so they see the values in the order they were set.
         /// </summary>
         private void ProgressUpdated(int progress)
         {
             if (Progress == progress) return;
-            ThreadPool.QueueUserWorkItem(_ =>
-            {
-                Progress = progress;
-                _subject_bootloader_progress_updated?.OnNext(progress);
-                _notify.Update(progress);
-                Manager.Listener?.Debug($"{TAG} P={progress} #");
-            });
+            Progress = progress;
+            _subject_bootloader_progress_updated?.OnNext(progress);
+            _notify.Update(progress);
+            Manager.Listener?.Debug($"{TAG} P={progress} #");
         }
 
         private void CloseAndFalse()

@@ -245,15 +245,11 @@ namespace CoreBluetooth.Bluetooth
                 return;
             }
 
-            // Observers are notified on the thread pool, so Progress may update after this method
-            // returns and updates can arrive out of order.
-            ThreadPool.QueueUserWorkItem(_ =>
-            {
-                Progress = progress;
-                _subject_update_progress_updated?.OnNext(progress);
-                _notify.Update(progress);
-                Console.WriteLine($"{TAG} Progress={progress}]");
-            });
+            // Observers are notified on the caller's thread, in the order the values are set.
+            Progress = progress;
+            _subject_update_progress_updated?.OnNext(progress);
+            _notify.Update(progress);
+            Console.WriteLine($"{TAG} Progress={progress}]");
         }
 
         async void SendDfuBlock()
