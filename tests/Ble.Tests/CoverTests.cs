@@ -89,6 +89,36 @@ namespace Ble.Tests
             Assert.Equal(image, Cover.BleImage);
         }
 
+        static BleBootloader Bootloader => BleManager.Instance.BleBootloader;
+
+        /// <summary>
+        /// Flashes the image into the cover's controller and waits for the result, then for the app
+        /// to switch the cover back to app mode (2 s after the end).
+        /// </summary>
+        static async Task<bool> Flash(byte[] image, Recorder recorder)
+        {
+            var done = Bootloader.WhenBootloaderDone.FirstAsync().ToTask();
+            Bootloader.FlashTelranex(image, recorder);
+            var success = await done.WaitAsync(TimeSpan.FromSeconds(30));
+            await Task.Delay(2500);
+            return success;
+        }
+
+        [Fact]
+        public async Task FlashTelranexWritesTheImageAndReportsAFailedStepAsFailure()
+        {
+            var recorder = await Connected();
+            var image = Enumerable.Range(0, 1000).Select(i => (byte)(i * 7)).ToArray();
+
+            // a status answer of the cover at 90 % (0x5A) comes in after the switch to the bootloader
+            var flashed = Flash(image, recorder);
+            await Until(() => Bootloader.InProgress, "the flash started");
+            await Task.Delay(200);
+            BleManager.Instance.Characteristic_ValueUpdated("c0d3ba2a-2935-41a1-983b-0d940ac3251a", new byte[] { 0x52, 0x01, 0x00, 0x5A, 0x23 });
+            Assert.True(await flashed);
+            Assert.Equal(image, Cover.FirmwareImage);
+        }
+
         [Fact]
         public async Task RenameWritesTheNameAndTheCode()
         {

@@ -291,8 +291,8 @@ namespace CoreBluetooth.Bluetooth
                 readBytes.RemoveRange(0, answerStart);
             if (readBytes.Count == 1) return;
             var answerType = readBytes[1];
-            // An unknown type byte leaves the buffer as it is, so later frames stay stuck behind
-            // it until the next 0x5A match.
+            // An unknown type byte means the 0x5A was not a frame start: it is dropped and
+            // parsing goes on from the next 0x5A.
             switch (answerType)
             {
                 // A ping response is a fixed 10 bytes, with its CRC checked at bytes 8 and 9.
@@ -321,6 +321,11 @@ namespace CoreBluetooth.Bluetooth
                     packet = readBytes.GetRange(0, 6 + length).ToArray();
                     readBytes.RemoveRange(0, 6 + length);
                     GetAnwer(packet);
+                    break;
+
+                default:
+                    readBytes.RemoveAt(0);
+                    ReceiveBytes();
                     break;
             }
         }
