@@ -84,6 +84,11 @@ namespace Devices
         public bool Faulty { get; set; }
 
         /// <summary>
+        /// The bootloader answers every data packet NAK.
+        /// </summary>
+        public bool NaksData { get; set; }
+
+        /// <summary>
         /// The radio remote's buttons as register 07 shows them: 0x20 close, 0x10 open, 0x08 vibrate.
         /// </summary>
         public byte RemoteButtons { get; set; }
@@ -346,7 +351,7 @@ namespace Devices
                 var packet = _bootloaderBytes.GetRange(0, 6 + length).ToArray();
                 _bootloaderBytes.RemoveRange(0, 6 + length);
                 var payload = packet.Skip(6).ToArray();
-                if (Crc16(packet.Take(4).Concat(payload)) != (packet[4] | packet[5] << 8))
+                if (Crc16(packet.Take(4).Concat(payload)) != (packet[4] | packet[5] << 8) || NaksData && type == 0xA5)
                 {
                     Reply(new byte[] { 0x5A, 0xA2 });
                     continue;

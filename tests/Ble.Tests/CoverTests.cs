@@ -117,6 +117,17 @@ namespace Ble.Tests
             BleManager.Instance.Characteristic_ValueUpdated("c0d3ba2a-2935-41a1-983b-0d940ac3251a", new byte[] { 0x52, 0x01, 0x00, 0x5A, 0x23 });
             Assert.True(await flashed);
             Assert.Equal(image, Cover.FirmwareImage);
+
+            // the bootloader keeps refusing a chunk
+            Cover.NaksData = true;
+            try
+            {
+                Assert.False(await Flash(image, recorder));
+            }
+            finally
+            {
+                Cover.NaksData = false;
+            }
         }
 
         [Fact]

@@ -372,9 +372,8 @@ namespace CoreBluetooth.Bluetooth
                         // Resends the same chunk after a Nak. It is put back at the front of the
                         // queue because WriteData takes it out again.
                         case BootloaderState.WriteData when _writeData != null && _writeDataTrys > 0:
-                            // WriteData sets the counter back to 5 before resending. This
-                            // decrement therefore never reaches zero, and repeated Naks keep
-                            // retrying until the watchdog fires.
+                            // Each chunk gets five resends; the counter is set back to 5 only
+                            // when a chunk is acknowledged, so a sixth Nak ends the run.
                             _writeDataTrys--;
                             _flash_data.InsertRange(0, _writeData);
                             var ok = await WriteData();
@@ -392,6 +391,7 @@ namespace CoreBluetooth.Bluetooth
                     switch (CurrentState)
                     {
                         case BootloaderState.WriteData:
+                            _writeDataTrys = 5;
                             // Maps the bytes already sent onto the 6–97 range. For example, with
                             // 936 bytes total and 468 sent, 468*91/936+6 gives 51.
                             var progress = ((_flash_data_count - _flash_data.Count) * (Max_Write_Data_Progress - Min_Write_Data_Progress) /
@@ -526,10 +526,12 @@ namespace CoreBluetooth.Bluetooth
 
                                         default:
                                             Manager.Listener.Debug($"{TAG}    <=WriteMemory #");
-                                            // The first WriteMemory response starts the data phase
-                                            // and the timer that measures it.
+                                            // The first WriteMemory response starts the data phase,
+                                            // the timer that measures it and the first chunk's
+                                            // five resends.
                                             _sw = new Stopwatch();
                                             _sw.Start();
+                                            _writeDataTrys = 5;
                                             var ok = await Ack();
                                             if (!ok)
                                             {
@@ -678,7 +680,6 @@ namespace CoreBluetooth.Bluetooth
             // Takes up to 234 bytes. A shorter last chunk is sent as it is; the 4-byte padding is
             // added in FlashTelranex.
             var bytesToWrite = _flash_data.Count < UpdatePacketSize ? _flash_data.Count : UpdatePacketSize;
-            _writeDataTrys = 5;
             // Kept so that a Nak can re-queue exactly this chunk.
             _writeData = _flash_data.GetRange(0, bytesToWrite).ToArray();
             _flash_data.RemoveRange(0, bytesToWrite);
