@@ -128,6 +128,11 @@ namespace Ble.Tests
             {
                 Cover.NaksData = false;
             }
+
+            // the link drops just before the reset
+            using (Bootloader.WhenBootloaderProgressUpdated.Where(p => p == 98).Subscribe(_ => Cover.LoseConnection()))
+                Assert.False(await Flash(image, recorder));
+            recorder = await Connected();
         }
 
         [Fact]

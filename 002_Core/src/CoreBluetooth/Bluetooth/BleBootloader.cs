@@ -708,9 +708,8 @@ namespace CoreBluetooth.Bluetooth
             Manager.Listener.Debug($"{TAG} =>Reset ]#");
             CurrentState = BootloaderState.Reset;
             var ok = await Send(Packet.Reset());
-            // The run is reported successful even when the Reset write fails. Only the returned
-            // flag shows that failure.
-            Done(true);
+            // The run is successful only if the Reset write went out.
+            Done(ok);
             return ok;
         }
     }
