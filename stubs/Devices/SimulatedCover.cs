@@ -84,6 +84,11 @@ namespace Devices
         public bool Faulty { get; set; }
 
         /// <summary>
+        /// The controller won't enter its bootloader: the control write 01 fails.
+        /// </summary>
+        public bool RefusesBootloader { get; set; }
+
+        /// <summary>
         /// The bootloader answers every data packet NAK.
         /// </summary>
         public bool NaksData { get; set; }
@@ -163,6 +168,8 @@ namespace Devices
                     _mode = ControlMode.App;
                     return true;
                 case 0x01:
+                    if (RefusesBootloader)
+                        return false;
                     _bootloaderBytes.Clear();
                     _mode = ControlMode.Bootloader;
                     return true;

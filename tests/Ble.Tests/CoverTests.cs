@@ -133,6 +133,19 @@ namespace Ble.Tests
             using (Bootloader.WhenBootloaderProgressUpdated.Where(p => p == 98).Subscribe(_ => Cover.LoseConnection()))
                 Assert.False(await Flash(image, recorder));
             recorder = await Connected();
+
+            // the controller won't enter its bootloader: no ping follows the failure
+            Cover.RefusesBootloader = true;
+            try
+            {
+                Assert.False(await Flash(image, recorder));
+            }
+            finally
+            {
+                Cover.RefusesBootloader = false;
+            }
+            await Task.Delay(1000);
+            Assert.Equal(-1, Bootloader.Progress);
         }
 
         [Fact]

@@ -247,13 +247,14 @@ namespace CoreBluetooth.Bluetooth
                 }
 
                 Manager.Listener?.Debug($"{TAG} CControl_Bootloader #");
-                // Asks the device to reboot into the bootloader. Ping still runs if this write
-                // fails, but CloseAndFalse has already reported failure by then.
+                // Asks the device to reboot into the bootloader. If this write fails, the run
+                // ends there as a failure and no ping is sent.
                 var ok = await Manager.Send("c0d3ba21-2935-41a1-983b-0d940ac3251a", Const.Control.Bootloader);
                 if (!ok)
                 {
                     Manager.Listener?.Debug($"{TAG} ERR CControl_Bootloader #");
                     CloseAndFalse();
+                    return;
                 }
                 // Gives the device time to restart into the bootloader before pinging.
                 await Task.Delay(3000); //3s for update CControl
