@@ -68,6 +68,26 @@ namespace Ble.Tests
         }
 
         [Fact]
+        public async Task APingReplyWhileTheKeyIsActiveRequestsTheUpdate()
+        {
+            var recorder = await Connected();
+            try
+            {
+                // no answer came for 1.5 s; then, in one notification, the late status answer of
+                // the cover at 90 % (0x5A) and the ping reply of a controller without firmware
+                Ble.MechanicalKeyState = true;
+                BleManager.Instance.Characteristic_ValueUpdated("c0d3ba2a-2935-41a1-983b-0d940ac3251a",
+                    new byte[] { 0x52, 0x01, 0x00, 0x5A, 0x23, 0x5A, 0xA7, 0x00, 0x02, 0x01, 0x50, 0x00, 0x00, 0xAA, 0xEA });
+                await Until(() => recorder.Has("update requested"), "the update requested");
+            }
+            finally
+            {
+                BleManager.Instance.LastCmd.NoFirmware = false;
+                Ble.MechanicalKeyState = false;
+            }
+        }
+
+        [Fact]
         public async Task VersionsAreReadFromTheCover()
         {
             await Connected();

@@ -148,9 +148,12 @@ namespace CoreBluetooth.Bluetooth
             {
                 return null;
             }
+            // A 0x5A not followed by 0xA7 does not start a reply: it is dropped and the search
+            // goes on from the next 0x5A.
             if (_pingResponseBytes[1] != 0xA7)
             {
-                return null;
+                _pingResponseBytes.RemoveAt(0);
+                return IsPingResponse(new byte[0]);
             }
 
             byte[] bytes2 = _pingResponseBytes.GetRange(0, 10).ToArray();
