@@ -107,6 +107,18 @@ namespace Ble.Tests
 
             Assert.True(await done.WaitAsync(TimeSpan.FromSeconds(30)));
             Assert.Equal(image, Cover.BleImage);
+
+            // the link drops during the upload: the failure is the one result
+            recorder = await Connected();
+            var results = new List<bool>();
+            using (BleManager.Instance.BleOTA.WhenUpdateDone.Subscribe(success => { lock (results) results.Add(success); }))
+            using (BleManager.Instance.BleOTA.WhenUpdateProgressUpdated.Where(p => p > 0 && p < 100).Take(1).Subscribe(_ => Cover.LoseConnection()))
+            {
+                BleManager.Instance.BleOTA.Start(Enumerable.Repeat((byte)0x42, 3000).ToList(), recorder);
+                await Until(() => { lock (results) return results.Count > 0; }, "the upload ended", 30000);
+                await Task.Delay(1000);
+                lock (results) Assert.Equal(new[] { false }, results);
+            }
         }
 
         static BleBootloader Bootloader => BleManager.Instance.BleBootloader;

@@ -259,6 +259,11 @@ namespace CoreBluetooth.Bluetooth
 
             while (_file.Any())
             {
+                // A run Done has ended (watchdog or dropped link) sends nothing more and does not
+                // reach End.
+                if (!InProgress)
+                    return;
+
                 var size = _file.Count > packet_size ? packet_size : _file.Count;
                 var data = _file.GetRange(0, size).ToArray();
                 _file.RemoveRange(0, size);
