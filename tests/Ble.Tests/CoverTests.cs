@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
+using System.Threading;
 using System.Threading.Tasks;
 using Core.Screens;
 using CoreBluetooth;
@@ -187,9 +188,21 @@ namespace Ble.Tests
             var code = "HW12345678LT87654321" + serial;
             await Connected(CoreBluetooth.Type.Rename);
 
-            Assert.True(await BleManager.Instance.BleRename.Rename(code, (progress, text) => { }));
+            // the link drops midway through the code
+            var dropped = 0;
+            Assert.False(await BleManager.Instance.BleRename.Rename(code, (progress, text) =>
+            {
+                if (progress >= 20 && Interlocked.Exchange(ref dropped, 1) == 0)
+                    Task.Run(async () => { await Task.Delay(40); Cover.LoseConnection(); });
+            }).WaitAsync(TimeSpan.FromSeconds(20)));
+
+            await Connected(CoreBluetooth.Type.Rename);
+            var progresses = new List<int>();
+            Assert.True(await BleManager.Instance.BleRename.Rename(code, (progress, text) => { lock (progresses) progresses.Add(progress); }));
 
             Assert.Equal(("CR-" + serial, code), (Cover.Name, Cover.Code));
+            // the progress of this rename's frames alone
+            lock (progresses) Assert.All(progresses, p => Assert.InRange(p, 0, 100));
         }
 
         [Fact]

@@ -211,7 +211,8 @@ namespace CoreBluetooth.Bluetooth
 
             // One frame per character: 'C', address 0x1e plus the position, the character, 0x00,
             // and '#' as terminator. Only the first frame is sent here; each later one is sent
-            // when the previous is acknowledged.
+            // when the previous is acknowledged. Frames a failed rename left are dropped first.
+            _sendList.Clear();
             for (int i = 0; i < 25; i++)
                 _sendList.Enqueue(new byte[] { (byte)'C', (byte)(0x1e + i), (byte)code[i], 0x00, (byte)'#' });
 
