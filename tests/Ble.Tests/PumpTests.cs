@@ -37,6 +37,10 @@ namespace Ble.Tests
             var device = await Connected();
             var name = Pump.Name == "Boiler room" ? "Pump 4F2A" : "Boiler room";
 
+            // the pump refuses an empty name
+            Assert.False(await device.SetName(""));
+            Assert.True(Ready(device));
+
             Assert.True(await device.SetName(name));
 
             Assert.Equal(name, Pump.Name);

@@ -1202,6 +1202,10 @@ namespace CoreBluetooth.Device
 
         private void OnCmdError(string error)
         {
+            // While a rename is pending, an error is the pump refusing it: the rename retries once,
+            // then fails.
+            _tryRenameError?.Invoke();
+
             switch (error)
             {
                 case "404":
