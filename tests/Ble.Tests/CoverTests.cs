@@ -95,6 +95,14 @@ namespace Ble.Tests
 
             Assert.Equal("1.2.3", await Ble.GetTelranexVersion());
             Assert.Equal("1.4.2", Ble.GetBleVersion());
+
+            // the link drops while a read waits for its answer
+            Cover.LoseConnection();
+            await Until(() => !BleManager.Instance.IsConnected, "the link lost");
+            var version = Ble.GetTelranexVersion();
+            await Task.Delay(200);
+            Ble.OnDisconnect();
+            Assert.Equal("N/A", await version.WaitAsync(TimeSpan.FromSeconds(2)));
         }
 
         [Fact]

@@ -58,14 +58,16 @@ namespace CoreBluetooth.Bluetooth
         }
 
         /// <summary>
-        /// Stops the repeat loops and all timers, and starts fresh parsers so no state carries over
-        /// to the next connection.
+        /// Stops the repeat loops and all timers, completes a pending version or action read as
+        /// timed out, and starts fresh parsers so no state carries over to the next connection.
         /// </summary>
         public void OnDisconnect()
         {
             _MechanicalKey?.Dispose();
             _MechanicalKey = null;
             _operation_type = OperationType.None;
+            FirmwareCallBack?.Invoke("N/A");
+            ActionsCallBack?.Invoke(-1, -1);
             _firmware_timeout_timer?.Dispose();
             _firmware_timeout_timer = null;
             _actions_timeout_timer?.Dispose();
