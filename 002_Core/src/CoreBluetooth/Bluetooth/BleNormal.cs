@@ -59,7 +59,8 @@ namespace CoreBluetooth.Bluetooth
 
         /// <summary>
         /// Stops the repeat loops and all timers, completes a pending version or action read as
-        /// timed out, and starts fresh parsers so no state carries over to the next connection.
+        /// timed out, and starts fresh parsers and empty receive buffers so no state carries over
+        /// to the next connection.
         /// </summary>
         public void OnDisconnect()
         {
@@ -78,6 +79,8 @@ namespace CoreBluetooth.Bluetooth
             LastCmd = new LastCmd(this);
             firmware = new Firmware();
             MechanicalKeyState = false;
+            readBytes.Clear();
+            _pingResponseBytes.Clear();
         }
 
         public void StartMechanicalKeyTimer()
