@@ -214,9 +214,28 @@ namespace Ble.Tests
         }
 
         [Fact]
-        public async Task GuidFinderFindsTheCoverByName()
+        public async Task GuidFinderFindsTheCoverByNameAndLeavesLaterScansAlone()
         {
             Assert.Equal(Cover.Id, await GuidFinder.Find(Cover.Name));
+
+            // a name no device has: the search gives up after 20 s
+            Assert.Equal(Guid.Empty, await GuidFinder.Find("CR-00000"));
+
+            // a scan after it goes on past the first device
+            var scanner = new BleScanner();
+            var names = new List<string>();
+            using (scanner.WhenDeviceFound.Subscribe(found => { lock (names) names.Add(found.Item2); }))
+            {
+                scanner.Start(null);
+                try
+                {
+                    await Until(() => { lock (names) return names.Contains(SimulatedDevices.Pump.Name) && names.Contains(Cover.Name); }, "both devices found");
+                }
+                finally
+                {
+                    scanner.Stop();
+                }
+            }
         }
 
         [Fact]

@@ -70,6 +70,11 @@ namespace CoreBluetooth.Bluetooth
 
                 token.Register(async () =>
                 {
+                    // The timer can cancel before the scan timeout fires: the handlers go here too,
+                    // so none is left on the shared adapter to stop a later scan.
+                    Adapter.DeviceAdvertised -= OnDeviceAdvertised;
+                    Adapter.ScanTimeoutElapsed -= OnScanTimeoutElapsed;
+
                     if (Adapter.IsScanning)
                     {
                         await Adapter.StopScanningForDevicesAsync();
