@@ -218,8 +218,13 @@ namespace Ble.Tests
         {
             Assert.Equal(Cover.Id, await GuidFinder.Find(Cover.Name));
 
-            // a name no device has: the search gives up after 20 s
-            Assert.Equal(Guid.Empty, await GuidFinder.Find("CR-00000"));
+            // a name no device has: the search gives up after 20 s, its scan left running when the
+            // first search's timer ends
+            await Task.Delay(2000);
+            var missing = GuidFinder.Find("CR-00000");
+            await Task.Delay(19000);
+            Assert.True(Plugin.BLE.CrossBluetoothLE.Current.Adapter.IsScanning);
+            Assert.Equal(Guid.Empty, await missing);
 
             // a scan after it goes on past the first device
             var scanner = new BleScanner();

@@ -75,7 +75,8 @@ namespace CoreBluetooth.Bluetooth
                     Adapter.DeviceAdvertised -= OnDeviceAdvertised;
                     Adapter.ScanTimeoutElapsed -= OnScanTimeoutElapsed;
 
-                    if (Adapter.IsScanning)
+                    // After a match the timer still fires; a scan running then is another one.
+                    if (Adapter.IsScanning && !taskCompletionSource.Task.IsCompleted)
                     {
                         await Adapter.StopScanningForDevicesAsync();
                     }
