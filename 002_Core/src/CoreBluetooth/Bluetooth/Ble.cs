@@ -77,8 +77,10 @@ namespace CoreBluetooth.Bluetooth
         case BluetoothState.Off:
 
           isDisconnected = true;
-          // Saves whether data reading was on, so OnConnect can restore it after a reconnect.
-          readDataState = Manager.LastCmd.ReadData;
+          // Saves whether data reading was on, so OnConnect can restore it after a reconnect. Once
+          // the link is down (the other handler ran first), ReadData is already false: not saved.
+          if (IsConnected)
+            readDataState = Manager.LastCmd.ReadData;
 
           OnDisconnect();
           Listener?.Disconnected();
@@ -109,7 +111,8 @@ namespace CoreBluetooth.Bluetooth
           return;
 
       isDisconnected = true;
-      readDataState = Manager.LastCmd.ReadData;
+      if (IsConnected)
+        readDataState = Manager.LastCmd.ReadData;
 
       OnDisconnect();
       Listener?.Disconnected();
