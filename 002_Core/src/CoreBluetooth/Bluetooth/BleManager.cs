@@ -167,7 +167,7 @@ namespace CoreBluetooth.Bluetooth
                 }
                 if (!_bleManager.IsBluetoothOn)
                 {
-                    _bleManager.Listener.ShowToast(THome.Dialog.BleNotOn);
+                    _bleManager.Listener?.ShowToast(THome.Dialog.BleNotOn);
                     return false;
                 }
                 // Reuses an existing link to the same device instead of reconnecting.
