@@ -32,9 +32,12 @@ namespace CoreBluetooth.Device {
             // Runs on the thread pool so callers are not blocked; errors are logged, not thrown.
             System.Threading.ThreadPool.QueueUserWorkItem(async _ => {
                 try {
-                    if (_device == null) return;
-                    if (!_device.Info.IsConnected) return;
-                    await _device.Disconnect();
+                    // The device is read once, so a ChangeDevice meanwhile can't put another device
+                    // between the checks and the call.
+                    var device = _device;
+                    if (device == null) return;
+                    if (!device.Info.IsConnected) return;
+                    await device.Disconnect();
 
                 } catch(Exception e) {
                     DeviceLog.Log(e);
@@ -45,9 +48,10 @@ namespace CoreBluetooth.Device {
         public static void ConnectToDeviceIfNotConnected() {
             System.Threading.ThreadPool.QueueUserWorkItem(async _ => {
                 try { 
-                    if (_device == null) return;
-                    if (_device.Info.IsConnected) return;
-                    await _device.Connect();
+                    var device = _device;
+                    if (device == null) return;
+                    if (device.Info.IsConnected) return;
+                    await device.Connect();
 
                  } catch(Exception e) {
                     DeviceLog.Log(e);
@@ -61,8 +65,9 @@ namespace CoreBluetooth.Device {
                 // are caught by the inner one.
                 System.Threading.ThreadPool.QueueUserWorkItem(async _ => {
                     try { 
-                        if (_device == null) return;
-                        await _device.ResumeConnexion();
+                        var device = _device;
+                        if (device == null) return;
+                        await device.ResumeConnexion();
                     } catch(Exception e) {
                         DeviceLog.Log(e);
                     }
@@ -76,8 +81,9 @@ namespace CoreBluetooth.Device {
             try {
                 System.Threading.ThreadPool.QueueUserWorkItem(async _ => {
                     try { 
-                        if (_device == null) return;
-                        await _device.PauseConnexion();
+                        var device = _device;
+                        if (device == null) return;
+                        await device.PauseConnexion();
                     } catch(Exception e) {
                         DeviceLog.Log(e);
                     }
