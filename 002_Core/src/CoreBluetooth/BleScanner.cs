@@ -40,9 +40,12 @@ namespace CoreBluetooth
                         return true;
                     // Deduplicates by device Id because the same device can be advertised many
                     // times.
-                    if (_deviceList.Contains(device.Id))
-                      return false;
-                    _deviceList.Add(device.Id);
+                    lock (_deviceList)
+                    {
+                        if (_deviceList.Contains(device.Id))
+                          return false;
+                        _deviceList.Add(device.Id);
+                    }
                     return true;                    
 
                 })
@@ -60,8 +63,8 @@ namespace CoreBluetooth
         IAdapter Adapter { get; } = CrossBluetoothLE.Current.Adapter;
 
         /// <summary>
-        /// Touched by the Where filter on the task pool and cleared by Start and Stop, with no
-        /// locking.
+        /// Touched by the Where filter on the task pool and cleared by Start and Stop, each under a
+        /// lock on the list.
         /// </summary>
         private readonly List<Guid> _deviceList = new List<Guid>();
         System.Threading.Timer t;
@@ -91,7 +94,7 @@ namespace CoreBluetooth
 
         public async void Start(Action bleIsDisableCallback)
         {
-            _deviceList.Clear();
+            lock (_deviceList) _deviceList.Clear();
             // Sends the demo entry first so it always heads the list.
             subjectDeviceFound.OnNext(null);
 
@@ -143,7 +146,7 @@ namespace CoreBluetooth
         /// </summary>
         public  async void Stop()
         {
-            _deviceList.Clear();
+            lock (_deviceList) _deviceList.Clear();
             t?.Dispose();
             t = null;
             if(Adapter.IsScanning)
