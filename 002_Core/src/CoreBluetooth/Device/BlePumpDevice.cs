@@ -749,6 +749,8 @@ namespace CoreBluetooth.Device
             // Per-call state captured by the local functions below. _hasError counts rename errors
             // reported through _tryRenameError.
             var _tryRenameTcs = new TaskCompletionSource<bool>();
+            // Kept apart, as a failed first send can null _tryRenameTcs before this method returns.
+            var tryRenameTask = _tryRenameTcs.Task;
             // At most one error gets a retry. A second error (_hasError > 1) ends the rename as
             // failed.
             var _hasError = 0;
@@ -868,7 +870,7 @@ namespace CoreBluetooth.Device
                 }
             );
 
-            return _tryRenameTcs.Task;
+            return tryRenameTask;
         }
 
         #endregion
