@@ -151,10 +151,18 @@ namespace CoreBluetooth.Device
                         int retry = 3;
 
                         // Pre-decrement gives exactly three attempts (retry 2, 1, 0). An attempt
-                        // that returns without a Connected state moves on to the next one.
+                        // that fails (the adapter throws) or returns without a Connected state
+                        // moves on to the next one.
                         while (--retry >= 0)
                         {
-                            await Adapter.ConnectToDeviceAsync(Device, new ConnectParameters(false, true), token);
+                            try
+                            {
+                                await Adapter.ConnectToDeviceAsync(Device, new ConnectParameters(false, true), token);
+                            }
+                            catch (DeviceConnectionException)
+                            {
+                                continue;
+                            }
 
                             // ConnectToDeviceAsync can return without the device being in the
                             // Connected state, so the state is checked here rather than trusting
