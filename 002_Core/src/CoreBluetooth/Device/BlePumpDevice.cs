@@ -521,8 +521,9 @@ namespace CoreBluetooth.Device
         private void ClearValueHandlers()
         {
             // Each listener is stopped before the list is cleared, so no handler keeps firing
-            // against an old connection.
-            foreach (var valueHandler in ValueHandlers)
+            // against an old connection. A copy is walked, as the connect thread may still be
+            // adding subscriptions.
+            foreach (var valueHandler in ValueHandlers.ToArray())
             {
                 valueHandler?.StopUpdates();
             }
