@@ -109,6 +109,12 @@ namespace Ble.Tests
         public async Task OtaStartUploadsTheImage()
         {
             var recorder = await Connected();
+
+            // no image (its download failed): the update fails at once
+            var failed = BleManager.Instance.BleOTA.WhenUpdateDone.FirstAsync().ToTask();
+            BleManager.Instance.BleOTA.Start(null, recorder);
+            Assert.False(await failed.WaitAsync(TimeSpan.FromSeconds(5)));
+
             var image = Enumerable.Range(0, 300).Select(i => (byte)(i * 3)).ToArray();
             var done = BleManager.Instance.BleOTA.WhenUpdateDone.FirstAsync().ToTask();
 

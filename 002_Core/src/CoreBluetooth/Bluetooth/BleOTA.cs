@@ -73,6 +73,7 @@ namespace CoreBluetooth.Bluetooth
             if (file == null || file.Count == 0)
             {
                 Listener.Error(Core.Screens.TUpdate.UpdateFaild);
+                Done(false);
                 return;
             }
 
