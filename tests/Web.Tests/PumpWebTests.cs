@@ -1,6 +1,5 @@
 using System;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using CORE.Helpers;
@@ -39,10 +38,7 @@ namespace Web.Tests
         public async Task AnErrorPageInsteadOfTheServersAnswerEndsTheCallWithAnError()
         {
             // a proxy in front of the server answers the login with an HTML page
-            var port = new TcpListener(IPAddress.Loopback, 0);
-            port.Start();
-            var url = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port;
-            port.Stop();
+            var url = "http://127.0.0.1:" + TestRun.FreePort();
             using var proxy = new HttpListener();
             proxy.Prefixes.Add(url + "/");
             proxy.Start();

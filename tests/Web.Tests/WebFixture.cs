@@ -37,7 +37,7 @@ namespace Web.Tests
             Environment.SetEnvironmentVariable("APP_SERVER_URL", Url);
         }
 
-        static int FreePort()
+        public static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
