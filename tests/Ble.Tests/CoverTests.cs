@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reactive.Concurrency;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
 using System.Threading;
@@ -10,6 +11,7 @@ using CoreBluetooth;
 using CoreBluetooth.Bluetooth;
 using CoreBluetooth.Interfaces;
 using Devices;
+using ReactiveUI;
 using Xunit;
 using static Ble.Tests.TestSetup;
 
@@ -237,7 +239,9 @@ namespace Ble.Tests
             var names = new List<string>();
             using (scanner.WhenDeviceFound.Subscribe(found => { lock (names) names.Add(found.Item2); }))
             {
-                scanner.Start(null);
+                // as the scanner dialog does: the subscription is made on the task pool, so the
+                // scan starts after it
+                RxApp.TaskpoolScheduler.Schedule(TimeSpan.FromMilliseconds(200), () => scanner.Start(null));
                 try
                 {
                     await Until(() => { lock (names) return names.Contains(SimulatedDevices.Pump.Name) && names.Contains(Cover.Name); }, "both devices found");
