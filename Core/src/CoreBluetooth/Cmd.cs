@@ -18,7 +18,7 @@ namespace CoreBluetooth
         /// 6, 7 and 29, matching Main_In_Status and ACT_cover_percent in TP.
         /// </summary>
         private static readonly byte[] _readStatus     = new byte[] { 0x56, 0x06, 0x07, 0x1D, 0x23 };
-        private static readonly byte[] _readFirmwareVersion3_4   = new byte[] { 0x56, 0x0F, 0x0E, 0x0D, 0x23 };
+        private static readonly byte[] _readFirmwareVersion   = new byte[] { 0x56, 0x0F, 0x0E, 0x0D, 0x23 };
         /// <summary>
         /// The open and close action totals read the Low, Mid and High indices of
         /// ACT1_TotalAll.OPEN (56 to 58) and CLOSE (60 to 62).
@@ -41,7 +41,7 @@ namespace CoreBluetooth
         /// StopRead sends the same bytes as the ACKOK reply.
         /// </summary>
         public static byte[] StopRead() { return Const.ACKOK; }
-        public static byte[] ReadFirmwareVersion1() { return _readFirmwareVersion3_4; }
+        public static byte[] ReadFirmwareVersion() { return _readFirmwareVersion; }
         public static byte[] ReadActionsOpen() { return _readActionsOpen; }
         public static byte[] ReadActionsClose() { return _readActionsClose; }
 
@@ -97,7 +97,7 @@ namespace CoreBluetooth
                 public const byte R2_All = 11;
             }
             /// <summary>
-            /// Firmware version bytes at 12 to 15; read frame _readFirmwareVersion3_4 asks for 15,
+            /// Firmware version bytes at 12 to 15; read frame _readFirmwareVersion asks for 15,
             /// 14 and 13.
             /// </summary>
             public static class FWR

@@ -24,7 +24,7 @@ namespace CoreBluetooth.Bluetooth
         public static IObservable<OperationType> WhenBeep => subject_beep.AsObservable();
         public static IObservable<OperationType> WhenVibrate => subject_vibrate.AsObservable();
 
-        private System.Threading.Timer _MechanicalKey;
+        private System.Threading.Timer _mechanicalKeyTimer;
         private System.Threading.Timer _firmware_timeout_timer;
         private System.Threading.Timer _actions_timeout_timer;
 
@@ -43,7 +43,7 @@ namespace CoreBluetooth.Bluetooth
 
         public void Dispose()
         {
-            _MechanicalKey?.Dispose();
+            _mechanicalKeyTimer?.Dispose();
             _operation_type = OperationType.None;
             _firmware_timeout_timer?.Dispose();
             _actions_timeout_timer?.Dispose();
@@ -64,8 +64,8 @@ namespace CoreBluetooth.Bluetooth
         /// </summary>
         public void OnDisconnect()
         {
-            _MechanicalKey?.Dispose();
-            _MechanicalKey = null;
+            _mechanicalKeyTimer?.Dispose();
+            _mechanicalKeyTimer = null;
             _operation_type = OperationType.None;
             FirmwareCallBack?.Invoke("N/A");
             ActionsCallBack?.Invoke(-1, -1);
@@ -87,15 +87,15 @@ namespace CoreBluetooth.Bluetooth
         {
             // Only one watchdog runs at a time, so repeated sends during a held command do not
             // restart the 1500 ms window.
-            if (_MechanicalKey == null)
+            if (_mechanicalKeyTimer == null)
             {
                 // One-shot 1500 ms watchdog started after every send; any parsed answer cancels
                 // it. On the first expiry it reports the mechanical key as active and sends the
                 // 0x5A 0xA6 probe. If it is already active, it only sends the probe again.
-                _MechanicalKey = new System.Threading.Timer(async _ =>
+                _mechanicalKeyTimer = new System.Threading.Timer(async _ =>
                 {
-                    _MechanicalKey?.Dispose();
-                    _MechanicalKey = null;
+                    _mechanicalKeyTimer?.Dispose();
+                    _mechanicalKeyTimer = null;
                     if (Manager.LastCmd.NoFirmware)
                     {
                         return;
@@ -117,8 +117,8 @@ namespace CoreBluetooth.Bluetooth
 
         private void ResetMechanicalKeyTimer()
         {
-            _MechanicalKey?.Dispose();
-            _MechanicalKey = null;
+            _mechanicalKeyTimer?.Dispose();
+            _mechanicalKeyTimer = null;
             MechanicalKeyState = false;
             Manager.Listener?.MechanicalKey(false);
         }
@@ -161,12 +161,12 @@ namespace CoreBluetooth.Bluetooth
                 return IsPingResponse(new byte[0]);
             }
 
-            byte[] bytes2 = _pingResponseBytes.GetRange(0, 10).ToArray();
+            byte[] frame = _pingResponseBytes.GetRange(0, 10).ToArray();
             _pingResponseBytes.RemoveRange(0, 10);
 
             // Only the 10 bytes just cut out are checked; they are already removed, so a bad frame
             // is not retried.
-            if (!Packet.CheckCRC16(bytes2, 8, 9))
+            if (!Packet.CheckCRC16(frame, 8, 9))
             {
                 Manager.Listener?.Debug(" ERR CheckCRC16 #");
                 return false;
@@ -354,14 +354,14 @@ namespace CoreBluetooth.Bluetooth
             if (answer.Fault)
             {
                 Manager.Listener?.Trouble();
-                agg();
+                EndCmdIfDone();
                 return;
             }
             if (answer.Ackok)
             {
                 if (!Manager.LastCmd.NeedsAckok())
                 {
-                    agg();
+                    EndCmdIfDone();
                 }
                 return;
             }
@@ -411,8 +411,8 @@ namespace CoreBluetooth.Bluetooth
                     // status value.
                     if (val == 0x00)
                     {
-                        _MechanicalKey?.Dispose();
-                        _MechanicalKey = null;
+                        _mechanicalKeyTimer?.Dispose();
+                        _mechanicalKeyTimer = null;
                         MechanicalKeyState = true;
                         Manager.Listener?.MechanicalKey(true);
                     }
@@ -492,7 +492,7 @@ namespace CoreBluetooth.Bluetooth
                 }, null, 5000 /*first time call in*/, Timeout.Infinite); //timeout
                 // Reset before the first request so bytes from an earlier read are not mixed in.
                 firmware.Reset();
-                await Send_CReadWrite(Cmd.ReadFirmwareVersion1());
+                await Send_CReadWrite(Cmd.ReadFirmwareVersion());
             });
             return task.Task;
         }
@@ -534,7 +534,7 @@ namespace CoreBluetooth.Bluetooth
             });
             return task.Task;
         }
-        private void agg()
+        private void EndCmdIfDone()
         {
             if (Manager.LastCmd.ShouldEndCmd())
             {
