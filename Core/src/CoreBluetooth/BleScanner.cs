@@ -67,7 +67,7 @@ namespace CoreBluetooth
         /// lock on the list.
         /// </summary>
         private readonly List<Guid> _deviceList = new List<Guid>();
-        System.Threading.Timer t;
+        System.Threading.Timer _timer;
         Guid[] _allDevices = new Guid[0];
         /// <summary>
         /// With the filter on, only devices advertising this service UUID are reported.
@@ -115,10 +115,10 @@ namespace CoreBluetooth
             }
             
             // One-shot timer that cancels the scan after 20 s if it is still running.
-            t = new System.Threading.Timer(state =>
+            _timer = new System.Threading.Timer(state =>
             {
-                t?.Dispose();
-                t = null;
+                _timer?.Dispose();
+                _timer = null;
 
                 if (Adapter.IsScanning)
                 {
@@ -147,8 +147,8 @@ namespace CoreBluetooth
         public  async void Stop()
         {
             lock (_deviceList) _deviceList.Clear();
-            t?.Dispose();
-            t = null;
+            _timer?.Dispose();
+            _timer = null;
             if(Adapter.IsScanning)
              await Adapter.StopScanningForDevicesAsync();
         }

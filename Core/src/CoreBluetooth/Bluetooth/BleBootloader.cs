@@ -163,7 +163,7 @@ namespace CoreBluetooth.Bluetooth
             _flash_telranex_timer?.Dispose();
             _flash_telranex_timer = null;
 
-            ThreadPool.QueueUserWorkItem(async _3 =>
+            ThreadPool.QueueUserWorkItem(async _ =>
             {
                 await Task.Delay(2000);
                 Manager.Listener?.Debug($"{TAG} CControl_AppMode #");
@@ -208,7 +208,7 @@ namespace CoreBluetooth.Bluetooth
         /// </summary>
         public void FlashTelranex(byte[] bytes, INotify notify)
         {
-            ThreadPool.QueueUserWorkItem(async a =>
+            ThreadPool.QueueUserWorkItem(async _ =>
             {
                 _notify = new Notify(notify);
                 ProgressUpdated(0);
@@ -628,7 +628,7 @@ namespace CoreBluetooth.Bluetooth
             _flash_telranex_ping?.Dispose();
             // Sends a ping at once and then every 1 s. After 10 pings with no response, it fails
             // on the 11th tick.
-            _flash_telranex_ping = new Timer(async _2 =>
+            _flash_telranex_ping = new Timer(async _ =>
                 {
                     _ping_trys_left--;
                     if (_ping_trys_left < 0)

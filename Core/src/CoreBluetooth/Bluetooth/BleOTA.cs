@@ -177,8 +177,8 @@ namespace CoreBluetooth.Bluetooth
                 case State.ResetToDFU:
                     // After this write the target restarts, so a disconnect in ResetToDFU is
                     // expected and restarts the flow from Init.
-                    bool ok2 = await Manager.Send("f7bf3564-fb6d-4e53-88a4-5e37e0326063", Const.OTA.Control.Update);
-                    if (ok2 == false)
+                    bool isUpdateSent = await Manager.Send("f7bf3564-fb6d-4e53-88a4-5e37e0326063", Const.OTA.Control.Update);
+                    if (isUpdateSent == false)
                     {
                         Listener?.Debug($"{TAG} Error,[ResetToDFU], characteristic write failed");
                         Done(false);
@@ -209,8 +209,8 @@ namespace CoreBluetooth.Bluetooth
                     Listener?.ShowLoading();
                     Listener?.Debug($"{TAG} Finishing DFU block...");
 
-                    var isData = await Manager.Send("f7bf3564-fb6d-4e53-88a4-5e37e0326063", Const.OTA.Control.AppMode);
-                    if (isData == false)
+                    var isAppModeSent = await Manager.Send("f7bf3564-fb6d-4e53-88a4-5e37e0326063", Const.OTA.Control.AppMode);
+                    if (isAppModeSent == false)
                     {
                         Listener?.Debug($"{TAG} Error,[End], characteristic write failed");
                         Done(false);

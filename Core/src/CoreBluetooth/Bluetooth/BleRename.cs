@@ -222,8 +222,8 @@ namespace CoreBluetooth.Bluetooth
 
         private async Task<bool> Send(byte[] bytes)
         {
-            var rres = await Manager.Send("c0d3ba2a-2935-41a1-983b-0d940ac3251a", bytes);
-            if (!rres)
+            var sent = await Manager.Send("c0d3ba2a-2935-41a1-983b-0d940ac3251a", bytes);
+            if (!sent)
             {
                 Manager.Listener.Debug($"{TAG} ERR CReadWrite #");
                 return false;

@@ -24,7 +24,7 @@ namespace CoreBluetooth.Bluetooth
         readonly Subject<IDevice> subjectDeviceFound = new Subject<IDevice>();
         readonly Subject<Unit> subjectDone = new Subject<Unit>();
 
-        Timer t;
+        Timer _timer;
         IAdapter Adapter { get; } = CrossBluetoothLE.Current.Adapter;
 
         public Scan()
@@ -65,11 +65,11 @@ namespace CoreBluetooth.Bluetooth
                 return;
             }
 
-            t = new Timer(state =>
+            _timer = new Timer(state =>
             {
                 // One-shot timer: it disposes itself so a later Start or Stop sees a null timer.
-                t?.Dispose();
-                t = null;
+                _timer?.Dispose();
+                _timer = null;
                 
                 if (Adapter.IsScanning)
                 {
@@ -89,8 +89,8 @@ namespace CoreBluetooth.Bluetooth
 
         public async void Stop()
         {
-            t?.Dispose();
-            t = null;
+            _timer?.Dispose();
+            _timer = null;
 
             // Stop only disposes the timer and halts scanning; it does not cancel the token, so
             // WhenDone is not raised by this path.
