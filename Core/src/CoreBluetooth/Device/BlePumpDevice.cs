@@ -531,8 +531,8 @@ namespace CoreBluetooth.Device
             ValueHandlers.Clear();
         }
 
-        private async Task<Dictionary<ICharacteristic, (Action<CharacteristicListener.Args> handler, int type, bool
-            allowAndroidBlockingCalls)>> GetCharacteristics()
+        private async Task<Dictionary<ICharacteristic, (Action<CharacteristicListener.Args> handler, int size, bool
+            readOnly)>> GetCharacteristics()
         {
             Listener.DebugMessage.Update($"{TAG} GetCharacteristics");
             // Handlers are cleared first so a reconnect never doubles the subscriptions.
@@ -548,98 +548,98 @@ namespace CoreBluetooth.Device
 
             C_ReadWrite = await service?.GetCharacteristicAsync(Guid.Parse("c0d3ba2a-2935-41a1-983b-0d940ac3251a"));
 
-            // Maps each characteristic to its value handler, a size or type code passed to
+            // Maps each characteristic to its value handler, a size passed to
             // CharacteristicListener.Create, and a flag. Entries with the flag set are read but
             // never subscribed. A lookup that returns null would make the key null and throw from
             // the dictionary.
-            var characteristics = new Dictionary<ICharacteristic, (Action<CharacteristicListener.Args> handler, int type, bool
-                allowAndroidBlockingCalls)>
+            var characteristics = new Dictionary<ICharacteristic, (Action<CharacteristicListener.Args> handler, int size, bool
+                readOnly)>
             {
                 {
                     await service?.GetCharacteristicAsync(Guid.Parse("c0d3ba32-2935-41a1-983b-0d940ac3251a")),
                     (C_PumpModel_ValueUpdated,
-                    2, allowAndroidBlockingCalls: true)
+                    2, readOnly: true)
                 },
                 {
                     await service?.GetCharacteristicAsync(Guid.Parse("c0d3ba37-2935-41a1-983b-0d940ac3251a")),
                     (C_Vel_RIF_ValueUpdated,
-                    2, allowAndroidBlockingCalls: true)
+                    2, readOnly: true)
                 },
                 {
                     await service?.GetCharacteristicAsync(Guid.Parse("c0d3ba25-2935-41a1-983b-0d940ac3251a")),
                     (C_PumpMode_ValueUpdated,
-                    2, allowAndroidBlockingCalls: false)
+                    2, readOnly: false)
                 },
                 {
                     await service?.GetCharacteristicAsync(Guid.Parse("c0d3ba22-2935-41a1-983b-0d940ac3251a")),
                     (C_Volume_ValueUpdated,
-                    2, allowAndroidBlockingCalls: false)
+                    2, readOnly: false)
                 },
                 {
                     await service?.GetCharacteristicAsync(Guid.Parse("c0d3ba24-2935-41a1-983b-0d940ac3251a")),
                     (C_Pressure_ValueUpdated,
-                    2, allowAndroidBlockingCalls: false)
+                    2, readOnly: false)
                 },
                 {
                     await service?.GetCharacteristicAsync(Guid.Parse("c0d3ba21-2935-41a1-983b-0d940ac3251a")),
                     (C_Power_ValueUpdated,
-                    2, allowAndroidBlockingCalls: false)
+                    2, readOnly: false)
                 },
                 {
                     await service?.GetCharacteristicAsync(Guid.Parse("c0d3ba23-2935-41a1-983b-0d940ac3251a")),
                     (C_Rotation_ValueUpdated,
-                    2, allowAndroidBlockingCalls: false)
+                    2, readOnly: false)
                 },
                 {
                     await service?.GetCharacteristicAsync(Guid.Parse("c0d3ba26-2935-41a1-983b-0d940ac3251a")),
                     (C_RealTime_ValueUpdated,
-                    4, allowAndroidBlockingCalls: false)
+                    4, readOnly: false)
                 },
                 {
                     await service?.GetCharacteristicAsync(Guid.Parse("c0d3ba29-2935-41a1-983b-0d940ac3251a")),
                     (C_ShutDown_ValueUpdated,
-                    4, allowAndroidBlockingCalls: true)
+                    4, readOnly: true)
                 },
                 {
                     await service?.GetCharacteristicAsync(Guid.Parse("c0d3ba27-2935-41a1-983b-0d940ac3251a")),
                     (C_WattOra_ValueUpdated,
-                    4, allowAndroidBlockingCalls: false)
+                    4, readOnly: false)
                 },
                 {
                     await service?.GetCharacteristicAsync(Guid.Parse("c0d3ba28-2935-41a1-983b-0d940ac3251a")),
                     (C_AirDetect_ValueUpdated,
-                    2, allowAndroidBlockingCalls: false)
+                    2, readOnly: false)
                 },
                 {
                     await service?.GetCharacteristicAsync(Guid.Parse("c0d3ba33-2935-41a1-983b-0d940ac3251a")),
                     (C_RIFE_cStatus_ValueUpdated,
-                    2, allowAndroidBlockingCalls: false)
+                    2, readOnly: false)
                 },
                 {
                     await service?.GetCharacteristicAsync(Guid.Parse("c0d3ba36-2935-41a1-983b-0d940ac3251a")),
                     (C_AppStatus_ValueUpdated,
-                    2, allowAndroidBlockingCalls: false)
+                    2, readOnly: false)
                 },
                 {
                     await service?.GetCharacteristicAsync(Guid.Parse("c0d3ba35-2935-41a1-983b-0d940ac3251a")),
                     (C_PumpModelName_ValueUpdated,
-                    32, allowAndroidBlockingCalls: true)
+                    32, readOnly: true)
                 },
                 {
                     await service?.GetCharacteristicAsync(Guid.Parse("c0d3ba34-2935-41a1-983b-0d940ac3251a")),
                     (C_SerialCode_ValueUpdated,
-                    32, allowAndroidBlockingCalls: true)
+                    32, readOnly: true)
                 },
                 {
                     await service?.GetCharacteristicAsync(Guid.Parse("c0d3ba31-2935-41a1-983b-0d940ac3251a")),
                     (C_UnderOver_ValueUpdated,
-                    4, allowAndroidBlockingCalls: false)
+                    4, readOnly: false)
                 },
 
                 {
                     await service?.GetCharacteristicAsync(Guid.Parse("c0d3ba30-2935-41a1-983b-0d940ac3251a")),
                     (C_Blocco_ValueUpdated,
-                    4, allowAndroidBlockingCalls: false)
+                    4, readOnly: false)
                 },
                 {C_ReadWrite, (C_ReadWrite_ValueUpdated, 1,
                 false)}
@@ -649,8 +649,8 @@ namespace CoreBluetooth.Device
         }
 
         private async Task ReadFromCharacteristics(
-            Dictionary<ICharacteristic, (Action<CharacteristicListener.Args> handler, int type, bool
-                allowAndroidBlockingCalls)>
+            Dictionary<ICharacteristic, (Action<CharacteristicListener.Args> handler, int size, bool
+                readOnly)>
                 characteristics)
         {
             foreach (var (c, (handler, _, _)) in characteristics)
@@ -678,18 +678,18 @@ namespace CoreBluetooth.Device
         }
 
         private async Task SubscribeToCharacteristics(
-            Dictionary<ICharacteristic, (Action<CharacteristicListener.Args> handler, int type, bool
-                allowAndroidBlockingCalls)>
+            Dictionary<ICharacteristic, (Action<CharacteristicListener.Args> handler, int size, bool
+                readOnly)>
                 characteristics)
         {
-            foreach (var (characteristic, (handler, type, allowAndroidBlockingCalls)) in characteristics)
+            foreach (var (characteristic, (handler, size, readOnly)) in characteristics)
             {
-                // Flagged characteristics are read only, never subscribed. Per the existing
-                // comment, subscribing to them froze the app.
-                if (allowAndroidBlockingCalls) continue; // reading those will freeze the app
+                // Flagged characteristics are read only, never subscribed: subscribing to them
+                // froze the app.
+                if (readOnly) continue; // reading those will freeze the app
 
                 var bleCharacteristicListener =
-                    await CharacteristicListener.Create(characteristic, handler, type);
+                    await CharacteristicListener.Create(characteristic, handler, size);
                 // Create can return null, and those characteristics are then skipped without
                 // notifications.
                 if (bleCharacteristicListener != null)
@@ -755,14 +755,14 @@ namespace CoreBluetooth.Device
 
         private Task<bool> TryRename(string name)
         {
-            // Per-call state captured by the local functions below. _hasError counts rename errors
+            // Per-call state captured by the local functions below. errorCount counts rename errors
             // reported through _tryRenameError.
-            var _tryRenameTcs = new TaskCompletionSource<bool>();
-            // Kept apart, as a failed first send can null _tryRenameTcs before this method returns.
-            var tryRenameTask = _tryRenameTcs.Task;
-            // At most one error gets a retry. A second error (_hasError > 1) ends the rename as
+            var tryRenameTcs = new TaskCompletionSource<bool>();
+            // Kept apart, as a failed first send can null tryRenameTcs before this method returns.
+            var tryRenameTask = tryRenameTcs.Task;
+            // At most one error gets a retry. A second error (errorCount > 1) ends the rename as
             // failed.
-            var _hasError = 0;
+            var errorCount = 0;
 
             Listener?.LoadingState.Update(true);
 
@@ -772,8 +772,8 @@ namespace CoreBluetooth.Device
 
                 // The TCS is nulled after completion, so the delayed success checks below become
                 // no-ops once any outcome has been set.
-                _tryRenameTcs?.TrySetResult(success);
-                _tryRenameTcs = null;
+                tryRenameTcs?.TrySetResult(success);
+                tryRenameTcs = null;
 
                 _tryRenameError = null;
 
@@ -830,9 +830,9 @@ namespace CoreBluetooth.Device
                     {
                         Console.WriteLine("_tryRenameError:");
 
-                        _hasError++;
+                        errorCount++;
 
-                        if (_hasError > 1)
+                        if (errorCount > 1)
                         {
                             InternalTryRenameSuccess(false);
                             return;
@@ -849,7 +849,7 @@ namespace CoreBluetooth.Device
                         // error arrived and no other outcome was set.
                         Thread.Sleep(1000);
 
-                        if (_tryRenameTcs != null && _hasError == 1)
+                        if (tryRenameTcs != null && errorCount == 1)
                         {
                             InternalTryRenameSuccess(true);
                         }
@@ -869,10 +869,10 @@ namespace CoreBluetooth.Device
                     }
 
                     // Same 1 s window: the first attempt succeeds only if no error was reported
-                    // during it (_hasError == 0).
+                    // during it (errorCount == 0).
                     Thread.Sleep(1000);
 
-                    if (_tryRenameTcs != null && _hasError == 0)
+                    if (tryRenameTcs != null && errorCount == 0)
                     {
                         InternalTryRenameSuccess(true);
                     }
