@@ -94,34 +94,34 @@ namespace CoreBluetooth.Handlers
         /// </summary>
         public void Handle_R1All(byte b)
         {
-            bool _EmergencyStop = ((b & 0x80) != 0);
-            bool _Manual_Open = ((b & 0x40) != 0);
-            bool _Manual_Close = ((b & 0x20) != 0);
-            bool _Manual_Vibrate = ((b & 0x4) != 0);
+            bool emergencyStop = ((b & 0x80) != 0);
+            bool manualOpen = ((b & 0x40) != 0);
+            bool manualClose = ((b & 0x20) != 0);
+            bool manualVibrate = ((b & 0x4) != 0);
 
-            if (EmergencyStop != _EmergencyStop)
+            if (EmergencyStop != emergencyStop)
             {
-                EmergencyStop = _EmergencyStop;
+                EmergencyStop = emergencyStop;
                 StatusUpdated(Status.EmergencyStop, EmergencyStop);
             }
 
-            if (Manual_Open != _Manual_Open)
+            if (Manual_Open != manualOpen)
             {
-                Manual_Open = _Manual_Open;
+                Manual_Open = manualOpen;
                 // Reports the combined Open value, so clearing the manual bit while RF open is
                 // still set reports true.
                 StatusUpdated(Status.Open, Open);
             }
 
-            if (Manual_Close != _Manual_Close)
+            if (Manual_Close != manualClose)
             {
-                Manual_Close = _Manual_Close;
+                Manual_Close = manualClose;
                 StatusUpdated(Status.Close, Close);
             }
 
-            if (Manual_Vibrate != _Manual_Vibrate)
+            if (Manual_Vibrate != manualVibrate)
             {
-                Manual_Vibrate = _Manual_Vibrate;
+                Manual_Vibrate = manualVibrate;
                 StatusUpdated(Status.Vibrate, Vibrate);
             }
 
@@ -146,25 +146,25 @@ namespace CoreBluetooth.Handlers
         /// </summary>
         public void Handle_R2All(byte b)
         {
-            bool _RF_Close = ((b & 0x20) != 0);
-            bool _RF_Open = ((b & 0x10) != 0);
-            bool _RF_Vibrate = ((b & 0x8) != 0);
+            bool rfClose = ((b & 0x20) != 0);
+            bool rfOpen = ((b & 0x10) != 0);
+            bool rfVibrate = ((b & 0x8) != 0);
 
-            if (RF_Close != _RF_Close)
+            if (RF_Close != rfClose)
             {
-                RF_Close = _RF_Close;
+                RF_Close = rfClose;
                 StatusUpdated(Status.Close, Close);
             }
 
-            if (RF_Open != _RF_Open)
+            if (RF_Open != rfOpen)
             {
-                RF_Open = _RF_Open;
+                RF_Open = rfOpen;
                 StatusUpdated(Status.Open, Open);
             }
 
-            if (RF_Vibrate != _RF_Vibrate)
+            if (RF_Vibrate != rfVibrate)
             {
-                RF_Vibrate = _RF_Vibrate;
+                RF_Vibrate = rfVibrate;
                 StatusUpdated(Status.Vibrate, Vibrate);
             }
 
