@@ -391,7 +391,7 @@ namespace CoreBluetooth.Bluetooth
 
         // A failed write is retried recursively until _errorRetry reaches 0, so there are two
         // attempts in total. The counter is shared and is reset to 2 on either outcome.
-        if (!await UI.Run(async () => { bool is_write = await this.C_ReadWrite?.WriteAsync(bytes); return is_write; }))
+        if (!await UI.Run(async () => await this.C_ReadWrite?.WriteAsync(bytes)))
         {
           Listener?.Debug($"{TAG} ERR(C_ReadWrite)  {bytes.ToStr()} ");
           _errorRetry--;
@@ -465,7 +465,7 @@ namespace CoreBluetooth.Bluetooth
             if (!this.C_OTA_Data.CanWrite)
               Listener?.Debug($"{TAG} ERR CanWrite(C_OTA_Data) ");
 
-            bool is_data_written = await UI.Run(async () => { bool is_write = await this.C_OTA_Data.WriteAsync(value); return is_write; });
+            bool is_data_written = await UI.Run(async () => await this.C_OTA_Data.WriteAsync(value));
 
             if (!is_data_written)
               Listener?.Debug($"{TAG} ERR(C_OTA_Data)  {value.ToStr()} ");
@@ -482,7 +482,7 @@ namespace CoreBluetooth.Bluetooth
             if (!this.C_OTA_Control.CanWrite)
               Listener?.Debug($"{TAG} ERR CanWrite(C_OTA_Control) ");
 
-            bool is_ota_control_written = await UI.Run(async () => { bool is_write = await this.C_OTA_Control.WriteAsync(value); return is_write; });
+            bool is_ota_control_written = await UI.Run(async () => await this.C_OTA_Control.WriteAsync(value));
 
             if (!is_ota_control_written)
               Listener?.Debug($"{TAG} ERR(C_OTA_Control)  {value.ToStr()} ");

@@ -268,9 +268,7 @@ namespace CoreBluetooth.Bluetooth
                 var size = _file.Count > packet_size ? packet_size : _file.Count;
                 var data = _file.GetRange(0, size).ToArray();
                 _file.RemoveRange(0, size);
-                var rsp = false;
-
-                rsp = await Manager.Send("984227f3-34fc-4045-a5d0-2c581f81a153", data);
+                var rsp = await Manager.Send("984227f3-34fc-4045-a5d0-2c581f81a153", data);
                 await Task.Delay(packet_delay);
 
                 // Integer percent of bytes taken from the list, e.g. 1000 bytes with 890 left

@@ -974,7 +974,7 @@ namespace CoreBluetooth.Device
             // Raw value scaled by 1/3.88. Example: 388 gives 100 W.
             var power = value / 3.88f;
 
-            Info.Power = $"{$"{power.ToString("0.##", CultureInfo.InvariantCulture)}"} {THome.W}";
+            Info.Power = $"{power.ToString("0.##", CultureInfo.InvariantCulture)} {THome.W}";
         }
 
         private void C_Rotation_ValueUpdated(CharacteristicListener.Args args)
@@ -984,7 +984,7 @@ namespace CoreBluetooth.Device
             // Raw value / 7.876 × 60. Example: 7.876 gives 60 rpm.
             var rpm = value / 7.876f * 60;
 
-            Info.Rotation = $"{$"{rpm.ToString("0", CultureInfo.InvariantCulture)}"} {THome.Rpm}";
+            Info.Rotation = $"{rpm.ToString("0", CultureInfo.InvariantCulture)} {THome.Rpm}";
         }
 
         private void C_Pressure_ValueUpdated(CharacteristicListener.Args args)
@@ -1024,7 +1024,7 @@ namespace CoreBluetooth.Device
             // Wh to kWh. Example: 1500 gives "1.5".
             double kw = value / 1000f;
 
-            Info.Energy = $"{$"{kw.ToString("0.##", CultureInfo.InvariantCulture)}"} {THome.kWh}";
+            Info.Energy = $"{kw.ToString("0.##", CultureInfo.InvariantCulture)} {THome.kWh}";
         }
 
         private void C_ShutDown_ValueUpdated(CharacteristicListener.Args args)

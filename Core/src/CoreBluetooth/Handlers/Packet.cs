@@ -5,7 +5,7 @@ namespace CoreBluetooth.Handlers
 {	
     public static class Packet
     {
-        public const byte StartByte = (byte)0x5A;
+        public const byte StartByte = 0x5A;
 
         private static byte[] StartAddress = new byte[] { 0x00, 0x20, 0, 0 };
         private static byte[] ByteCount    = new byte[] { 0x00, 0xe0, 0, 0 };
@@ -197,7 +197,7 @@ namespace CoreBluetooth.Handlers
             data.AddRange(cmdOrData);
             // The CRC covers the header and payload before the CRC bytes are inserted, which is
             // the same set of bytes CheckCRC16 rebuilds.
-            var crc = (ushort)CRC16(data);
+            var crc = CRC16(data);
 
 			// Frame layout: start byte, type, length low, length high, CRC low, CRC high, then the
 			// payload.
