@@ -72,7 +72,7 @@ namespace CoreBluetooth
         /// <summary>
         /// With the filter on, only devices advertising this service UUID are reported.
         /// </summary>
-        Guid[] _onlyPumpDevices = new Guid[] { Guid.Parse("a6f6a8e5-4ef6-47af-b108-fac27c878268") };
+        Guid[] _onlyPumpDevices = new Guid[] { Guid.Parse(UUIDS.Service) };
 
          public BleScanner()
         {

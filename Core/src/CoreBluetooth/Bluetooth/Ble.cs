@@ -292,27 +292,27 @@ namespace CoreBluetooth.Bluetooth
 
       // Standard Device Information service (0x180A). Characteristic 0x2A24 holds the model number
       // string that is read below as the version.
-      if (await this.Device.GetServiceAsync(Guid.Parse("0000180a-0000-1000-8000-00805f9b34fb")) is IService service)
+      if (await this.Device.GetServiceAsync(Guid.Parse(UUIDS.DevInfo.DevInfo_Service)) is IService service)
       {
-        C_DevInfo = await service?.GetCharacteristicAsync(Guid.Parse("00002a24-0000-1000-8000-00805f9b34fb"));
+        C_DevInfo = await service?.GetCharacteristicAsync(Guid.Parse(UUIDS.DevInfo.DevInfo_Version));
       }
 
-      var service_primair = (await this.Device.GetServiceAsync(Guid.Parse("a6f6a8e5-4ef6-47af-b108-fac27c878268")));
+      var service_primair = (await this.Device.GetServiceAsync(Guid.Parse(UUIDS.Service)));
 
       if (service_primair != null)
       {
-        C_ReadWrite = await service_primair.GetCharacteristicAsync(Guid.Parse("c0d3ba2a-2935-41a1-983b-0d940ac3251a"));
+        C_ReadWrite = await service_primair.GetCharacteristicAsync(Guid.Parse(UUIDS.CReadWrite));
 
-        C_Control = await service_primair.GetCharacteristicAsync(Guid.Parse("c0d3ba21-2935-41a1-983b-0d940ac3251a"));
+        C_Control = await service_primair.GetCharacteristicAsync(Guid.Parse(UUIDS.CControl));
       }
 
-      var OTA_service = await this.Device.GetServiceAsync(Guid.Parse("1d14d6ee-fd63-4fa1-bfa4-8f47b42119f0"));
+      var OTA_service = await this.Device.GetServiceAsync(Guid.Parse(UUIDS.BLE.OTA_Service));
 
       if (OTA_service != null)
       {
-        C_OTA_Data = await OTA_service.GetCharacteristicAsync(Guid.Parse("984227f3-34fc-4045-a5d0-2c581f81a153"));
+        C_OTA_Data = await OTA_service.GetCharacteristicAsync(Guid.Parse(UUIDS.BLE.C_OTA_Data));
 
-        C_OTA_Control = await OTA_service.GetCharacteristicAsync(Guid.Parse("f7bf3564-fb6d-4e53-88a4-5e37e0326063"));
+        C_OTA_Control = await OTA_service.GetCharacteristicAsync(Guid.Parse(UUIDS.BLE.C_OTA_Control));
       }
 
 
@@ -355,7 +355,7 @@ namespace CoreBluetooth.Bluetooth
           // AppMode goes only to devices in the Normal type that expose the app service. A device
           // that offers only the OTA service stays as it is.
           if (this.HasAppService)
-            if (!await Send("c0d3ba21-2935-41a1-983b-0d940ac3251a", Const.Control.AppMode))
+            if (!await Send(UUIDS.CControl, Const.Control.AppMode))
               Manager.Listener?.Debug($"{TAG} ERR AppMode CControl #");
 
           break;
@@ -426,7 +426,7 @@ namespace CoreBluetooth.Bluetooth
         // UUID returns false without writing.
         switch (uuid)
         {
-          case "c0d3ba2a-2935-41a1-983b-0d940ac3251a":
+          case UUIDS.CReadWrite:
 
             Listener?.Debug($"{TAG} -> {value.ToStr()} # CReadWrite");
             {
@@ -436,7 +436,7 @@ namespace CoreBluetooth.Bluetooth
               return await Send_CReadWrite(value);
             }
 
-          case "c0d3ba21-2935-41a1-983b-0d940ac3251a":
+          case UUIDS.CControl:
 
             Listener?.Debug($"{TAG} -> {value.ToStr()} # CControl");
 
@@ -454,7 +454,7 @@ namespace CoreBluetooth.Bluetooth
 
             return is_control_written;
 
-          case "984227f3-34fc-4045-a5d0-2c581f81a153":
+          case UUIDS.BLE.C_OTA_Data:
 
             Listener?.Debug($"{TAG} -> {value.ToStr()} # C_OTA_Data");
 
@@ -472,7 +472,7 @@ namespace CoreBluetooth.Bluetooth
 
             return is_data_written;
 
-          case "f7bf3564-fb6d-4e53-88a4-5e37e0326063":
+          case UUIDS.BLE.C_OTA_Control:
 
             Listener?.Debug($"{TAG} -> {value.ToStr()} # C_OTA_Control");
 

@@ -111,7 +111,7 @@ namespace CoreBluetooth.Bluetooth
         {
             // Only bytes from the bootloader data characteristic are parsed. Notifications from
             // other characteristics are ignored here.
-            if (uuid == "c0d3ba2a-2935-41a1-983b-0d940ac3251a")
+            if (uuid == UUIDS.CReadWrite)
                 ReceiveBytes(b);
         }
 
@@ -167,7 +167,7 @@ namespace CoreBluetooth.Bluetooth
             {
                 await Task.Delay(2000);
                 Manager.Listener?.Debug($"{TAG} CControl_AppMode #");
-                var ok = await Manager.Send("c0d3ba21-2935-41a1-983b-0d940ac3251a", Const.Control.AppMode);
+                var ok = await Manager.Send(UUIDS.CControl, Const.Control.AppMode);
                 if (!ok) Manager.Listener?.Debug($"{TAG} Error writing reseting control #");
             });
 
@@ -249,7 +249,7 @@ namespace CoreBluetooth.Bluetooth
                 Manager.Listener?.Debug($"{TAG} CControl_Bootloader #");
                 // Asks the device to reboot into the bootloader. If this write fails, the run
                 // ends there as a failure and no ping is sent.
-                var ok = await Manager.Send("c0d3ba21-2935-41a1-983b-0d940ac3251a", Const.Control.Bootloader);
+                var ok = await Manager.Send(UUIDS.CControl, Const.Control.Bootloader);
                 if (!ok)
                 {
                     Manager.Listener?.Debug($"{TAG} ERR CControl_Bootloader #");
@@ -266,7 +266,7 @@ namespace CoreBluetooth.Bluetooth
         {
             ResetTimeout();
             await Task.Delay(10);
-            var ok = await Manager.Send("c0d3ba2a-2935-41a1-983b-0d940ac3251a", bytes);
+            var ok = await Manager.Send(UUIDS.CReadWrite, bytes);
             return ok;
         }
 

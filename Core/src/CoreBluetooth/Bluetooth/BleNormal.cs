@@ -103,13 +103,13 @@ namespace CoreBluetooth.Bluetooth
                     if (MechanicalKeyState) //answer not recieved yet
                     {
                         //try again
-                        await Manager.Send("c0d3ba2a-2935-41a1-983b-0d940ac3251a", new byte[] { 0x5A, 0xA6 });
+                        await Manager.Send(UUIDS.CReadWrite, new byte[] { 0x5A, 0xA6 });
                     }
                     else
                     {
                         MechanicalKeyState = true;
                         Manager.Listener?.MechanicalKey(true);
-                        await Manager.Send("c0d3ba2a-2935-41a1-983b-0d940ac3251a", new byte[] { 0x5A, 0xA6 });
+                        await Manager.Send(UUIDS.CReadWrite, new byte[] { 0x5A, 0xA6 });
                     }
                 }, null, 1500, Timeout.Infinite);
             }
@@ -266,7 +266,7 @@ namespace CoreBluetooth.Bluetooth
 
         public async Task Send_CReadWrite(byte[] bytes)
         {
-            await Manager.Send("c0d3ba2a-2935-41a1-983b-0d940ac3251a", bytes);
+            await Manager.Send(UUIDS.CReadWrite, bytes);
             StartMechanicalKeyTimer();
         }
 
@@ -289,7 +289,7 @@ namespace CoreBluetooth.Bluetooth
         {
             try
             {
-                if (uuid == "c0d3ba2a-2935-41a1-983b-0d940ac3251a")
+                if (uuid == UUIDS.CReadWrite)
                 {
                     readBytes.AddRange(bytes);
                     // Ping replies are only looked for after the mechanical-key timer has fired

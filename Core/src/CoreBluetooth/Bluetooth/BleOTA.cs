@@ -177,7 +177,7 @@ namespace CoreBluetooth.Bluetooth
                 case State.ResetToDFU:
                     // After this write the target restarts, so a disconnect in ResetToDFU is
                     // expected and restarts the flow from Init.
-                    bool isUpdateSent = await Manager.Send("f7bf3564-fb6d-4e53-88a4-5e37e0326063", Const.OTA.Control.Update);
+                    bool isUpdateSent = await Manager.Send(UUIDS.BLE.C_OTA_Control, Const.OTA.Control.Update);
                     if (isUpdateSent == false)
                     {
                         Listener?.Debug($"{TAG} Error,[ResetToDFU], characteristic write failed");
@@ -209,7 +209,7 @@ namespace CoreBluetooth.Bluetooth
                     Listener?.ShowLoading();
                     Listener?.Debug($"{TAG} Finishing DFU block...");
 
-                    var isAppModeSent = await Manager.Send("f7bf3564-fb6d-4e53-88a4-5e37e0326063", Const.OTA.Control.AppMode);
+                    var isAppModeSent = await Manager.Send(UUIDS.BLE.C_OTA_Control, Const.OTA.Control.AppMode);
                     if (isAppModeSent == false)
                     {
                         Listener?.Debug($"{TAG} Error,[End], characteristic write failed");
@@ -268,7 +268,7 @@ namespace CoreBluetooth.Bluetooth
                 var size = _file.Count > packet_size ? packet_size : _file.Count;
                 var data = _file.GetRange(0, size).ToArray();
                 _file.RemoveRange(0, size);
-                var rsp = await Manager.Send("984227f3-34fc-4045-a5d0-2c581f81a153", data);
+                var rsp = await Manager.Send(UUIDS.BLE.C_OTA_Data, data);
                 await Task.Delay(packet_delay);
 
                 // Integer percent of bytes taken from the list, e.g. 1000 bytes with 890 left

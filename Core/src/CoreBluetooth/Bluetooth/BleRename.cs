@@ -148,7 +148,7 @@ namespace CoreBluetooth.Bluetooth
                     Manager.Listener?.Debug($"{TAG} CControl_Rename #");
                     // Order matters: enter rename mode, write the name, then switch to app mode
                     // before writing the code.
-                    var res = await Manager.Send("c0d3ba21-2935-41a1-983b-0d940ac3251a", Const.Control.Rename);
+                    var res = await Manager.Send(UUIDS.CControl, Const.Control.Rename);
                     if (!res)
                     {
                         Manager.Listener.Debug($"{TAG} ERR CControl_Rename #");
@@ -159,7 +159,7 @@ namespace CoreBluetooth.Bluetooth
 
                     // name 
                     Manager.Listener?.Debug($"{TAG} changing name #");
-                    res = await Manager.Send("c0d3ba2a-2935-41a1-983b-0d940ac3251a", Encoding.ASCII.GetBytes(name));
+                    res = await Manager.Send(UUIDS.CReadWrite, Encoding.ASCII.GetBytes(name));
                     if (!res)
                     {
                         Manager.Listener.Debug($"{TAG} ERR changing name #");
@@ -172,7 +172,7 @@ namespace CoreBluetooth.Bluetooth
 
                     // Control mode app
                     Manager.Listener?.Debug($"{TAG} CControl_AppMode #");
-                    res = await Manager.Send("c0d3ba21-2935-41a1-983b-0d940ac3251a", Const.Control.AppMode);
+                    res = await Manager.Send(UUIDS.CControl, Const.Control.AppMode);
                     if (!res)
                     {
                         Manager.Listener.Debug($"{TAG} ERR CControl_AppMode #");
@@ -222,7 +222,7 @@ namespace CoreBluetooth.Bluetooth
 
         private async Task<bool> Send(byte[] bytes)
         {
-            var sent = await Manager.Send("c0d3ba2a-2935-41a1-983b-0d940ac3251a", bytes);
+            var sent = await Manager.Send(UUIDS.CReadWrite, bytes);
             if (!sent)
             {
                 Manager.Listener.Debug($"{TAG} ERR CReadWrite #");

@@ -538,7 +538,7 @@ namespace CoreBluetooth.Device
             // Handlers are cleared first so a reconnect never doubles the subscriptions.
             ClearValueHandlers();
 
-            var service = await Device.GetServiceAsync(Guid.Parse("a6f6a8e5-4ef6-47af-b108-fac27c878268"));
+            var service = await Device.GetServiceAsync(Guid.Parse(UUIDS.Service));
 
             if (service == null)
             {
@@ -546,7 +546,7 @@ namespace CoreBluetooth.Device
                 return null;
             }
 
-            C_ReadWrite = await service?.GetCharacteristicAsync(Guid.Parse("c0d3ba2a-2935-41a1-983b-0d940ac3251a"));
+            C_ReadWrite = await service?.GetCharacteristicAsync(Guid.Parse(UUIDS.CReadWrite));
 
             // Maps each characteristic to its value handler, a size passed to
             // CharacteristicListener.Create, and a flag. Entries with the flag set are read but
