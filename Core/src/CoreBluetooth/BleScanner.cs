@@ -77,7 +77,7 @@ namespace CoreBluetooth
          public BleScanner()
         {
             // 20 s scan timeout, matching the manual timer in Start.
-            Adapter.ScanTimeout = 20 * 1000;
+            Adapter.ScanTimeout = Constants.ScanTimeout;
             Adapter.ScanMode = Plugin.BLE.Abstractions.Contracts.ScanMode.LowLatency;
             Adapter.DeviceAdvertised += (s, a) => subjectDeviceFound.OnNext(a.Device);
             Adapter.ScanTimeoutElapsed += (object sender, EventArgs e) =>
@@ -124,7 +124,7 @@ namespace CoreBluetooth
                 {
                     cts?.Cancel();
                 }
-            }, null, 20 * 1000, 0);
+            }, null, Constants.ScanTimeout, 0);
 
             var serviceUuid = Settings.IsFilterOn ? _onlyPumpDevices : _allDevices;
             await Adapter.StartScanningForDevicesAsync(serviceUuid, IsDeviceNameValid, false, ct);        

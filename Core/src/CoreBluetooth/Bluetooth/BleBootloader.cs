@@ -151,7 +151,7 @@ namespace CoreBluetooth.Bluetooth
         /// </summary>
         private void ResetTimeout()
         {
-            _flash_telranex_timer?.Change(15000, 0);
+            _flash_telranex_timer?.Change(Const.BootloaderTimeout, 0);
         }
 
         /// <summary>
@@ -238,7 +238,7 @@ namespace CoreBluetooth.Bluetooth
                     _flash_data.Add(0xff);
                 _flash_telranex_timer?.Dispose();
                 // The watchdog fails the run if 15 s pass without ResetTimeout being called.
-                _flash_telranex_timer = new Timer(_ => CloseAndFalse(), null, 15000, 0); //15s 
+                _flash_telranex_timer = new Timer(_ => CloseAndFalse(), null, Const.BootloaderTimeout, 0); //15s 
                 if (!Manager.IsConnected)
                 {
                     Manager.Listener?.Debug($"{TAG} ERR IsConnected #");

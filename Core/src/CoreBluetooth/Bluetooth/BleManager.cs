@@ -197,7 +197,7 @@ namespace CoreBluetooth.Bluetooth
             {
                 if (_bleManager.IsConnected)
                     await _bleManager.StopConnexion();
-            }, null, 300000 , 0);
+            }, null, Const.ManagerTimeout , 0);
         }
 
         /// <summary>

@@ -197,7 +197,7 @@ namespace CoreBluetooth.Bluetooth
                     }
 
                     await Send_CReadWrite(Cmd.Open());
-                    await Task.Delay(90);
+                    await Task.Delay(Const.SendInterval);
                 }
                 subject_vibrate.OnNext(OperationType.Open);
             });
@@ -220,7 +220,7 @@ namespace CoreBluetooth.Bluetooth
                     }
 
                     await Send_CReadWrite(Cmd.Close());
-                    await Task.Delay(90);
+                    await Task.Delay(Const.SendInterval);
                 }
                 subject_vibrate.OnNext(OperationType.Close);
             });
@@ -234,7 +234,7 @@ namespace CoreBluetooth.Bluetooth
                 while (_operation_type == OperationType.Vibrate)
                 {
                     await Send_CReadWrite(Cmd.Vibrate());
-                    await Task.Delay(90);
+                    await Task.Delay(Const.SendInterval);
                 }
             });
         }

@@ -98,14 +98,14 @@ namespace CoreBluetooth.Bluetooth
             _update_timer = new Timer((_) =>
             {
                 Done(false);
-            }, null, 15000, 0);
+            }, null, Const.OTATimeout, 0);
         }
 
         void ResetTimeout()
         {
             if (_update_timer != null)
             {
-                _update_timer.Change(15000, 0);
+                _update_timer.Change(Const.OTATimeout, 0);
             }
         }
 
@@ -191,7 +191,7 @@ namespace CoreBluetooth.Bluetooth
                     _beginTimer = new Timer((_) =>
                     {
                         OnState(State.Begin);
-                    }, null, 3000, 0);
+                    }, null, Const.OTABegin, 0);
                     break;
 
                 case State.Begin:

@@ -134,7 +134,7 @@ namespace CoreBluetooth.Bluetooth
                     _rename_timer = new Timer(_ =>
                     {
                         CloseAndFalse();
-                    }, null, 15000, 0);
+                    }, null, Const.RenameTimeout, 0);
 
                     if (!Manager.IsConnected)
                     {

@@ -32,7 +32,7 @@ namespace CoreBluetooth.Bluetooth
 
                 // These settings are on the shared adapter, so they also change the settings of
                 // any Scan instance.
-                Adapter.ScanTimeout = 20000;
+                Adapter.ScanTimeout = Const.ScanTimeout;
                 Adapter.ScanMode = ScanMode.LowLatency;
 
                 async void OnDeviceAdvertised(object s, DeviceEventArgs a)
@@ -90,7 +90,7 @@ namespace CoreBluetooth.Bluetooth
                     t?.Dispose();
                     t = null;
                     cts.Cancel();
-                }, null, 20000, 0);
+                }, null, Const.ScanTimeout, 0);
 
                 // The name test is case-sensitive and a null name never matches a non-null name.
                 await Adapter.StartScanningForDevicesAsync(null, dev => dev.Name == name, false, token);

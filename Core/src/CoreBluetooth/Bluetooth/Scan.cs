@@ -29,8 +29,8 @@ namespace CoreBluetooth.Bluetooth
 
         public Scan()
         {
-            // The timer in Start also uses 20000 ms, so the two limits should be changed together.
-            Adapter.ScanTimeout = 20000;
+            // The timer in Start also uses Const.ScanTimeout, so the two limits change together.
+            Adapter.ScanTimeout = Const.ScanTimeout;
             Adapter.ScanMode = ScanMode.LowLatency;
 
             Adapter.DeviceAdvertised += (s, a) =>
@@ -75,7 +75,7 @@ namespace CoreBluetooth.Bluetooth
                 {
                     cts.Cancel();
                 }
-            }, null, 20000, 0);
+            }, null, Const.ScanTimeout, 0);
 
             await Adapter.StartScanningForDevicesAsync(null, IsDeviceNameValid, false, token);
         }

@@ -115,7 +115,7 @@ namespace CoreBluetooth.Device
                     // A 15 s overall budget for the connect attempts. If the token fires while
                     // still not connected, the registered callback disconnects and completes the
                     // task with false.
-                    CancellationTokenSource cts = new CancellationTokenSource(15000);
+                    CancellationTokenSource cts = new CancellationTokenSource(Constants.BleConnectTimeout);
                     CancellationToken token = cts.Token;
 
                     token.Register(async () =>
@@ -293,7 +293,7 @@ namespace CoreBluetooth.Device
 
             IsPaused = true;
 
-            _timeoutManager.SetTimeout(60000, async () =>
+            _timeoutManager.SetTimeout(Constants.PauseConnexionTimeout, async () =>
                 {
                     try
                     {
