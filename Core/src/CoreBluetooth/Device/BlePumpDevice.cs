@@ -341,27 +341,27 @@ namespace CoreBluetooth.Device
         {
             // Every mode change writes register "040". Only the value differs: 48 here, 0 for
             // disable, and RemoteControl helper values for the other modes.
-            return Send(Command.WI("040", 48), 3);
+            return Send(Command.WI(Command.RemoteControl.Adr, Command.RemoteControl.Auto), 3);
         }
 
         public Task SetModeConstant(int curve)
         {
-            return Send(Command.WI("040", Command.RemoteControl.GetConstant(curve)), 3);
+            return Send(Command.WI(Command.RemoteControl.Adr, Command.RemoteControl.GetConstant(curve)), 3);
         }
 
         public Task SetModeDisable()
         {
-            return Send(Command.WI("040", 0), 3);
+            return Send(Command.WI(Command.RemoteControl.Adr, Command.RemoteControl.Disable), 3);
         }
 
         public Task SetModeMinMax(int percent)
         {
-            return Send(Command.WI("040", Command.RemoteControl.GetMinMax(percent)), 3);
+            return Send(Command.WI(Command.RemoteControl.Adr, Command.RemoteControl.GetMinMax(percent)), 3);
         }
 
         public Task SetModeProportional(int curve)
         {
-            return Send(Command.WI("040", Command.RemoteControl.GetProportional(curve)), 3);
+            return Send(Command.WI(Command.RemoteControl.Adr, Command.RemoteControl.GetProportional(curve)), 3);
         }
 
         public Task<bool> SetName(string name)
@@ -384,13 +384,13 @@ namespace CoreBluetooth.Device
             // Info.IsPadlockOn is set locally to the written state only after a successful write,
             // and C_AppStatus notifications (which can come before the write returns) report the
             // pump's own state.
-            var operation = Info.IsPadlockOn ? 2 : 1;
+            var operation = Info.IsPadlockOn ? Command.RemoteControl.Unlock : Command.RemoteControl.Lock;
 
-            var success = await Send(Command.WI("040", operation), 3);
+            var success = await Send(Command.WI(Command.RemoteControl.Adr, operation), 3);
 
             if (success)
             {
-                Info.IsPadlockOn = operation == 1;
+                Info.IsPadlockOn = operation == Command.RemoteControl.Lock;
             }
 
             return true;
@@ -1181,7 +1181,7 @@ namespace CoreBluetooth.Device
         private void OnNewAnswer(Answer answer)
         {
             // "000" means no error. Only code 404 has a user-facing message.
-            if (answer.Error != "000")
+            if (answer.Error != CmdError.None)
             {
                 OnCmdError(answer.Error);
                 return;
@@ -1219,7 +1219,7 @@ namespace CoreBluetooth.Device
 
             switch (error)
             {
-                case "404":
+                case CmdError.NotFound:
                 {
                     Listener.ErrorMessage.Update(TPump.NoAddr);
                     break;
