@@ -286,7 +286,7 @@ namespace CoreBluetooth.Bluetooth
             if (bytes != null)
                 readBytes.AddRange(bytes);
             byte[] packet;
-            var answerStart = readBytes.IndexOf(0x5A); //Packet start
+            var answerStart = readBytes.IndexOf(Packet.StartByte); //Packet start
             if (answerStart == -1) return;
             if (answerStart > 0)
                 readBytes.RemoveRange(0, answerStart);
@@ -297,7 +297,7 @@ namespace CoreBluetooth.Bluetooth
             switch (answerType)
             {
                 // A ping response is a fixed 10 bytes, with its CRC checked at bytes 8 and 9.
-                case 0xA7: //PingResponse
+                case Packet.FramingPacketType.PingResponse: //PingResponse
                     if (readBytes.Count < 10) return;
                     packet = readBytes.GetRange(0, 10).ToArray();
                     readBytes.RemoveRange(0, 10);
@@ -305,15 +305,15 @@ namespace CoreBluetooth.Bluetooth
                     break;
 
                 // Ack and Nak are 2 bytes long, with no length field or CRC.
-                case 0xA1: //Ack
-                case 0xA2: //Nak
+                case Packet.FramingPacketType.Ack: //Ack
+                case Packet.FramingPacketType.Nak: //Nak
                     packet = readBytes.GetRange(0, 2).ToArray();
                     readBytes.RemoveRange(0, 2);
                     GetAnwer(packet);
                     break;
 
-                case 0xA4: //Command
-                case 0xA5: //Data
+                case Packet.FramingPacketType.Command: //Command
+                case Packet.FramingPacketType.Data: //Data
                     // Command and Data frames are a 6-byte header with a 16-bit length at bytes 2
                     // and 3, then the payload. For example, length 12 gives an 18-byte frame.
                     if (readBytes.Count < 4) return;
@@ -340,7 +340,7 @@ namespace CoreBluetooth.Bluetooth
             var answerType = answer[1];
             switch (answerType)
             {
-                case 0xA7: //PingResponse
+                case Packet.FramingPacketType.PingResponse: //PingResponse
                     if (!answer.CheckCRC16(8, 9))
                     {
                         Manager.Listener?.Debug($"{TAG} ERR CheckCRC16 #");
@@ -366,7 +366,7 @@ namespace CoreBluetooth.Bluetooth
                     }
                     break;
 
-                case 0xA2: //Nak
+                case Packet.FramingPacketType.Nak: //Nak
                     Manager.Listener.Debug($"{TAG} <=Nak #");
                     switch (CurrentState)
                     {
@@ -387,7 +387,7 @@ namespace CoreBluetooth.Bluetooth
                     }
                     break;
 
-                case 0xA1: //Ack
+                case Packet.FramingPacketType.Ack: //Ack
                     Manager.Listener.Debug($"{TAG} <=Ack #");
                     switch (CurrentState)
                     {
@@ -411,7 +411,7 @@ namespace CoreBluetooth.Bluetooth
 
                     break;
 
-                case 0xA5: //DataResponse
+                case Packet.FramingPacketType.Data: //DataResponse
                     switch (CurrentState)
                     {
                         case BootloaderState.ReadData:
@@ -425,7 +425,7 @@ namespace CoreBluetooth.Bluetooth
 
                     break;
 
-                case 0xA4: //CommandResponse
+                case Packet.FramingPacketType.Command: //CommandResponse
                     Manager.Listener.Debug($"{TAG} <=Command: #");
                     // Command frames carry their CRC at bytes 4 and 5.
                     if (!answer.CheckCRC16(4, 5))
@@ -442,7 +442,7 @@ namespace CoreBluetooth.Bluetooth
 
                     switch (answer[6])
                     {
-                        case 0xA0: //GenericResponse
+                        case Packet.ResponseTag.GenericResponse: //GenericResponse
                             Manager.Listener.Debug($"{TAG}   <=GenericResponse: #");
                             if (answer.Count() < 18) //fail if too less byte
                             {
@@ -459,7 +459,7 @@ namespace CoreBluetooth.Bluetooth
                             switch (cmdTag)
                             {
                                 //Verifies that flash is erased in range specified.
-                                case 2: //FlashEraseRegion
+                                case Packet.CommandTag.FlashEraseRegion: //FlashEraseRegion
                                     Manager.Listener.Debug($"{TAG}     <=FlashEraseRegion ]#");
                                     var okAck = await Ack();
                                     if (!okAck)
@@ -472,7 +472,7 @@ namespace CoreBluetooth.Bluetooth
                                         Manager.Listener.Debug($"{TAG}   ERR WriteMemory #");
                                     break;
 
-                                case 3: //ReadMemory
+                                case Packet.CommandTag.ReadMemory: //ReadMemory
                                     switch (CurrentState)
                                     {
                                         case BootloaderState.ReadData:
@@ -504,7 +504,7 @@ namespace CoreBluetooth.Bluetooth
                                     break;
 
                                 //Fills blocks of flash memory with specified data.
-                                case 4: //WriteMemory
+                                case Packet.CommandTag.WriteMemory: //WriteMemory
                                     switch (CurrentState)
                                     {
                                         case BootloaderState.WriteData:
@@ -548,7 +548,7 @@ namespace CoreBluetooth.Bluetooth
                                     break;
 
                                 //Resets the bootloader. After the bootloader acknowledges the command and sends an Ack, it reconfigures the device using the options provided in the bootloader configuration data structure in flash.
-                                case 11: //Reset
+                                case Packet.CommandTag.Reset: //Reset
                                     Manager.Listener.Debug($"{TAG}     <=Reset ]#");
                                     var ok6 = await Ack();
                                     if (!ok6)
@@ -561,7 +561,7 @@ namespace CoreBluetooth.Bluetooth
                             }
                             break;
 
-                        case 0xA3: //ReadMemoryResponse
+                        case Packet.ResponseTag.ReadMemoryResponse: //ReadMemoryResponse
                             Manager.Listener.Debug($"{TAG}   <=ReadMemoryResponse: #");
                             CurrentState = BootloaderState.ReadData;
                             _readData.Clear();
@@ -586,24 +586,24 @@ namespace CoreBluetooth.Bluetooth
         {
             switch (status)
             {
-                case 0:
+                case Packet.Status.Success:
                     return false;
-                case 103:
+                case Packet.Status.FlashAccessError:
                     Manager.Listener.Error("FlashAccessError");
                     break;
-                case 102:
+                case Packet.Status.FlashAddressError:
                     Manager.Listener.Error("FlashAddressError");
                     break;
-                case 101:
+                case Packet.Status.FlashAlignmentError:
                     Manager.Listener.Error("FlashAlignmentError");
                     break;
-                case 105:
+                case Packet.Status.FlashCommandFailure:
                     Manager.Listener.Error("FlashCommandFailure");
                     break;
-                case 104:
+                case Packet.Status.FlashProtectionViolation:
                     Manager.Listener.Error("FlashProtectionViolation");
                     break;
-                case 10200:
+                case Packet.Status.MemoryRangeInvalid:
                     Manager.Listener.Error("MemoryRangeInvalid");
                     break;
             }

@@ -103,13 +103,13 @@ namespace CoreBluetooth.Bluetooth
                     if (MechanicalKeyState) //answer not recieved yet
                     {
                         //try again
-                        await Manager.Send(UUIDS.CReadWrite, new byte[] { 0x5A, 0xA6 });
+                        await Manager.Send(UUIDS.CReadWrite, Packet.Ping);
                     }
                     else
                     {
                         MechanicalKeyState = true;
                         Manager.Listener?.MechanicalKey(true);
-                        await Manager.Send(UUIDS.CReadWrite, new byte[] { 0x5A, 0xA6 });
+                        await Manager.Send(UUIDS.CReadWrite, Packet.Ping);
                     }
                 }, null, 1500, Timeout.Infinite);
             }
@@ -138,7 +138,7 @@ namespace CoreBluetooth.Bluetooth
             // found.
             _pingResponseBytes.AddRange(bytes);
             // Remove leading unknown bytes
-            int index = _pingResponseBytes.IndexOf(0x5A);
+            int index = _pingResponseBytes.IndexOf(Packet.StartByte);
             // With no 0x5A anywhere the buffer holds nothing usable, so it is emptied.
             if (index == -1)
             {
@@ -155,7 +155,7 @@ namespace CoreBluetooth.Bluetooth
             }
             // A 0x5A not followed by 0xA7 does not start a reply: it is dropped and the search
             // goes on from the next 0x5A.
-            if (_pingResponseBytes[1] != 0xA7)
+            if (_pingResponseBytes[1] != Packet.FramingPacketType.PingResponse)
             {
                 _pingResponseBytes.RemoveAt(0);
                 return IsPingResponse(new byte[0]);
