@@ -273,7 +273,7 @@ namespace CoreBluetooth.Bluetooth
         //is old data in readBytes
         private void ClearReadBytes()
         {
-            int index = readBytes.IndexOf(0x23);
+            int index = readBytes.IndexOf(Const.End);
             if (index > 0 /*keep = 0 */)
             {
                 readBytes.RemoveRange(0, index);
@@ -317,9 +317,9 @@ namespace CoreBluetooth.Bluetooth
 
                     // Answers are fixed 5-byte frames. A partial frame stays buffered until the
                     // rest arrives.
-                    while (readBytes.Count >= 5)
+                    while (readBytes.Count >= Const.AnswerLenght)
                     {
-                        var answer = new Answer(readBytes.GetRange(0, 5).ToArray());
+                        var answer = new Answer(readBytes.GetRange(0, Const.AnswerLenght).ToArray());
                         // This path does not consume 5 bytes; ClearReadBytes always shrinks or
                         // empties the buffer, so the loop still makes progress.
                         if (answer.FormatError) //is old data in readBytes; should not happen anymore, but we never know
@@ -328,7 +328,7 @@ namespace CoreBluetooth.Bluetooth
                             continue;
                         }
                         OnNewAnswer(answer);
-                        readBytes.RemoveRange(0, 5);
+                        readBytes.RemoveRange(0, Const.AnswerLenght);
                     }
                 }
             }
@@ -374,7 +374,7 @@ namespace CoreBluetooth.Bluetooth
             }
             switch (answer.Type)
             {
-                case 0x52:
+                case Const.R:
                     // A 0x52 reply carries up to three values, X, Y and Z, for the addresses at
                     // positions 1 to 3 of the read request. Without a stored request, the
                     // ReadStatus layout is assumed.
@@ -403,10 +403,10 @@ namespace CoreBluetooth.Bluetooth
         {
             switch (adr)
             {
-                case 0x1D:
+                case Cmd.TP.ACT_cover_percent:
                     Manager.Listener?.CoverPercent(val);
                     break;
-                case 0x06:
+                case Cmd.TP.Main_In_Status.R1_All:
                     // A zero at 0x06 is treated as the mechanical key being engaged, not as a
                     // status value.
                     if (val == 0x00)
@@ -421,13 +421,13 @@ namespace CoreBluetooth.Bluetooth
                         MainInStatus.Handle_R1All(val);
                     }
                     break;
-                case 0x07:
+                case Cmd.TP.Main_In_Status.R2_All:
                     MainInStatus.Handle_R2All(val);
                     break;
-                case 0x0C:
-                case 0x0D:
-                case 0x0E:
-                case 0x0F:
+                case Cmd.TP.FWR.build:
+                case Cmd.TP.FWR.release:
+                case Cmd.TP.FWR.minor:
+                case Cmd.TP.FWR.major:
                     // Each firmware byte received pushes the 5 s timeout back, so a slow but
                     // progressing read does not time out.
                     ResetFirmwareTimeout();
@@ -436,12 +436,12 @@ namespace CoreBluetooth.Bluetooth
                         FirmwareCallBack?.Invoke(firmware.Version);
                     }
                     break;
-                case 0x38:
-                case 0x39:
-                case 0x3A:
-                case 0x3C:
-                case 0x3D:
-                case 0x3E:
+                case Cmd.TP.ACT1_TotalAll.OPEN.Low:
+                case Cmd.TP.ACT1_TotalAll.OPEN.Mid:
+                case Cmd.TP.ACT1_TotalAll.OPEN.High:
+                case Cmd.TP.ACT1_TotalAll.CLOSE.Low:
+                case Cmd.TP.ACT1_TotalAll.CLOSE.Mid:
+                case Cmd.TP.ACT1_TotalAll.CLOSE.High:
                     ResetActionsTimeout();
                     if (CyclesCounter.Handle(adr, val))
                     {

@@ -50,7 +50,7 @@ namespace CoreBluetooth.Bluetooth
             // On a malformed frame, keep bytes from the first '#' onward so the loop can
             // resynchronise; if '#' is at index 0 or absent, everything is dropped, which also
             // keeps the loop from spinning on the same bytes.
-            var sindex = readBytes.IndexOf((byte)'#');
+            var sindex = readBytes.IndexOf(Const.End);
             if (sindex > 0)
                 readBytes.RemoveRange(0, sindex);
             else
@@ -63,16 +63,16 @@ namespace CoreBluetooth.Bluetooth
 
             // Every acknowledgement is a 5-byte frame; bytes may arrive split or merged, so whole
             // frames are consumed while at least five are buffered.
-            while (readBytes.Count >= 5)
+            while (readBytes.Count >= Const.AnswerLenght)
             {
-                var ans = new Answer(readBytes.GetRange(0, 5).ToArray());
+                var ans = new Answer(readBytes.GetRange(0, Const.AnswerLenght).ToArray());
                 if (ans.FormatError)
                 {
                     ClearReadBytes();
                     continue;
                 }
                 OnNewAnswer(ans);
-                readBytes.RemoveRange(0, 5);
+                readBytes.RemoveRange(0, Const.AnswerLenght);
             }
         }
 
@@ -214,7 +214,7 @@ namespace CoreBluetooth.Bluetooth
             // when the previous is acknowledged. Frames a failed rename left are dropped first.
             _sendList.Clear();
             for (int i = 0; i < 25; i++)
-                _sendList.Enqueue(new byte[] { (byte)'C', (byte)(0x1e + i), (byte)code[i], 0x00, (byte)'#' });
+                _sendList.Enqueue(new byte[] { Const.C, (byte)(Cmd.TP.HW._1 + i), (byte)code[i], 0x00, Const.End });
 
             var res = await Send(_sendList.Dequeue());
             return res;
@@ -241,8 +241,8 @@ namespace CoreBluetooth.Bluetooth
         /// </summary>
         string SendMsg(byte adr)
         {
-            if (adr <= 0x27) return TDroidScanner.WriteHW;
-            if (adr <= 0x31) return TDroidScanner.WriteLotNo;
+            if (adr <= Cmd.TP.HW._10) return TDroidScanner.WriteHW;
+            if (adr <= Cmd.TP.LotNo._10) return TDroidScanner.WriteLotNo;
             return TDroidScanner.WriteSN;
         }
     }

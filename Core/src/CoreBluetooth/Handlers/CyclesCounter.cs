@@ -41,12 +41,12 @@ namespace CoreBluetooth.Handlers
 		{
 			switch (adr)
 			{
-				case 0x38: open_low = b; break;
-				case 0x39: open_mid = b; break;
-				case 0x3a: open_high = b; break;
-				case 0x3c: close_low = b; break;
-				case 0x3d: close_mid = b; break;
-				case 0x3e: close_high = b; break;
+				case Cmd.TP.ACT1_TotalAll.OPEN.Low: open_low = b; break;
+				case Cmd.TP.ACT1_TotalAll.OPEN.Mid: open_mid = b; break;
+				case Cmd.TP.ACT1_TotalAll.OPEN.High: open_high = b; break;
+				case Cmd.TP.ACT1_TotalAll.CLOSE.Low: close_low = b; break;
+				case Cmd.TP.ACT1_TotalAll.CLOSE.Mid: close_mid = b; break;
+				case Cmd.TP.ACT1_TotalAll.CLOSE.High: close_high = b; break;
 			}
 			return IsValid();
 		}

@@ -27,14 +27,14 @@ namespace CoreBluetooth.Handlers
 		{
 			switch (adr)
 			{
-				case 0xf: 
+				case Cmd.TP.FWR.major: 
 					// Each part is the decimal byte value, e.g. 2, 10, 3 gives "2.10.3".
 					major = $"{b}";
 					break; //0F
-				case 0xe: 
+				case Cmd.TP.FWR.minor: 
 					minor = $"{b}"; 
 					break; //0E
-				case 0xd: 
+				case Cmd.TP.FWR.release: 
 					release = $"{b}"; 
 					break; //0D
 			}

@@ -33,7 +33,7 @@ namespace CoreBluetooth.Handlers
 				// has already run, so prior state is lost either way.
 				switch (_bytes[0])
 				{
-					case 0x43: // 'C' we send a cmd
+					case Const.C: // 'C' we send a cmd
 						C_Sent = _bytes;
 						if (_bytes.Eq(Cmd.EmergencyStop())) 
 							need_ackok = true;
@@ -42,10 +42,10 @@ namespace CoreBluetooth.Handlers
 						if (_bytes.Eq(Cmd.Close()) || _bytes.Eq(Cmd.Open()) || _bytes.Eq(Cmd.Vibrate()))
 							R_Sent = Cmd.ReadStatus();
 						break;
-					case 0x56: //'V' we send a read
+					case Const.V: //'V' we send a read
 						R_Sent = _bytes;
 						break;
-					case 0x4C: // 'L'
+					case Const.L: // 'L'
 						break;
 				}
 			}
