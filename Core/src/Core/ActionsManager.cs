@@ -106,16 +106,16 @@ namespace Core
             var tcs = new TaskCompletionSource<bool>();
             ThreadPool.QueueUserWorkItem(_ =>
             {
-                IDisposable resp = null;
+                IDisposable subscription = null;
                 var actiondto = action.Select(x => x.Map<ActionToSendDto>()).ToList();
                 // A failure resolves the task with false; a null or valid response counts as sent.
-                resp = _service.SendActions(actiondto).CommandWrapper(ex =>
+                subscription = _service.SendActions(actiondto).CommandWrapper(ex =>
                     {
                         tcs.TrySetResult(false);
-                    }, obj => { }, null)
+                    }, busy => { }, null)
                     .Subscribe(rsp =>
                     {
-                        resp?.Dispose();
+                        subscription?.Dispose();
                         tcs.TrySetResult(rsp == null || rsp.IsValid);
                     });
             });
@@ -160,10 +160,10 @@ namespace Core
                        //Add in settings last action
                        Settings.Data.AddOrReplaceAction(key, rsp);
 
-                       var achievedCount = rsp.Count(item => item.action == (int)ActionType.Uncover);
-                       var optInVlanCount = rsp.Count(item => item.action == (int)ActionType.Cover);
+                       var openCount = rsp.Count(item => item.action == (int)ActionType.Uncover);
+                       var closeCount = rsp.Count(item => item.action == (int)ActionType.Cover);
 
-                       tc.TrySetResult((achievedCount, optInVlanCount));
+                       tc.TrySetResult((openCount, closeCount));
                    });
             });
             return tc.Task;

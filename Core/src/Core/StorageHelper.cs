@@ -10,37 +10,37 @@ namespace CORE
     /// </summary>
     public static class StorageHelper
     {
-        private static Dictionary<string, object> _dec;
+        private static Dictionary<string, object> _values;
 
         public static bool Add(string key, object value)
         {
             Init();
             // An existing key is left unchanged and false is returned.
-            if(_dec.ContainsKey(key)) return false;
+            if(_values.ContainsKey(key)) return false;
 
-            _dec.Add(key, value);
+            _values.Add(key, value);
             return true;
         }
 
         public static void AddOrUpdate(string key, object value)
         {
             Init();
-            if (_dec.ContainsKey(key)) _dec[key] = value;
-            else _dec.Add(key, value);
+            if (_values.ContainsKey(key)) _values[key] = value;
+            else _values.Add(key, value);
         }
 
         public static bool Update(string key, object value)
         {
             Init();
-            if (!_dec.ContainsKey(key)) return false;
+            if (!_values.ContainsKey(key)) return false;
 
-            _dec[key] = value;
+            _values[key] = value;
             return true;
         }
 
         public static object Get(string key)
         {
-            return _dec == null || !_dec.ContainsKey(key) ? null : _dec[key];
+            return _values == null || !_values.ContainsKey(key) ? null : _values[key];
         }
 
         /// <summary>
@@ -48,27 +48,27 @@ namespace CORE
         /// </summary>
         public static object Pop(string key)
         {
-            if (_dec == null || !_dec.ContainsKey(key)) return null;
+            if (_values == null || !_values.ContainsKey(key)) return null;
 
-            var val = _dec[key];
-            _dec.Remove(key);
+            var val = _values[key];
+            _values.Remove(key);
             Refresh();
             return val;
         }
 
         private static void Init()
         {
-            if (_dec == null) _dec = new Dictionary<string, object>();
+            if (_values == null) _values = new Dictionary<string, object>();
         }
 
         private static void Refresh()
         {
-            if (_dec.Count == 0) _dec = null;
+            if (_values.Count == 0) _values = null;
         }
 
         public static void ForceClear()
         {
-            _dec = null;
+            _values = null;
         }
     }
 }

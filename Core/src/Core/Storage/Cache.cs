@@ -27,12 +27,12 @@ namespace Core.Storage
                 using (var sw = new StreamWriter(path))
                 using (JsonWriter writer = new JsonTextWriter(sw))
                 {
-                    var x = new JsonSerializer();
+                    var serializer = new JsonSerializer();
                     // Dates use the JavaScript converter; LoadFromCache must use the same settings
                     // to read them back.
-                    x.Converters.Add(new JavaScriptDateTimeConverter());
-                    x.NullValueHandling = NullValueHandling.Ignore;
-                    x.Serialize(writer, obj);
+                    serializer.Converters.Add(new JavaScriptDateTimeConverter());
+                    serializer.NullValueHandling = NullValueHandling.Ignore;
+                    serializer.Serialize(writer, obj);
                 }
             }
             catch (Exception ex)
@@ -53,10 +53,10 @@ namespace Core.Storage
                     return default(T);
                 using (var file = File.OpenText(path))
                 {
-                    var x = new JsonSerializer();
-                    x.Converters.Add(new JavaScriptDateTimeConverter());
-                    x.NullValueHandling = NullValueHandling.Ignore;
-                    return (T)x.Deserialize(file, typeof(T));
+                    var serializer = new JsonSerializer();
+                    serializer.Converters.Add(new JavaScriptDateTimeConverter());
+                    serializer.NullValueHandling = NullValueHandling.Ignore;
+                    return (T)serializer.Deserialize(file, typeof(T));
                 }
             }
             catch (Exception ex)
@@ -69,7 +69,7 @@ namespace Core.Storage
         /// Retries up to three more times on any exception, then rethrows the last one; a missing
         /// file is not an error.
         /// </summary>
-        public static void Delete(int try3 = 3)
+        public static void Delete(int retriesLeft = 3)
         {
             try
             {
@@ -80,9 +80,9 @@ namespace Core.Storage
             }
             catch (Exception ex)
             {
-                if (try3 > 0)
+                if (retriesLeft > 0)
                 {
-                    Delete(try3 - 1);
+                    Delete(retriesLeft - 1);
                 }
                 else
                 {

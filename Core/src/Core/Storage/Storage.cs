@@ -10,36 +10,36 @@ namespace Core.Storage
         /// <summary>
         /// Created lazily by Init and reset to null when emptied, so readers must handle null.
         /// </summary>
-        private static Dictionary<string, object> _dec;
+        private static Dictionary<string, object> _values;
 
         private static bool Add(string key, object value)
         {
             Init();
-            if (_dec.ContainsKey(key)) return false;
+            if (_values.ContainsKey(key)) return false;
             
-            _dec.Add(key, value);
+            _values.Add(key, value);
             return true;
         }
 
         public static void AddOrUpdate(string key, object value)
         {
             Init();
-            if (_dec.ContainsKey(key))
+            if (_values.ContainsKey(key))
             {
-                _dec[key] = value;
+                _values[key] = value;
             }
             else
             {
-                _dec.Add(key, value);
+                _values.Add(key, value);
             }
         }
 
         private static bool Update(string key, object value)
         {
             Init();
-            if (!_dec.ContainsKey(key)) return false;
+            if (!_values.ContainsKey(key)) return false;
             
-            _dec[key] = value;
+            _values[key] = value;
             return true;
         }
 
@@ -50,9 +50,9 @@ namespace Core.Storage
         {
             try
             {
-                if (_dec == null || !_dec.ContainsKey(key)) return default(T);
+                if (_values == null || !_values.ContainsKey(key)) return default(T);
 
-                return (T)_dec[key];
+                return (T)_values[key];
             }
             catch
             {
@@ -67,10 +67,10 @@ namespace Core.Storage
         {
             try
             {
-                if (_dec == null || !_dec.ContainsKey(key)) return default(T);
+                if (_values == null || !_values.ContainsKey(key)) return default(T);
 
-                var d = _dec[key];
-                _dec.Remove(key);
+                var d = _values[key];
+                _values.Remove(key);
                 // Drops the dictionary once the last entry is removed.
                 Refresh();
 
@@ -84,20 +84,20 @@ namespace Core.Storage
 
         private static void Init()
         {
-            _dec = _dec ?? new Dictionary<string, object>();
+            _values = _values ?? new Dictionary<string, object>();
         }
 
         private static void Refresh()
         {
-            if (_dec.Count == 0)
+            if (_values.Count == 0)
             {
-                _dec = null;
+                _values = null;
             }
         }
 
         public static void ForceClear()
         {
-            _dec = null;
+            _values = null;
         }
     }
 }
