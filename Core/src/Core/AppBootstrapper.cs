@@ -31,7 +31,7 @@ namespace Core
 
     public static class AppBootstrapper
 	{
-		public static ILogger Logger { get; } = new global::Splat.DebugLogger();
+		public static ILogger Logger { get; } = new DebugLogger();
 
 		private static bool _isInitialized = false;
 
@@ -131,16 +131,16 @@ namespace Core
             ObjectMapper.CreateMap<InterventionDto[], InterventionModel>(dto =>
             {
                 var model = new InterventionModel() { Interventions = new List<InterventionForTruck>() };
-                foreach (var inr in dto)
+                foreach (var truckDto in dto)
                 {
-                    var itr = new InterventionForTruck
+                    var truckInterventions = new InterventionForTruck
                     {
-                        Code = inr.code,
+                        Code = truckDto.code,
                         Interventions = new List<Intervention>()
                     };
-                    foreach (var item in inr.interventions)
+                    foreach (var item in truckDto.interventions)
                     {
-                        var ins = new Intervention
+                        var intervention = new Intervention
                         {
                             Id = item.intervention_id,
                             Date = item.created_at.ToDateTime(),
@@ -149,9 +149,9 @@ namespace Core
                             Notes = item.notes
                         };
 
-                        itr.Interventions.Add(ins);
+                        truckInterventions.Interventions.Add(intervention);
                     }
-                    model.Interventions.Add(itr);
+                    model.Interventions.Add(truckInterventions);
                 }
                 return model;
             });

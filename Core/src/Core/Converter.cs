@@ -47,30 +47,30 @@ namespace CORE
 			};
 		}
 
-		public static ReportDto ToDto(this ReportModel rsp)
+		public static ReportDto ToDto(this ReportModel model)
 		{
 			return new ReportDto
 			{
-				adr_pomp_inst = rsp.Address,
-				gps = rsp.Gps,
-				report_name = rsp.Name,
-				company_name = rsp.Company,
-				created_at = IntExtensions.FromDateTime(rsp.Date.Value),
-				graphic = rsp.WorkingPoint,
-				pump_name = rsp.PumpName,
-				installation_id = rsp.InstallationId,
-				name = rsp.Installer,
-				upload_files = rsp.InstallationOverview,
-				note = rsp.Notes,
-				mode_function = rsp.OperatingMode,
-				inst_com_energy = rsp.Power,
-				pressure = rsp.Pressure,
-				speed_engine = rsp.Rotation,
-				email = rsp.Email,
-				on_number = rsp.Shutdowns,
-				total_consumtion = rsp.TotalEnergy,
-				volume = rsp.Volume,
-				time_function = rsp.Worktime
+				adr_pomp_inst = model.Address,
+				gps = model.Gps,
+				report_name = model.Name,
+				company_name = model.Company,
+				created_at = IntExtensions.FromDateTime(model.Date.Value),
+				graphic = model.WorkingPoint,
+				pump_name = model.PumpName,
+				installation_id = model.InstallationId,
+				name = model.Installer,
+				upload_files = model.InstallationOverview,
+				note = model.Notes,
+				mode_function = model.OperatingMode,
+				inst_com_energy = model.Power,
+				pressure = model.Pressure,
+				speed_engine = model.Rotation,
+				email = model.Email,
+				on_number = model.Shutdowns,
+				total_consumtion = model.TotalEnergy,
+				volume = model.Volume,
+				time_function = model.Worktime
 			};
 		}
 
