@@ -78,12 +78,12 @@ namespace CORE.ViewModels
             {
                 // Tries to read the server envelope from the HTTP error body so its message is
                 // shown; a body that is not one (an HTML error page) gives the HTTP error.
-                ResponseDto<T> testContents = null;
-                try { testContents = apiException.GetContentAs<ResponseDto<T>>(); }
+                ResponseDto<T> errorResponse = null;
+                try { errorResponse = apiException.GetContentAs<ResponseDto<T>>(); }
                 catch (Newtonsoft.Json.JsonException) { }
-                if (testContents != null)
+                if (errorResponse != null)
                 {
-                    OnError(testContents.AppException);
+                    OnError(errorResponse.AppException);
                 }
                 else
                 {
@@ -127,8 +127,7 @@ namespace CORE.ViewModels
             try
             {
                 ShowLoading();
-                var test = await task;
-                return test;
+                return await task;
             }
             finally
             {

@@ -21,12 +21,12 @@ namespace Core.ViewModels {
             var taskCompletionSource = new TaskCompletionSource<AssistanceCenterModel>();
 
             ThreadPool.QueueUserWorkItem((_) => {
-                IDisposable resp = null;
-                resp = _service.GetAssistanceCenters()
+                IDisposable subscription = null;
+                subscription = _service.GetAssistanceCenters()
                                .ParseResp<IList<AssistanceCentersDto>>()
                                .CommandWrapper(ex => {
                                     SetLoading(false);
-                                    resp?.Dispose();
+                                    subscription?.Dispose();
                                     if (Core.Services.Utils.HaveInternet()) {
                                         OnUpdate(UpdateState.Error);
                                         taskCompletionSource.TrySetException(ex);
@@ -38,7 +38,7 @@ namespace Core.ViewModels {
                                     taskCompletionSource.TrySetResult(Model);
                                }, SetLoading)
                                .Subscribe(rsp => {
-                                   resp?.Dispose();
+                                   subscription?.Dispose();
                                    var model = AppBootstrapper.MapToAssistanceModel(rsp);
                                    Settings.Data.AssistanceCenterList = model;
                                    Settings.Data.Save();

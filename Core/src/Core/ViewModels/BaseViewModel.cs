@@ -10,11 +10,11 @@ namespace Core.ViewModels
 {
 	public abstract class BaseViewModel : ReactiveUI.ReactiveObject
 	{
-		private static IBaseViewModelListener _listeners;
+		private static IBaseViewModelListener _listener;
 
 		public static void SetListener(IBaseViewModelListener listener)
 		{
-			_listeners = listener;
+			_listener = listener;
 		}
 
 		public virtual Task InitAsync()
@@ -29,18 +29,18 @@ namespace Core.ViewModels
 
 		protected void ShowToast(string message)
 		{
-			RxApp.MainThreadScheduler.Schedule(() => { _listeners?.Toast(message); });
+			RxApp.MainThreadScheduler.Schedule(() => { _listener?.Toast(message); });
 		}
 
 		protected void OnError(Exception ex)
 		{
 			SetLoading(false);
-			RxApp.MainThreadScheduler.Schedule(() => { _listeners?.Error(ex); });
+			RxApp.MainThreadScheduler.Schedule(() => { _listener?.Error(ex); });
 		}
 
 		protected void SetLoading(bool isLoading)
 		{
-			RxApp.MainThreadScheduler.Schedule(() => { _listeners?.Loading(isLoading); });
+			RxApp.MainThreadScheduler.Schedule(() => { _listener?.Loading(isLoading); });
 		}
 
 		protected void OnUpdate(UpdateState state)
@@ -56,7 +56,7 @@ namespace Core.ViewModels
 					break;
 			}
 
-			RxApp.MainThreadScheduler.Schedule(() => { _listeners?.Update(state); });
+			RxApp.MainThreadScheduler.Schedule(() => { _listener?.Update(state); });
 		}
 
 		protected IDisposable WireCommand(ReactiveUI.IReactiveCommand cmd)

@@ -88,8 +88,8 @@ namespace Core.ViewModels
 
         public void ChangeSound(bool sound)
         {
-            IDisposable resp = null;
-            resp = _service.ChangeSound(sound ? 1 : 0)
+            IDisposable subscription = null;
+            subscription = _service.ChangeSound(sound ? 1 : 0)
                 .ParseResp<IList<ChangePinRequestDto>>()
                 .CommandWrapper(OnError, SetLoading).Subscribe(rsp =>
             {
@@ -100,7 +100,7 @@ namespace Core.ViewModels
                 Settings.Data.Save();
                 Settings.Login.Sound = sound;
                 Settings.Login.Save();
-                resp?.Dispose();
+                subscription?.Dispose();
             });
         }
     }

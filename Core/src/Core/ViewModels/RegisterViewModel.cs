@@ -33,10 +33,10 @@ namespace Core.ViewModels
 			base.Update();
 		}
 
-		public bool _get = false;
+		public bool _termsLoaded = false;
 		public void GetTerms(Action callback, string code = "")
 		{
-			if (_get)
+			if (_termsLoaded)
 			{
 				callback?.Invoke();
 				return;
@@ -49,7 +49,7 @@ namespace Core.ViewModels
 				.CommandWrapper(ex =>
 				{
 					SetLoading(false);
-					if (Utils.HaveInternet() == true)
+					if (Utils.HaveInternet())
 					{
 						OnError(ex);
 						return;
@@ -62,7 +62,7 @@ namespace Core.ViewModels
 					var res = rsp?.FirstOrDefault();
 					if (res != null)
 					{
-						_get = true;
+						_termsLoaded = true;
 						Settings.Data.TermsAndConditionsLink = res.link;
 						Settings.Data.ManualLink = res.manual;
 						Settings.Data.Save();

@@ -67,12 +67,12 @@ namespace Core.ViewModels {
             ThreadPool.QueueUserWorkItem((a) => {
                 var reqBody = model.Map<TruckDto>();
 
-                IDisposable resp = null;
-                resp = _service.AddTruck(reqBody).CommandWrapper(ex => {
-                    resp?.Dispose();
+                IDisposable subscription = null;
+                subscription = _service.AddTruck(reqBody).CommandWrapper(ex => {
+                    subscription?.Dispose();
                     Offline();
                 }, _ => { }).Subscribe(async rsp => {
-                    resp?.Dispose();
+                    subscription?.Dispose();
                     if (rsp != null && !rsp.IsValid) {
                         Offline();
                         return;
@@ -108,12 +108,12 @@ namespace Core.ViewModels {
             ThreadPool.QueueUserWorkItem((a) => {
                 var code = index != -1 ? Data.Trucks[index].Code : code_aux;
                 var reqBody = new DeleteTruckDto {code = code};
-                IDisposable resp = null;
-                resp = _service.DeleteTruck(reqBody).CommandWrapper(ex => {
-                    resp?.Dispose();
+                IDisposable subscription = null;
+                subscription = _service.DeleteTruck(reqBody).CommandWrapper(ex => {
+                    subscription?.Dispose();
                     Offline();
                 }, _ => { }).Subscribe(async rsp => {
-                    resp?.Dispose();
+                    subscription?.Dispose();
                     if (rsp != null && !rsp.IsValid) {
                         Offline();
                         return;
@@ -156,7 +156,7 @@ namespace Core.ViewModels {
         }
 
         public class TrucksData {
-            private static TrucksData i;
+            private static TrucksData _instance;
 
             public IList<TruckModel> AddList { get; set; } = new List<TruckModel>();
             public IList<TruckModel> RemoveList { get; set; } = new List<TruckModel>();
@@ -167,11 +167,11 @@ namespace Core.ViewModels {
 
             public static TrucksData Instance {
                 get {
-                    if (i == null)
-                        i = Cache<TrucksData>.LoadFromCache();
-                    if (i == null)
-                        i = new TrucksData();
-                    return i;
+                    if (_instance == null)
+                        _instance = Cache<TrucksData>.LoadFromCache();
+                    if (_instance == null)
+                        _instance = new TrucksData();
+                    return _instance;
                 }
             }
 

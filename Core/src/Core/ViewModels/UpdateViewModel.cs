@@ -29,7 +29,7 @@ namespace Core.ViewModels
         private readonly Dictionary<string, byte[]> _bins = new Dictionary<string, byte[]>();
         private IConnexion _listener;
         private INotify _notify;
-        private int _p_nr;
+        private int _updatesToRun;
         public VersionModel Model { get => _Model; private set => _Model = value; }
 
         private bool TelranexIsUpToDate => Model == null || Model.TelranexVersion == "N/A" || Model.TelranexVersion == Model.CurrentTelranexVersion;
@@ -105,13 +105,13 @@ namespace Core.ViewModels
         }
         private void InitProgress()
         {
-            _p_nr = 0;
-            if (!BleIsUpToDate) _p_nr++;
-            if (!TelranexIsUpToDate) _p_nr++;
+            _updatesToRun = 0;
+            if (!BleIsUpToDate) _updatesToRun++;
+            if (!TelranexIsUpToDate) _updatesToRun++;
         }
         private void OnProgress(int p, bool from_ble)
         {
-            p = _p_nr == 2 ? p / 2 + (from_ble ? 0 : 50) : p;
+            p = _updatesToRun == 2 ? p / 2 + (from_ble ? 0 : 50) : p;
             _subject_update_progress.OnNext(p);
             Debug($"[Update] Progress:{p}");
         }

@@ -97,8 +97,8 @@ namespace CORE.ViewModels
                 {
                     // Only the user path checks connectivity and login; the admin path calls the
                     // service directly.
-                    var isnotempty = await NetUtils.HasInternetAndLogin();
-                    if (!isnotempty)
+                    var hasInternet = await NetUtils.HasInternetAndLogin();
+                    if (!hasInternet)
                     {
                         AppViewModel.Toast(TAlert.NoInternet);
                         return false;
@@ -190,25 +190,25 @@ namespace CORE.ViewModels
 
         private static async Task<bool> TryChangeUserData(RegisterDto userData)
         {
-            var isnotempty = await NetUtils.HasInternetAndLogin();
-            if (!isnotempty)
+            var hasInternet = await NetUtils.HasInternetAndLogin();
+            if (!hasInternet)
             {
                 AppViewModel.Toast(TAlert.NoInternet);
                 return false;
             }
 
             // The updated user comes back inside the response envelope.
-            ResponseDto<LoginRspDto> request = await AppViewModel.Wrap(Service.ChangeUserData(new ChangeDataDto
+            ResponseDto<LoginRspDto> response = await AppViewModel.Wrap(Service.ChangeUserData(new ChangeDataDto
             {
                 company_name = userData.company_name,
                 nation = userData.nation,
                 email = userData.email,
                 name = userData.name
             }, ""));
-            if (request != null && request.IsValid)
+            if (response != null && response.IsValid)
             {
                 // Assumes data holds at least one item; an empty list throws here.
-                Storage.Settings.User = Converter.ToModel(request.data[0]);
+                Storage.Settings.User = Converter.ToModel(response.data[0]);
                 AppViewModel.Toast(TRegister.Updated);
                 return true;
             }
@@ -249,8 +249,8 @@ namespace CORE.ViewModels
                     AppViewModel.Toast(TAlert.NoInternet);
                     return false;
                 }
-                var request = await AppViewModel.Wrap(Service.ResetPin(email));
-                var success = request != null && request.IsValid;
+                var response = await AppViewModel.Wrap(Service.ResetPin(email));
+                var success = response != null && response.IsValid;
                 if (!success)
                     return false;
 

@@ -28,7 +28,7 @@ namespace Core.ViewModels.Assistant
 
         private async Task CreateOrderAsync()
         {
-            var items = new NewOrderDto()
+            var order = new NewOrderDto()
             {
                 cover_code = CoverCode,
                 date = Date.FromDateTime(),
@@ -36,7 +36,7 @@ namespace Core.ViewModels.Assistant
                 part_name = PartsString,
                 description = NotesString
             };
-            var rsp = await Service.CreateNewOrderAsync(items).ToTask();
+            var rsp = await Service.CreateNewOrderAsync(order).ToTask();
             // A null response is treated as success, as in the intervention save.
             if (!(rsp is null) && !rsp.IsValid)
             {

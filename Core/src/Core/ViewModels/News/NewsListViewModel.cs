@@ -28,10 +28,10 @@ namespace Core.ViewModels.News
 
             // Loading is allowed while CurrentPage < TotalPages; TotalPages starts at 1 so the
             // first page can be requested before metadata arrives.
-            var observable = this.WhenAnyValue<NewsListViewModel, bool, int, int>(vm => vm.CurrentPage, vm => vm.TotalPages,
+            var canLoadMore = this.WhenAnyValue<NewsListViewModel, bool, int, int>(vm => vm.CurrentPage, vm => vm.TotalPages,
                 (currentPage, totalPages) => currentPage < totalPages);
 
-            OnLoadMore = ReactiveCommand.CreateFromTask(() => LoadMoreItemsAsync(), observable);
+            OnLoadMore = ReactiveCommand.CreateFromTask(() => LoadMoreItemsAsync(), canLoadMore);
             WireCommand(OnLoadMore);
         }
 
@@ -72,7 +72,7 @@ namespace Core.ViewModels.News
         private void ParseItems(NewsDto[] items)
         {
             if (items == null) return;
-            var temp = items.Select(item =>
+            var newItems = items.Select(item =>
             {
                 // Posts already in the list are updated in place and dropped from the batch, so a
                 // reload does not add duplicates.
@@ -89,7 +89,7 @@ namespace Core.ViewModels.News
             });
             // ToList forces the lazy Select once, so UpdateItem runs exactly once per existing
             // post.
-            _items.AddRange(temp.Where(t=>t!=null).ToList());
+            _items.AddRange(newItems.Where(t=>t!=null).ToList());
         }
 
         public async void ReInit()
