@@ -37,10 +37,9 @@ namespace Core.ViewModels
 			{
 				IDisposable disposable = null;
 
-				System.Action<System.Exception> onError = null;
-				onError = new System.Action<System.Exception>(ex =>
+				System.Action<System.Exception> onError = ex =>
 				{
-					if (Utils.HaveInternet() == false)
+					if (!Utils.HaveInternet())
 					{
 						bool TryLogin()
 						{
@@ -65,7 +64,7 @@ namespace Core.ViewModels
 					OnError(ex);
 					SetLoading(false);
 					tc.TrySetResult(false);
-				});
+				};
 
 				var observableResponse = _service.Login(new LoginDto
 				{
