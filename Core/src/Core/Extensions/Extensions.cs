@@ -143,7 +143,7 @@ namespace CORE.Extensions
     {
         public static string DateToString(this DateTime? date)
         {
-            var dateTimeFormat = "dd/MM/yy  HH:mm";
+            var dateTimeFormat = Utils.DateTimeFormat;
             // Languages not listed keep the slash format set above.
             switch (Storage.Settings.CurrentLanguage)
             {
@@ -152,7 +152,7 @@ namespace CORE.Extensions
                 case THome.Lang.IT:
                 case THome.Lang.FR:
                 case THome.Lang.ES:
-                    dateTimeFormat = "dd/MM/yy  HH:mm";
+                    dateTimeFormat = Utils.DateTimeFormat;
                     break;
                 case THome.Lang.DE:
                 case THome.Lang.PL:

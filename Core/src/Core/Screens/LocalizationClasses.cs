@@ -315,10 +315,10 @@ namespace Core.Screens
         public static string Privacy4U => LanguageManager.SelectedLanguage["register_privacy4_u"];
         public static string Register => LanguageManager.SelectedLanguage["register_register"];
         /// <summary>
-        /// The 4 fills the placeholder in the resource text; the text must contain {0} in every
-        /// language.
+        /// The PIN length fills the placeholder in the resource text; the text must contain {0} in
+        /// every language.
         /// </summary>
-        public static string PinLength => string.Format(LanguageManager.SelectedLanguage["register_pin_length"], 4);
+        public static string PinLength => string.Format(LanguageManager.SelectedLanguage["register_pin_length"], Constants.PinLength);
         public static string MatchPin => LanguageManager.SelectedLanguage["register_match_pin"];
         public static string CheckTC => LanguageManager.SelectedLanguage["register_check_t_c"];
         public static string Title3 => LanguageManager.SelectedLanguage["register_title3"];

@@ -17,7 +17,7 @@ namespace Core.Screens
             if (int.TryParse(typeString, out int type))
                 return GetNewsType(type);
 
-            return GetNewsType(1);
+            return GetNewsType((int)ViewModels.NewsType.General);
         }
         public static string GetNewsType(int type)
         {

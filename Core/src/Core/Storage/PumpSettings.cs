@@ -130,7 +130,7 @@ namespace CORE.Storage
             {
                 // The default of -1 is cast to Lang; LanguageManager compares against Lang.N to
                 // decide whether to follow the device culture.
-                return (Lang)AppSettings.GetValueOrDefault(LanguageKey, -1);
+                return (Lang)AppSettings.GetValueOrDefault(LanguageKey, (int)Lang.N);
             }
             set
             {
