@@ -7,6 +7,7 @@ using CORE.Services;
 using CORE.Services.Dto;
 using CORE.Storage;
 using CORE.ViewModels;
+using static Ralrarex.Common.Messages;
 
 namespace CORE.Helpers
 {
@@ -95,7 +96,7 @@ namespace CORE.Helpers
 
 			switch (password.Length)
 			{
-				case 4:
+				case Builder.AppMinPinSize:
 					var hasNet = await NetUtils.CheckForInternetConn();
 
 					if (!hasNet && TryLoginOffline(email, password, rememberMe))
@@ -106,7 +107,7 @@ namespace CORE.Helpers
 						return true;
 
 					break;
-				case 6:
+				case Builder.EmployeeMinPinSize:
 					var admin = await TryLoginAdmin(email, password, rememberMe);
 					return admin;
 				default:

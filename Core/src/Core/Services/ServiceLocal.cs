@@ -7,6 +7,7 @@ using Refit;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using static Ralrarex.Common.Messages;
 
 namespace CORE.Services
 {
@@ -95,7 +96,7 @@ namespace CORE.Services
 		{
 			return Task.Run(() =>
 			{
-				if (pin.Length == 4 && pin == Settings.Pin)
+				if (pin.Length == Builder.AppMinPinSize && pin == Settings.Pin)
 				{
 					Settings.Pin = newPin;
 					var user = Settings.User;

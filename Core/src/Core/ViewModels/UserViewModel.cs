@@ -6,6 +6,7 @@ using Plugin.Settings;
 using Splat;
 using CORE.Extensions;
 using CORE.Model;
+using static Ralrarex.Common.Messages;
 
 namespace CORE.ViewModels
 {
@@ -75,7 +76,7 @@ namespace CORE.ViewModels
                     AppViewModel.Toast(THome.SM_S_EmptyFielError);
                     return false;
                 }
-                if (Type == LoginType.User && newPin.Length != 4)
+                if (Type == LoginType.User && newPin.Length != Builder.AppMinPinSize)
                 {
                     AppViewModel.Toast(THome.SM_S_Pin4Length);
                     return false;
@@ -168,7 +169,7 @@ namespace CORE.ViewModels
                     AppViewModel.Toast(TRegister.ValidEmail);
                     return false;
                 }
-                else if (register && userData.pin.Length != 4)
+                else if (register && userData.pin.Length != Builder.AppMinPinSize)
                 {
                     AppViewModel.Toast(TRegister.Length + 4);
                     return false;
