@@ -153,9 +153,9 @@ namespace Droid.Activitys
 
         /// <summary>
         /// async void: the caller cannot await this method, so every failure is caught and logged
-        /// here. allowClode is passed straight to the scanner dialog.
+        /// here. allowClose is passed straight to the scanner dialog.
         /// </summary>
-        public async void RequestBlePermissionAndStartScan(bool allowClode = false)
+        public async void RequestBlePermissionAndStartScan(bool allowClose = false)
         {
             try
             {
@@ -174,7 +174,7 @@ namespace Droid.Activitys
                         // Any scanner dialog still open from an earlier call is dismissed before
                         // the new one replaces it, so only one is shown.
                         _bleScanDialog?.Dismiss();
-                        _bleScanDialog = new BleScannerDialog(this, ConnectToDeviceAndGoToHomePage, allowClode);
+                        _bleScanDialog = new BleScannerDialog(this, ConnectToDeviceAndGoToHomePage, allowClose);
                         _bleScanDialog.Show();
                     }
                     catch (Exception ex) { DeviceLog.Log(ex); }

@@ -48,14 +48,14 @@ namespace Droid.Activitys
                 alertBuilder.SetMessage(TLocation.PermissionsMsg);
                 alertBuilder.SetPositiveButton(TAlert.Ok, (sender, e) =>
                 {
-                    RBT();
+                    RequestLocationPermissions();
                 });
 
                 var alert = alertBuilder.Create();
                 alert.ShowWithTheme((int)DialogButtonType.Positive);
             }
             else {
-                RBT();
+                RequestLocationPermissions();
             }
         }
 
@@ -63,7 +63,7 @@ namespace Droid.Activitys
         /// first is false only after the explanation dialog has been accepted, so the rationale
         /// dialog is shown at most once per call.
         /// </summary>
-        private void RBT(bool first=true) {
+        private void RequestLocationPermissions(bool first=true) {
             try
             {
                 // Both coarse and fine location must be granted; if either one is missing, the
@@ -93,7 +93,7 @@ namespace Droid.Activitys
                                 // never runs.
                                 if (first)
                                 {
-                                    RBT(false);
+                                    RequestLocationPermissions(false);
                                 }
                                 else
                                 {

@@ -105,9 +105,9 @@ namespace Droid.Activitys
 
             // The permission result decides between starting GPS and network updates or showing
             // the no-location state with the address left editable.
-            PermisionRequested += delegate (bool obj)
+            PermisionRequested += delegate (bool granted)
             {
-                if (obj)
+                if (granted)
                 {
                     StartListening();
                 }
@@ -238,28 +238,28 @@ namespace Droid.Activitys
                                 // there.
                                 ThreadPool.QueueUserWorkItem(_ =>
                                 {
-                                    var bms = new List<string>();
+                                    var photoUrls = new List<string>();
                                     // Slots fill in order with no gaps (DeleteImg repacks them),
                                     // so the count of results shows which image views hold a
                                     // photo.
                                     if (_results.Count > 0)
                                     {
-                                        bms.Add(img1.ViewModel.Url);
+                                        photoUrls.Add(img1.ViewModel.Url);
                                     }
 
                                     if (_results.Count > 1)
                                     {
-                                        bms.Add(img2.ViewModel.Url);
+                                        photoUrls.Add(img2.ViewModel.Url);
                                     }
 
                                     if (_results.Count > 2)
                                     {
-                                        bms.Add(img3.ViewModel.Url);
+                                        photoUrls.Add(img3.ViewModel.Url);
                                     }
                                     RunOnUiThread(() =>
                                     {
                                         HideLoading();
-                                        _info.InstallationOverview = bms;
+                                        _info.InstallationOverview = photoUrls;
                                         _info.InstallationId = installerId.Text;
                                         SetPage(TabletPage.ValuesSettings_AlarmLog);
                                     });
@@ -292,25 +292,25 @@ namespace Droid.Activitys
                         ShowLoading();
                         ThreadPool.QueueUserWorkItem(_ =>
                         {
-                            var bms = new List<string>();
+                            var photoUrls = new List<string>();
                             if (_results.Count > 0)
                             {
-                                bms.Add(img1.ViewModel.Url);
+                                photoUrls.Add(img1.ViewModel.Url);
                             }
 
                             if (_results.Count > 1)
                             {
-                                bms.Add(img2.ViewModel.Url);
+                                photoUrls.Add(img2.ViewModel.Url);
                             }
 
                             if (_results.Count > 2)
                             {
-                                bms.Add(img3.ViewModel.Url);
+                                photoUrls.Add(img3.ViewModel.Url);
                             }
                             RunOnUiThread(() =>
                             {
                                 HideLoading();
-                                _info.InstallationOverview = bms;
+                                _info.InstallationOverview = photoUrls;
                                 _info.InstallationId = installerId.Text;
                                 SetPage(Page.ValuesSettings);
                             });

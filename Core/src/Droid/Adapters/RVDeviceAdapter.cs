@@ -20,8 +20,8 @@ namespace Droid.Adapters
         /// <summary>
         /// Rows alternate between these two text colours.
         /// </summary>
-        private readonly Color C1 = Core.Colors.TextLight.ToNative();
-        private readonly Color C2 = Core.Colors.Hint.ToNative();
+        private readonly Color _evenRowColor = Core.Colors.TextLight.ToNative();
+        private readonly Color _oddRowColor = Core.Colors.Hint.ToNative();
 
         /// <summary>
         /// The list is copied, so later changes to the caller's list do not show here.
@@ -58,8 +58,8 @@ namespace Droid.Adapters
 
         public override void OnBindViewHolder(ViewHolder holder, int position)
         {
-            // Even rows use C1 and odd rows use C2; for example, rows 0 and 2 share a colour.
-            holder.Bind(DataSource[position], position % 2 == 0 ? C1:C2);
+            // Even rows use _evenRowColor and odd rows use _oddRowColor; for example, rows 0 and 2 share a colour.
+            holder.Bind(DataSource[position], position % 2 == 0 ? _evenRowColor:_oddRowColor);
         }
 
         private IList<DeviceWraper> Convert(IEnumerable<DeviceWraper> dataSource)

@@ -37,7 +37,7 @@ namespace Droid.Fragments
 
         private readonly List<(string, Fragment)> _items;
         private ViewPager _viewPager;
-        private ViewpagerTab _tabSettings;
+        private ViewpagerTab _tabGraphics;
         private ViewpagerTab _tabDiagnostics;
         private ViewpagerTab _tabData;
 
@@ -59,15 +59,15 @@ namespace Droid.Fragments
                 var parent = view as ViewGroup;
                 for (var i = 0; i < parent.ChildCount; i++)
                 {
-                    var view1 = parent.GetChildAt(i);
-                    switch (view1)
+                    var child = parent.GetChildAt(i);
+                    switch (child)
                     {
                         case TextView textView:
                             _textView = textView;
                             break;
                         // Matches any non-TextView child; if several exist, the last one wins.
-                        case View view2:
-                            _lineView = view2;
+                        case View line:
+                            _lineView = line;
                             break;
                     }
                 }
@@ -162,7 +162,7 @@ namespace Droid.Fragments
         {
             base.SetupUserInterface();
 
-            _tabSettings = new ViewpagerTab(FindViewById(Resource.Id.tab_param));
+            _tabGraphics = new ViewpagerTab(FindViewById(Resource.Id.tab_param));
             _tabDiagnostics = new ViewpagerTab(FindViewById(Resource.Id.tab_diag));
             _alarmImageView = FindViewById<ImageView>(Resource.Id.image_alarm);
             _alarmImageView.Visibility = ViewStates.Gone;
@@ -222,7 +222,7 @@ namespace Droid.Fragments
                 _tabData.Text = THome.RealtimeData;
             }
 
-            _tabSettings.Text = THome.Graphics;
+            _tabGraphics.Text = THome.Graphics;
             _tabDiagnostics.Text = THome.Diagnosis;
         }
 
@@ -261,11 +261,11 @@ namespace Droid.Fragments
             switch (_viewPager.CurrentItem)
             {
                 case 0:
-                    _tabSettings.Selected = true;
+                    _tabGraphics.Selected = true;
                     _tabDiagnostics.Selected = false;
                     break;
                 case 1:
-                    _tabSettings.Selected = false;
+                    _tabGraphics.Selected = false;
                     _tabDiagnostics.Selected = true;
                     break;
             }
@@ -276,7 +276,7 @@ namespace Droid.Fragments
             _tabData = new ViewpagerTab(FindViewById(Resource.Id.tab_time)){Selected = true};
 
             // Both tabs are marked selected because both panes are visible at once on tablets.
-            _tabSettings.Selected = true;
+            _tabGraphics.Selected = true;
             _tabDiagnostics.Selected = true;
 
             // Puts the child fragments straight into their containers, in the order graphics then
@@ -295,7 +295,7 @@ namespace Droid.Fragments
             // Keeps the tab highlight in sync when the user swipes.
             _viewPager.PageSelected += (sender, e) => SetCurrentTab();
 
-            _tabSettings.Root.Click += (sender, e) => _viewPager.SetCurrentItem(0, true);
+            _tabGraphics.Root.Click += (sender, e) => _viewPager.SetCurrentItem(0, true);
             _tabDiagnostics.Root.Click += (sender, e) => _viewPager.SetCurrentItem(1, true);
 
             // Sets the initial highlight, since PageSelected does not fire for the starting page.

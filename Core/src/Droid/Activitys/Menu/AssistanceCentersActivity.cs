@@ -169,14 +169,14 @@ namespace Droid.Activitys.Menu
             // AssistanceCity still becomes the selection.
             _selectedCity = city;
 
-            if (!(_selectedCity.city.Data is Core.Model.AssistanceCity city1))
+            if (!(_selectedCity.city.Data is Core.Model.AssistanceCity assistanceCity))
                 return;
 
-            City.Text = city1.City.ToUpper();
-            CityCount.Text = city1.AssistanceCenters == null ? "" : $"({city1.AssistanceCenters.Count})";
+            City.Text = assistanceCity.City.ToUpper();
+            CityCount.Text = assistanceCity.AssistanceCenters == null ? "" : $"({assistanceCity.AssistanceCenters.Count})";
 
             // A null centre list is shown as an empty list.
-            _adapter.ClearAndReplace(city1.AssistanceCenters ?? new List<Core.Model.AssistanceCenter>());
+            _adapter.ClearAndReplace(assistanceCity.AssistanceCenters ?? new List<Core.Model.AssistanceCenter>());
         }
 
         protected override void InjectViews()

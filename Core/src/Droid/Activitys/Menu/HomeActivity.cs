@@ -44,7 +44,7 @@ namespace Droid.Activitys.Menu
         private const float alpha = 0.8f;
         private const float scale = 0.8f;
         private bool emergencyStop;
-        private Random _rm;
+        private Random _random;
         private Timer _animateTimer;
         private ImageView TruckImg { get; set; }
         private TextView Truck { get; set; }
@@ -64,8 +64,8 @@ namespace Droid.Activitys.Menu
         private ImageView NextImg { get; set; }
         private ImageView BackImg { get; set; }
         private LinearLayout NextCard { get; set; }
-        private ImageView Manual3 { get; set; }
-        private ImageView Rf3 { get; set; }
+        private ImageView ManualImg { get; set; }
+        private ImageView RfImg { get; set; }
         private LinearLayout NoBtLy { get; set; }
         private TextView NoBtTitle { get; set; }
         private TextView NoBtMsg { get; set; }
@@ -113,8 +113,8 @@ namespace Droid.Activitys.Menu
             NextImg = FindViewById<ImageView>(Resource.Id.img_next);
             BackImg = FindViewById<ImageView>(Resource.Id.img_back);
             NextCard = FindViewById<LinearLayout>(Resource.Id.next_card);
-            Manual3 = FindViewById<ImageView>(Resource.Id.img_wire);
-            Rf3 = FindViewById<ImageView>(Resource.Id.img_rf);
+            ManualImg = FindViewById<ImageView>(Resource.Id.img_wire);
+            RfImg = FindViewById<ImageView>(Resource.Id.img_rf);
             NoBtLy = FindViewById<LinearLayout>(Resource.Id.ly_no_bt);
             NoBtTitle = FindViewById<TextView>(Resource.Id.tv_title);
             NoBtMsg = FindViewById<TextView>(Resource.Id.tv_msg);
@@ -139,14 +139,14 @@ namespace Droid.Activitys.Menu
 
             SetMiniTruckAction(MiniTruckOpen, MiniTruckClose);
 
-            _rm = new Random();
+            _random = new Random();
         }
 
         protected override void SetupReactiveSubscriptions()
         {
             base.SetupReactiveSubscriptions();
             var effect = new ScaleTouchEffect { Alpha = alpha, Scale = scale };
-            var border_effect = new DefaultLongTouchEffect { InnerDel = effect };
+            var longTouchEffect = new DefaultLongTouchEffect { InnerDel = effect };
 
             Cover.WhenTouch(OnCoverClick, OnClickRelease, effect)
                 .DisposeWith(SubscriptionDisposables);
@@ -160,7 +160,7 @@ namespace Droid.Activitys.Menu
             Stop.WhenTouch(() => OnStopClick(), effect)
                 .DisposeWith(SubscriptionDisposables);
 
-            StopPressed.WhenTouch(() => OnStopPressedClick(), border_effect)
+            StopPressed.WhenTouch(() => OnStopPressedClick(), longTouchEffect)
                 .DisposeWith(SubscriptionDisposables);
 
             ImgRefresh.WhenTouch(() => { OnStopPressedClick(true); NewDevice(); }, (IClickableView)null)
@@ -294,8 +294,8 @@ namespace Droid.Activitys.Menu
                     // within plus or minus 3 px of its rest position and never drifts.
                     TruckRl.TranslationX = 0;
                     TruckRl.TranslationY = 0;
-                    var posX = _rm.Next(0, 2) == 0 ? -3 : 3;
-                    var posY = _rm.Next(0, 2) == 0 ? -3 : 3;
+                    var posX = _random.Next(0, 2) == 0 ? -3 : 3;
+                    var posY = _random.Next(0, 2) == 0 ? -3 : 3;
                     TruckRl.Animate().SetDuration(200).TranslationX(posX).TranslationY(posY).Start();
                 });
             }, null, 0, 200);
@@ -430,12 +430,12 @@ namespace Droid.Activitys.Menu
 
         private void MiniTruckOpen()
         {
-            var _items = ViewModel.Data.Trucks.Select(t => new Item { Label = t.Name, Data = t });
-            var selectedIndex = _items.GetIndexOfItem(_selectedDevice);
+            var items = ViewModel.Data.Trucks.Select(t => new Item { Label = t.Name, Data = t });
+            var selectedIndex = items.GetIndexOfItem(_selectedDevice);
             
             // The callback runs when a truck is removed from the list. After removal the
             // connection is rebuilt, because the removed truck may have been the connected one.
-            ShowAdapterTop(_items, selectedIndex, async(index) => 
+            ShowAdapterTop(items, selectedIndex, async(index) => 
                                                 { await ViewModel.RemoveTruck(index);
                                                     NewDevice(); 
                                                 });
@@ -1018,14 +1018,14 @@ namespace Droid.Activitys.Menu
                     case StatusType.Manual:
                         SetBtnsEnable(false);
                         NextCard.Visibility = ViewStates.Visible;
-                        Manual3.Visibility = ViewStates.Visible;
-                        Rf3.Visibility = ViewStates.Invisible;
+                        ManualImg.Visibility = ViewStates.Visible;
+                        RfImg.Visibility = ViewStates.Invisible;
                         break;
                     case StatusType.RF:
                         SetBtnsEnable(false);
                         NextCard.Visibility = ViewStates.Visible;
-                        Manual3.Visibility = ViewStates.Invisible;
-                        Rf3.Visibility = ViewStates.Visible;
+                        ManualImg.Visibility = ViewStates.Invisible;
+                        RfImg.Visibility = ViewStates.Visible;
                         break;
                 }
             });
