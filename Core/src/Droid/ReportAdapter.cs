@@ -45,14 +45,14 @@ namespace Droid
 		{
 
 			View view = convertView;
-			var button = default(Button);
-			var nameText = default(TextView);
-			var dateText = default(TextView);
+			Button button = null;
+			TextView nameText = null;
+			TextView dateText = null;
 			// Only inflated rows get the click handler and fonts; recycled rows keep both from
 			// when they were first inflated.
 			if (view == null) // otherwise create a new one
 			{
-				view = ((Activity)context).LayoutInflater.Inflate(Resource.Layout.ReportItem, null);
+				view = context.LayoutInflater.Inflate(Resource.Layout.ReportItem, null);
 				button = view.FindViewById<Button>(Resource.Id.view_button);
 				nameText = view.FindViewById<TextView>(Resource.Id.title);
 				dateText = view.FindViewById<TextView>(Resource.Id.date);

@@ -119,7 +119,7 @@ namespace Droid.Adapter
                         activation.Disposable = (vm as IActivatableViewModel)?.Activator.Activate();
                     });
 
-                this.OneWayBind(ViewModel, vm => vm.Icon, v => v.Icon, icon => (int)icon);
+                this.OneWayBind(ViewModel, vm => vm.Icon, v => v.Icon, icon => icon);
                 this.OneWayBind(ViewModel, vm => vm.Name, v => v._titleTextView.Text);
                 this.OneWayBind(ViewModel, vm => vm.Value, v => v._valueTextView.Text);
                 this.OneWayBind(ViewModel, vm => vm.IsValid, v => v.ValueIsValid);

@@ -39,8 +39,8 @@ namespace Droid.Fragments
 
 		private static string[] ProportionalModesArray = { "P1", "P2", "P3", "P4", "P5", "P6", "P7", "P8", "P9" };
 
-		const int Min = (int) 1f;
-		const int Max = (int) 100f;
+		const int Min = 1;
+		const int Max = 100;
 
 		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{
@@ -869,7 +869,6 @@ namespace Droid.Fragments
 			if (Device.Info.IsPadlockOn)
 			{ return; }
 
-			var curSeries = e.P1.SelectedSeries;
 			var oldSelectedSeries = selectedSeries;
 
 			selectedSeries = e.P1.SelectedSeries;
@@ -1196,7 +1195,7 @@ namespace Droid.Fragments
 						MarkerHeight = 15,
 						MarkerStrokeWidth = 1,
 						MarkerColor = GetColorForBtn(_currentChartButton),
-						MarkerStrokeColor = (int)Color.White
+						MarkerStrokeColor = Color.White
 					}
 				};
 				return result;
@@ -1215,11 +1214,11 @@ namespace Droid.Fragments
 			// red line.
 			if (Device.Info.FlowUnderRedLine)
 			{
-				point.DataMarker.MarkerColor = (int)Color.Red;
+				point.DataMarker.MarkerColor = Color.Red;
 				return;
 			}
 
-			point.DataMarker.MarkerColor = (int)GetColorForBtn(_currentChartButton);
+			point.DataMarker.MarkerColor = GetColorForBtn(_currentChartButton);
 		}
 
 		protected override void InjectViews()

@@ -759,9 +759,7 @@ namespace Droid.Activitys.Menu
                 {
                     try
                     {
-                        DefaultDialog.Builder builder = null;
-                        DefaultDialog dialog = null;
-                        builder = new DefaultDialog.Builder()
+                        var builder = new DefaultDialog.Builder()
                             .SetImg(Resource.Drawable.firmware)
                             .SetMessage(UpdateViewModel.HasFirmware ? Core.Screens.TUpdate.NewUpdateAvailable : Core.Screens.TUpdate.NoFirmware)
                             .SetButtonLeft(Core.Screens.TUpdate.UpdateNow, () =>
@@ -781,7 +779,7 @@ namespace Droid.Activitys.Menu
                         if (UpdateViewModel.HasFirmware)
                             builder.SetButtonRight(Core.Screens.TUpdate.UpdateLater, null);
 
-                        dialog = builder.Create();
+                        var dialog = builder.Create();
                         dialog.Show(SupportFragmentManager, "dialog_app");
                     }
                     catch (Exception e)

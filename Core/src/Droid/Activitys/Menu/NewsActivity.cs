@@ -47,9 +47,7 @@ namespace Droid.Activitys.Menu
             // The original loading view is wrapped, so the first load shows the full-screen
             // indicator and later loads show the adapter's in-list indicator.
             LoadingView = new CustomLoadingView(NewsRecycler.GetLayoutManager(), ViewModel, _adapter, LoadingView);
-            // The double cast gets round the compile-time type check because the listener is held
-            // in a field typed as ILoadingView.
-            NewsRecycler.AddOnScrollListener((RV.OnScrollListener)(object)LoadingView);
+            NewsRecycler.AddOnScrollListener((RV.OnScrollListener)LoadingView);
 
             RegisterViewModel(ViewModel);
         }
