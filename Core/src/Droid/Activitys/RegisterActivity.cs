@@ -71,7 +71,7 @@ namespace Droid.Activitys
         protected override void OnResume()
         {
             base.OnResume();
-            // SetLang is skipped while orientation_changing is true; the shown code never sets it,
+            // SetLang is skipped while orientation_changing is true; nothing sets it,
             // so here the texts are refreshed on every resume.
             if (orientation_changing) return;
             SetLang();
