@@ -63,13 +63,13 @@ namespace Droid
 					// is read from Tag, which GetView updates on every bind.
 					var index = (int)((sender as Button).Tag);
 
-					StorageHelper.AddOrUpdate("report_info", Items[index].Info);
+					StorageHelper.AddOrUpdate(ReportActivity.INFO, Items[index].Info);
 					context.StartActivity(typeof(ReportViewActivity));
 				};
 
-				nameText.Typeface = FontManager.Get(7);
-				dateText.Typeface = FontManager.Get(6);
-				button.Typeface = FontManager.Get(7);
+				nameText.Typeface = FontManager.Get(FontType.TSTARPROBold);
+				dateText.Typeface = FontManager.Get(FontType.TSTARPRORegular);
+				button.Typeface = FontManager.Get(FontType.TSTARPROBold);
 			}
 
 			// For a recycled row the locals are still null here, so they are looked up again in

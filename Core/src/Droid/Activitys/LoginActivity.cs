@@ -143,7 +143,7 @@ namespace Droid.Activitys
                 if (!result) return;
                 // The tutorial must finish before loading and scanning start.
                 if (Storage.Settings.ShowTutorial)
-                    await StartActivityForResultAsync(typeof(TutorialActivity), 99);
+                    await StartActivityForResultAsync(typeof(TutorialActivity), TutorialActivity.RESULT);
 
                 Loading(true);
                 RequestBlePermissionAndStartScan(true);

@@ -670,18 +670,18 @@ namespace Droid.Activitys
 
         void SetFonts()
         {
-            title.Typeface = FontManager.Get(9);
-            genInfo.Typeface = FontManager.Get(9);
-            prodInfo.Typeface = FontManager.Get(9);
-            installerOverview.Typeface = FontManager.Get(6);
-            photo.Typeface = FontManager.Get(6);
-            valuesSettings.Typeface = FontManager.Get(9);
-            graphHint.Typeface = FontManager.Get(6);
-            checkSendEmail.Typeface = FontManager.Get(7);
+            title.Typeface = FontManager.Get(FontType.TSTARPROHeadline);
+            genInfo.Typeface = FontManager.Get(FontType.TSTARPROHeadline);
+            prodInfo.Typeface = FontManager.Get(FontType.TSTARPROHeadline);
+            installerOverview.Typeface = FontManager.Get(FontType.TSTARPRORegular);
+            photo.Typeface = FontManager.Get(FontType.TSTARPRORegular);
+            valuesSettings.Typeface = FontManager.Get(FontType.TSTARPROHeadline);
+            graphHint.Typeface = FontManager.Get(FontType.TSTARPRORegular);
+            checkSendEmail.Typeface = FontManager.Get(FontType.TSTARPROBold);
 
-            back.Typeface = FontManager.Get(0);
-            next.Typeface = FontManager.Get(0);
-            save.Typeface = FontManager.Get(0);
+            back.Typeface = FontManager.Get(FontType.RobotoBold);
+            next.Typeface = FontManager.Get(FontType.RobotoBold);
+            save.Typeface = FontManager.Get(FontType.RobotoBold);
         }
 
         void SetLang()

@@ -139,7 +139,7 @@ namespace Droid.Activitys
 
             // Pop takes the stored report out of storage, so a second OnCreate may get nothing;
             // with no report there is nothing to show and the screen closes.
-            _info = StorageHelper.Pop("report_info") as ReportModel;
+            _info = StorageHelper.Pop(ReportActivity.INFO) as ReportModel;
             if (_info == null)
             {
                 Finish();

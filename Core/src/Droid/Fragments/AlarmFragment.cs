@@ -1,5 +1,6 @@
 using System;
 using System.Reactive.Disposables;
+using CORE;
 using CORE.Language;
 using Screens = CORE.Language.Screens;
 using CORE.ViewModels;
@@ -45,7 +46,7 @@ namespace Droid.Fragments
             _backButton = FindViewById(Resource.Id.image_back);
             _titleTextView = FindViewById<TextView>(Resource.Id.text_title);
             _recyclerView = FindViewById<RecyclerView>(Resource.Id.recycler);
-            _titleTextView.Typeface = FontManager.Get(7);
+            _titleTextView.Typeface = FontManager.Get(FontType.TSTARPROBold);
         }
 
         public override void SetupUserInterface()
@@ -95,8 +96,8 @@ namespace Droid.Fragments
             {
                 TitleTextView = view.FindViewById<TextView>(Resource.Id.text_title);
                 StatusTextView = view.FindViewById<TextView>(Resource.Id.text_status);
-                TitleTextView.Typeface = FontManager.Get(7);
-                StatusTextView.Typeface = FontManager.Get(9);
+                TitleTextView.Typeface = FontManager.Get(FontType.TSTARPROBold);
+                StatusTextView.Typeface = FontManager.Get(FontType.TSTARPROHeadline);
 
                 this.OneWayBind(ViewModel, vm => vm.Description, v => v.TitleTextView.Text);
                 this.OneWayBind(ViewModel, vm => vm.Code, v => v.StatusTextView.Text);

@@ -146,11 +146,11 @@ namespace Droid.Fragments
                 _txtPressure = FindViewById<TextView>(Resource.Id.txt_pressure);
                 _txtPower = FindViewById<TextView>(Resource.Id.txt_power);
                 _txtRotation = FindViewById<TextView>(Resource.Id.txt_rotation);
-                // Typeface slot 8 from FontManager is used for all four live readings.
-                _txtVolume.Typeface = FontManager.Get(8);
-                _txtPressure.Typeface = FontManager.Get(8);
-                _txtPower.Typeface = FontManager.Get(8);
-                _txtRotation.Typeface = FontManager.Get(8);
+                // Typeface TSTARPROMedium from FontManager is used for all four live readings.
+                _txtVolume.Typeface = FontManager.Get(FontType.TSTARPROMedium);
+                _txtPressure.Typeface = FontManager.Get(FontType.TSTARPROMedium);
+                _txtPower.Typeface = FontManager.Get(FontType.TSTARPROMedium);
+                _txtRotation.Typeface = FontManager.Get(FontType.TSTARPROMedium);
             }
             else
             {

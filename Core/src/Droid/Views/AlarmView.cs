@@ -4,6 +4,7 @@ using Android.Support.V4.Content;
 using Android.Util;
 using Android.Widget;
 using Ralrarex.Droid.Utils;
+using CORE;
 using CORE.Services.Dto;
 using Splat;
 using View = Android.Views.View;
@@ -42,7 +43,7 @@ namespace Droid.Views
             var dp = (int) Context.Resources.DisplayMetrics.Density;
 
             // title
-            var title = new TextView(Context) {Typeface = FontManager.Get(6)};
+            var title = new TextView(Context) {Typeface = FontManager.Get(FontType.TSTARPRORegular)};
             title.SetAllCaps(true);
             title.SetTextColor(new Color(ContextCompat.GetColor(Context, Resource.Color.blue_grey_text)));
             title.SetTextSize(ComplexUnitType.Px, Context.Resources.GetDimension(Resource.Dimension.medium_text));
@@ -58,7 +59,7 @@ namespace Droid.Views
                 var line = new LinearLayout(Context) {Orientation = Android.Widget.Orientation.Horizontal};
                 line.LayoutParameters = new LinearLayout.LayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent);
 
-                var labelLeft = new TextView(Context) {Typeface = FontManager.Get(7)};
+                var labelLeft = new TextView(Context) {Typeface = FontManager.Get(FontType.TSTARPROBold)};
                 labelLeft.SetTextColor(new Color(ContextCompat.GetColor(Context, Resource.Color.dark_blue_grey_text)));
                 labelLeft.SetTextSize(ComplexUnitType.Px,
                     Context.Resources.GetDimension(Resource.Dimension.small_text));
@@ -72,7 +73,7 @@ namespace Droid.Views
                 // Guards against an odd count, where the last row has only a left cell.
                 if (n + 1 < alarm.Times.Count)
                 {
-                    var labelRight = new TextView(Context) {Typeface = FontManager.Get(7)};
+                    var labelRight = new TextView(Context) {Typeface = FontManager.Get(FontType.TSTARPROBold)};
                     labelRight.SetTextColor(new Color(ContextCompat.GetColor(Context, Resource.Color.dark_blue_grey_text)));
                     labelRight.SetTextSize(ComplexUnitType.Px,
                         Context.Resources.GetDimension(Resource.Dimension.small_text));

@@ -10,6 +10,7 @@ using Android.Views;
 using Android.Widget;
 using System;
 using Ralrarex.Droid.Utils;
+using CORE;
 using Color = Android.Graphics.Color;
 
 namespace Droid.Views
@@ -166,8 +167,8 @@ namespace Droid.Views
 
         private void SetFonts()
         {
-            TextViewHint.Typeface = FontManager.Get(6);
-            EditText.Typeface = FontManager.Get(7);
+            TextViewHint.Typeface = FontManager.Get(FontType.TSTARPRORegular);
+            EditText.Typeface = FontManager.Get(FontType.TSTARPROBold);
         }
 
         #endregion

@@ -3,6 +3,7 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using Ralrarex.Droid.Utils;
+using CORE;
 
 namespace Droid.Views
 {
@@ -92,9 +93,9 @@ namespace Droid.Views
 
         private void SetFonts()
         {
-            // Slot 6 is used for the hint and slot 7 for the value.
-            TextViewHint.Typeface = FontManager.Get(6);
-            TextView.Typeface = FontManager.Get(7);
+            // TSTARPRORegular is used for the hint and TSTARPROBold for the value.
+            TextViewHint.Typeface = FontManager.Get(FontType.TSTARPRORegular);
+            TextView.Typeface = FontManager.Get(FontType.TSTARPROBold);
         }
 
         #endregion

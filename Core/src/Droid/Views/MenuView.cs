@@ -474,7 +474,7 @@ namespace Droid.Views
 
             Intent i = new Intent(Context, typeof(ActionsActivity));
             // The ActionsType is passed as its int value under the key "title".
-            i.PutExtra("title", (int)type);
+            i.PutExtra(ActionsActivity._title, (int)type);
             i.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTop);
             _context.StartActivity(i);
             _context.Finish();

@@ -234,7 +234,7 @@ namespace Droid.Activitys.Menu
                 CPinLayout.Error = TGeneral.RequiredField;
                 isValid = false;
             }
-            else if (CPinText.Text.Length != 4)
+            else if (CPinText.Text.Length != Core.Constants.PinLength)
             {
                 CPinLayout.Error = TRegister.PinLength;
                 isValid = false;
@@ -247,7 +247,7 @@ namespace Droid.Activitys.Menu
                 NPinLayout.Error = TGeneral.RequiredField;
                 isValid = false;
             }
-            else if (NPinText.Text.Length != 4)
+            else if (NPinText.Text.Length != Core.Constants.PinLength)
             {
                 NPinLayout.Error = TRegister.PinLength;
                 isValid = false;
