@@ -7,6 +7,7 @@ using RestSharp;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
+using static Ralrarex.Common.Messages;
 
 namespace CORE
 {
@@ -42,7 +43,7 @@ namespace CORE
         /// </summary>
         public Task<bool> ChangePinAdmin(string pin, string newPin) => Task.Run(() =>
         {
-            if (pin.Length == 6 && pin == Storage.Settings.PinAdmin)
+            if (pin.Length == Builder.EmployeeMinPinSize && pin == Storage.Settings.PinAdmin)
             {
                 Storage.Settings.PinAdmin = newPin;
                 return true;

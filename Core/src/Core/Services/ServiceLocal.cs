@@ -24,7 +24,7 @@ namespace CORE.Services
 		{
 			return Task.Run(() =>
 			{
-				if (pin.Length == 6 && pin == Settings.PinAdmin)
+				if (pin.Length == Builder.EmployeeMinPinSize && pin == Settings.PinAdmin)
 				{
 					Settings.PinAdmin = newPin;
 					return true;

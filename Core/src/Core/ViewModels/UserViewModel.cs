@@ -81,7 +81,7 @@ namespace CORE.ViewModels
                     AppViewModel.Toast(THome.SM_S_Pin4Length);
                     return false;
                 }
-                if (Type == LoginType.Admin && newPin.Length != 6)
+                if (Type == LoginType.Admin && newPin.Length != Builder.EmployeeMinPinSize)
                 {
                     AppViewModel.Toast(THome.SM_S_Pin6Length);
                     return false;
