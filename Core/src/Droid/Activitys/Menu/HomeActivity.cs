@@ -146,7 +146,7 @@ namespace Droid.Activitys.Menu
         {
             base.SetupReactiveSubscriptions();
             var effect = new ScaleTouchEffect { Alpha = alpha, Scale = scale };
-            var longTouchEffect = new DefaultLongTouchEffect { InnerDel = effect };
+            var longTouchEffect = new DefaultLongTouchEffect { InnerEffect = effect };
 
             Cover.WhenTouch(OnCoverClick, OnClickRelease, effect)
                 .DisposeWith(SubscriptionDisposables);

@@ -22,14 +22,14 @@ namespace Ralrarex.Droid.Anim.Views
 
 
 
-        public IClickableView InnerDel { get; set; }
+        public IClickableView InnerEffect { get; set; }
 
 
 
         public void OnTouch(View view, TState state, Action clickCallback)
         {
             // The inner view receives no callback, so only this effect can trigger the click.
-            InnerDel?.OnTouch(view, state, null);
+            InnerEffect?.OnTouch(view, state, null);
 
             switch (state)
             {
