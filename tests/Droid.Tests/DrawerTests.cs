@@ -321,7 +321,9 @@ namespace Droid.Tests
             Menu(phone, "Manuals", "Request a manual");
             phone.Run("type CodeEditText HW-MAN");
             phone.Run("row manual_covers_rv 2");
-            Assert.Contains("\"Your request has been sent\"", phone.Run("click SendButton"));
+            phone.Run("click SendButton");
+            // the dialog comes when the server has answered
+            Assert.True(phone.WaitFor(() => phone.Screen().Contains("\"Your request has been sent\"")));
             Assert.True(ServerSaid("for HW-MAN"));
         }
 
