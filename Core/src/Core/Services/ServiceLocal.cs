@@ -138,6 +138,7 @@ namespace CORE.Services
 		{
 			return Task.Run(() =>
 			{
+				var user = Settings.User;
 				return new ResponseDto<LoginRspDto>
 				{
 					data = new List<LoginRspDto>
@@ -147,11 +148,11 @@ namespace CORE.Services
 							token = "token",
 							user = new UserDto()
 							{
-								id = Settings.User?.Id ?? 0,
-								company_name = Settings.User?.Company,
-								email = Settings.User?.Email,
-								name = Settings.User?.Installer,
-								pin = Settings.User?.Pin
+								id = user?.Id ?? 0,
+								company_name = user?.Company,
+								email = user?.Email,
+								name = user?.Installer,
+								pin = user?.Pin
 							}
 						}
 					}
