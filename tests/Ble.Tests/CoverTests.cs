@@ -79,7 +79,7 @@ namespace Ble.Tests
                 // no answer came for 1.5 s; then, in one notification, the late status answer of
                 // the cover at 90 % (0x5A) and the ping reply of a controller without firmware
                 Ble.MechanicalKeyState = true;
-                BleManager.Instance.Characteristic_ValueUpdated("c0d3ba2a-2935-41a1-983b-0d940ac3251a",
+                BleManager.Instance.Characteristic_ValueUpdated(UUIDS.CReadWrite,
                     new byte[] { 0x52, 0x01, 0x00, 0x5A, 0x23, 0x5A, 0xA7, 0x00, 0x02, 0x01, 0x50, 0x00, 0x00, 0xAA, 0xEA });
                 await Until(() => recorder.Has("update requested"), "the update requested");
             }
@@ -163,7 +163,7 @@ namespace Ble.Tests
             var flashed = Flash(image, recorder);
             await Until(() => Bootloader.InProgress, "the flash started");
             await Task.Delay(200);
-            BleManager.Instance.Characteristic_ValueUpdated("c0d3ba2a-2935-41a1-983b-0d940ac3251a", new byte[] { 0x52, 0x01, 0x00, 0x5A, 0x23 });
+            BleManager.Instance.Characteristic_ValueUpdated(UUIDS.CReadWrite, new byte[] { 0x52, 0x01, 0x00, 0x5A, 0x23 });
             Assert.True(await flashed);
             Assert.Equal(image, Cover.FirmwareImage);
 
