@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reactive.Concurrency;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
 using System.Threading;
@@ -11,7 +10,6 @@ using CoreBluetooth;
 using CoreBluetooth.Bluetooth;
 using CoreBluetooth.Interfaces;
 using Devices;
-using ReactiveUI;
 using Xunit;
 using static Ble.Tests.TestSetup;
 
@@ -239,9 +237,7 @@ namespace Ble.Tests
             var names = new List<string>();
             using (scanner.WhenDeviceFound.Subscribe(found => { lock (names) names.Add(found.Item2); }))
             {
-                // as the scanner dialog does: the subscription is made on the task pool, so the
-                // scan starts after it
-                RxApp.TaskpoolScheduler.Schedule(TimeSpan.FromMilliseconds(200), () => scanner.Start(null));
+                scanner.Start(null);
                 try
                 {
                     await Until(() => { lock (names) return names.Contains(SimulatedDevices.Pump.Name) && names.Contains(Cover.Name); }, "both devices found");

@@ -30,7 +30,6 @@ namespace CoreBluetooth
         readonly Subject<Unit> subjectDone = new Subject<Unit>();
         public IObservable<(IDevice, string)> WhenDeviceFound => subjectDeviceFound
                 .AsObservable()
-                .SubscribeOn(RxApp.TaskpoolScheduler)
                 .ObserveOn(RxApp.TaskpoolScheduler)
                 .Where(device =>
                 {

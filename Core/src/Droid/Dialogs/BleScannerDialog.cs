@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reactive.Concurrency;
 using System.Reactive.Linq;
 using Android.App;
 using Android.Support.V7.Widget;
@@ -42,9 +41,7 @@ namespace Droid
         protected override void OnStart()
         {
             _adapter.Clear();
-            // The scanner subscribes to its devices on the task pool: the scan starts a moment later,
-            // so the list sees its first entries.
-            RxApp.TaskpoolScheduler.Schedule(TimeSpan.FromMilliseconds(200), () => _scanner.Start(null));
+            _scanner.Start(null);
         }
 
         protected override void OnStop() => _scanner.Stop();
