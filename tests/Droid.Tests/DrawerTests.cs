@@ -138,6 +138,8 @@ namespace Droid.Tests
             var phone = LogIn();
             AddCover(phone, "HW-MOVE");
             phone.Run("click Later");
+            // the buttons are locked until the cover's counters are read
+            Assert.True(phone.WaitFor(() => !phone.Screen().Contains("img_uncover ImageView disabled")));
             var bar = phone.Find<ImageView>("img_progress");
             // The bar's width follows the cover's percent (match_parent at 100).
             bool Follows() => phone.Send(() => Math.Abs((bar.LayoutParameters.Width < 0 ? 100 : bar.LayoutParameters.Width * 100 / phone.Find("ly_progress").Width) - Cover.CoverPercent) <= 1);

@@ -742,12 +742,14 @@ namespace Droid.Activitys.Menu
         private bool _checkUpdates;
         /// <summary>
         /// While _checkUpdates is true, status updates and the mechanical key warning are ignored,
-        /// and reading data is paused. Both are restored at the end.
+        /// reading data is paused and the motion buttons are locked, as a motion's status replies
+        /// would be taken for the counters' replies. All are restored at the end.
         /// </summary>
         private async Task CheckUpdatesAndActions()
         {
             _checkUpdates = true;
             Manager.LastCmd.ReadData = false;
+            SetBtnsEnable(false);
             Loading(true, 1);
             var hasUpdate = await UpdateViewModel.CheckVersion();
             if (!hasUpdate)
@@ -804,6 +806,7 @@ namespace Droid.Activitys.Menu
             Loading(false, 1);
             Manager.LastCmd.ReadData = true;
             _checkUpdates = false;
+            SetBtnsEnable(true);
             // Clears any mechanical key state seen during the check, so a stale value isn't acted
             // on.
             Manager.BleNormal.MechanicalKeyState = false;
