@@ -449,8 +449,11 @@ namespace Droid.Tests
 
             Assert.Contains(internet, Menu(phone, "Assistance", "New order"));
             phone.Run("dialog negative");
+            // the drawer closes the parent's drop-down 600 ms after its entry was tapped
+            Assert.True(phone.WaitFor(() => !phone.Screen().Contains("TextView \"Assistance\" selected")));
             Assert.Contains(internet, Menu(phone, "Interventions", "View interventions"));
             phone.Run("dialog negative");
+            Assert.True(phone.WaitFor(() => !phone.Screen().Contains("TextView \"Interventions\" selected")));
             Assert.Contains(internet, Menu(phone, "Actions", "This month"));
             phone.Run("dialog negative");
             Assert.Contains("message \"You need to be connected to the truck cover via Bluetooth.\"", Menu(phone, "Update"));

@@ -48,6 +48,9 @@ namespace Droid.Tests
             return phone;
         }
 
+        /// <summary>The address the position is looked up to; Next waits for it.</summary>
+        const string Located = "edit_text EditText \"Via Roma 1, Milano, \"";
+
         static string Drawer(Phone phone, string entry)
         {
             phone.Run("click img_menu");
@@ -61,6 +64,7 @@ namespace Droid.Tests
             var phone = Home();
             Drawer(phone, "Report");
             phone.Run("gps 45.4642 9.19 Via Roma 1, Milano");
+            Assert.True(phone.WaitFor(() => phone.Screen().Contains(Located)));
             phone.Run("type ceName Boiler room");
             Assert.Contains("rlInfo_Prod RelativeLayout\n", phone.Run("click rlNext"));
             return phone;
@@ -82,8 +86,9 @@ namespace Droid.Tests
             var info = Drawer(phone, "Report");
             Assert.Contains("edit_text EditText \"Demo Company\"", info);
             Assert.Contains("edit_text EditText \"Demo Installer\"", info);
-            var located = phone.Run("gps 45.4642 9.19 Via Roma 1, Milano");
-            Assert.Contains("edit_text EditText \"Via Roma 1, Milano, \"", located);
+            phone.Run("gps 45.4642 9.19 Via Roma 1, Milano");
+            Assert.True(phone.WaitFor(() => phone.Screen().Contains(Located)));
+            var located = phone.Screen();
             Assert.Matches("ceGps CustomEdit\n.*\n +edit_text EditText \"45.4642.9.19\" disabled", located);
             phone.Run("type ceName Boiler room");
 
