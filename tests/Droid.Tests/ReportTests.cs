@@ -95,9 +95,16 @@ namespace Droid.Tests
             Assert.Contains("edit_text EditText \"Pump 70-SN20190412\"", phone.Run("click rlNext"));
             phone.Run("type ceInstId Boiler 2");
             AddPhoto(phone, File("boiler.png"));
-            phone.Run("click rlNext");
+            // the values page comes once the photos have been gathered on the task pool
+            string ValuesPage()
+            {
+                phone.Run("click rlNext");
+                Assert.True(phone.WaitFor(() => phone.Screen().Contains("rlValue_Settings RelativeLayout\n")));
+                return phone.Screen();
+            }
+            ValuesPage();
             Assert.Contains("edit_text EditText \"Boiler 2\"", phone.Run("click rlBack"));
-            var values = phone.Run("click rlNext");
+            var values = ValuesPage();
             foreach (var value in new[] { "25h 1m 1s", "1600 l/h", "7", "3.5 m", "1.5 kWh", "2400 rpm", "Automatic", "100 W" })
                 Assert.Contains("edit_text TextView \"" + value + "\"", values);
             Assert.Contains("graphImg CustomImageView image=", values);
